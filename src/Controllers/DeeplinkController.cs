@@ -1,0 +1,29 @@
+using UnityEngine;
+using WOK.Common;
+using WOK.Data;
+using WOK.Models;
+using WOK.Services.Logging;
+
+namespace WOK.Controllers
+{
+    public class DeeplinkController : MonoBehaviour
+    {
+        /// <summary>
+        /// Must be assigned in the Inspector. CheckDeepLink calls it without a null check.
+        /// </summary>
+        public DeeplinkModel DeeplinkModel;
+
+        #region API
+
+        /// <summary>
+        /// Initiates the process to check for deep links.
+        /// </summary>
+        public void CheckDeepLink()
+        {
+            DeeplinkModel.CheckDeepLink();
+
+        }
+
+        #endregion
+    }
+}

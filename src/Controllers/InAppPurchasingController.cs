@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace WOK.Controllers
+{
+    /// <summary>
+    /// Empty component with no fields or methods.
+    /// </summary>
+    public class InAppPurchasingController : MonoBehaviour
+    {
+
+    }
+}
