@@ -26,6 +26,13 @@ public static class Constant
     }
 
     public static string BLANK = "";
+    public const string CLASSES = "Classes";
+    public const string UI = "UI";
+    public const string SEGUES = "Segues";
+    /// <summary>
+    /// The subscription provider number of a web (Stripe) subscription.
+    /// </summary>
+    public const int STRIPE = 2;
     #region Invalid/EmptyMessages
     public static string CHECK_EMPTY_FIELD_FULLNAME = "Please enter your full name";
     public static string CHECK_EMPTY_FIELD_EMAIL = "Please enter your email";

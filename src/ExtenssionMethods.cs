@@ -11,7 +11,7 @@ public static class ExtenssionMethods
     /// Always calls onResult exactly once, passing null for an empty path, a failed request or an
     /// unreadable image.
     /// </summary>
-    public static IEnumerator GetRemoteTexture(string path, Action<Texture2D> onResult)
+    public static IEnumerator GetRemoteTexture(this string path, Action<Texture2D> onResult)
     {
         if (!string.IsNullOrEmpty(path))
         {
@@ -50,7 +50,7 @@ public static class ExtenssionMethods
         }
     }
 
-    public static void GetLocalTexture(string fileName, Action<Texture2D> OnResult)
+    public static void GetLocalTexture(this string fileName, Action<Texture2D> OnResult)
     {
         // Throws if the file does not exist, and the callback then never runs.
         var bytes = File.ReadAllBytes(Application.persistentDataPath + "/" + fileName);

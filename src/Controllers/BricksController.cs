@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WOK.Common;
 using WOK.Data;
 using WOK.Models;
 

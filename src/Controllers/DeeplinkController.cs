@@ -1,8 +1,6 @@
 using UnityEngine;
-using WOK.Common;
 using WOK.Data;
 using WOK.Models;
-using WOK.Services.Logging;
 
 namespace WOK.Controllers
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
-using WOK.Scene.Brick;
 
 namespace WOK.Data
 {

@@ -86,7 +86,7 @@ namespace WOK.Models
             {
                 Debug.Log("Response: " + response.Message);
 
-                this.BricksModel.UpdateBricksData(() => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); });
+                this.BricksModel.UpdateBricksData(() => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); }, null);
                 OnSendPingDataSuccessfully?.Invoke(response.Message, response.ResponseData.sendPingInfo);
             }, delegate(string error)
             {

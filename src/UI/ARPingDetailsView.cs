@@ -1,15 +1,10 @@
 using System.Collections.Generic;
-using ImageCropper;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using WOK.Commons;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Data.Menu;
-using WOK.Data.UrlParams;
 using WOK.Models;
-using WOK.Networking;
 
 namespace WOK.UI
 {

@@ -1,4 +1,3 @@
-using AOT;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Diagnostics;
@@ -9,15 +8,10 @@ using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using UnityEngine.Events;
 using UnityEngine.Networking;
-using UnityUI.Extensions;
 using WOK.Controllers;
-using WOK.Controllers.Urls;
 
 using WOK.Data;
-using WOK.Data.Menu;
-using WOK.Data.UrlParams;
 using WOK.Models;
-using WOK.Networking;
 
 namespace WOK.UI
 {

@@ -4,10 +4,9 @@ using UnityEngine.UI;
 using TMPro;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 using WOK.Models;
 using UIToolkit.UI;
-using Utilities = WOK.Utilities;
 
 namespace WOK.UI
 {

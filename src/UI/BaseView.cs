@@ -4,10 +4,8 @@ using UIToolkit.UI;
 using UnityEngine;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Data.Menu;
-using WOK.Data.UrlParams;
+using static WOK.Data.Menu;
 using WOK.Models;
-using WOK.Networking;
 
 namespace WOK.UI
 {

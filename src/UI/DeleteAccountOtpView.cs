@@ -138,12 +138,12 @@ namespace WOK.UI
 
       LoadingView.Instance.Show();
       PlayerController.DeleteAccount(
-      onSuccess: () =>
+      OnSuccess: () =>
       {
         LoadingView.Instance.Hide();
         segueToAccountDeletedView.Perform();
       },
-      onFailure: (error) =>
+      OnFailed: (error) =>
       {
         LoadingView.Instance.Hide();
         LogErrorMessage(error);
@@ -167,12 +167,12 @@ namespace WOK.UI
       resendButtonText.alpha = 0.5f;
 
       PlayerController.ResendOTP(
-          onSuccess: (message) =>
+          OnSuccess: (message) =>
            {
              LogErrorMessage(message);
              OTPTimer.Init();
            },
-          onFailure: (error) =>
+          OnFailed: (error) =>
            {
              LogErrorMessage(error);
            });

@@ -55,12 +55,12 @@ namespace WOK.UI
       // On failure only the loading overlay is hidden; no error is shown and the user stays on
       // this screen.
       PlayerController.DeleteAccountSendOTP(
-      onSuccess: () =>
+      OnSuccess: () =>
       {
         LoadingView.Instance.Hide();
         segueToDeleteAccountOtpView.Perform();
       },
-      onFailure: (error) =>
+      OnFailed: (error) =>
       {
         LoadingView.Instance.Hide();
       });

@@ -52,11 +52,11 @@ namespace WOK.UI
       ReminderModel.OnLoadedReminders += PopulateReminders;
 
       ReminderController.GetReminders(
-      onSuccess: () =>
+      OnSuccess: () =>
       {
         ReminderController.PopulateReminders();
       },
-      onFailure: (error) =>
+      OnFailed: (error) =>
       {
         Debug.Log(error);
       });
@@ -108,12 +108,12 @@ namespace WOK.UI
         {
           LoadingView.Instance.Show();
           ReminderController.DeleteReminder(id,
-          onSuccess: () =>
+          OnSuccess: () =>
           {
             LoadingView.Instance.Hide();
             ReminderController.PopulateReminders();
           },
-          onFailure: (error) =>
+          OnFailed: (error) =>
           {
             LoadingView.Instance.Hide();
             Debug.Log(error);

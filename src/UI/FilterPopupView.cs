@@ -65,15 +65,15 @@ namespace WOK.UI
       // The popup closes only after both the filter save and the refetch succeed; if the fetch
       // fails it stays open and the error is only logged.
       OrganizationBricksController.SetFilter(filter,
-      onSuccess: () =>
+      OnSuccess: () =>
       {
         OrganizationBricksController.GetNearByBusinessDetails(
-        onSuccess: () =>
+        OnSuccess: () =>
         {
           OrganizationBricksController.PopulateNearByBusiness();
           segueToBackView.Perform();
         },
-        onFailure: (error) =>
+        OnFailed: (error) =>
         {
           Debug.Log(error);
         });

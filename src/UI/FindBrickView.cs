@@ -197,15 +197,15 @@ namespace WOK.UI
       LoadingView.Instance.Show();
       // The search moves to the main view only after the filter is saved and the results load; on
       // failure the error is shown in an alert.
-      BricksController.SetFilter(2, emailInputField.GetText(), onSuccess: () =>
+      BricksController.SetFilter(2, emailInputField.GetText(), OnSuccess: () =>
       {
         BricksController.GetWallBricks(true,
-        onSuccess: () =>
+        OnSuccess: () =>
        {
          LoadingView.Instance.Hide();
          segueToMainView.Perform();
        },
-        onFailure: (error) =>
+        OnFailed: (error) =>
         {
           LoadingView.Instance.Hide();
           ModalView.Instance.ShowAlert("Find Ping", error, new string[] { "Ok" }, delegate (string buttonName) { }, null);
@@ -215,15 +215,15 @@ namespace WOK.UI
     public void SearchByPingCodeButtonTapped()
     {
       LoadingView.Instance.Show();
-      BricksController.SetFilter(1, brickIdInputField.GetText(), onSuccess: () =>
+      BricksController.SetFilter(1, brickIdInputField.GetText(), OnSuccess: () =>
       {
         BricksController.GetWallBricks(true,
-         onSuccess: () =>
+         OnSuccess: () =>
         {
           LoadingView.Instance.Hide();
           segueToMainView.Perform();
         },
-         onFailure: (error) =>
+         OnFailed: (error) =>
          {
            LoadingView.Instance.Hide();
            ModalView.Instance.ShowAlert("Find Ping", error, new string[] { "Ok" }, delegate (string buttonName) { }, null);
@@ -237,15 +237,15 @@ namespace WOK.UI
       // The occasion is looked up by its display name, so two occasions with the same name cannot
       // be told apart.
       var occasionId = BricksController.GetOccasionsId(occasionDropdown.options[occasionDropdown.value].text);
-      BricksController.SetFilter(3, occasionId, onSuccess: () =>
+      BricksController.SetFilter(3, occasionId, OnSuccess: () =>
       {
         BricksController.GetWallBricks(true,
-        onSuccess: () =>
+        OnSuccess: () =>
        {
          LoadingView.Instance.Hide();
          segueToMainView.Perform();
        },
-        onFailure: (error) =>
+        OnFailed: (error) =>
         {
           LoadingView.Instance.Hide();
           ModalView.Instance.ShowAlert("Find Ping", error, new string[] { "Ok" }, delegate (string buttonName) { }, null);

@@ -114,12 +114,12 @@ namespace WOK.UI
       {
         LoadingView.Instance.Show();
         GameRegistrationController.ForgotPassword(
-                    onSuccess: () =>
+                    OnSuccess: () =>
           {
             LoadingView.Instance.Hide();
             segueToVerifyOTPView.Perform();
           },
-                    onFailure: (error) =>
+                    OnFailed: (error) =>
                     {
                       LoadingView.Instance.Hide();
                       // Server errors get a leading "*" to match the style of the other field

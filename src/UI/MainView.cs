@@ -6,7 +6,6 @@ using UIToolkit.UI;
 using WOK.Data;
 using WOK.Controllers;
 using WOK.Models;
-using WOK.Settings;
 using UnityEngine.UI.Extensions;
 using System.Linq;
 

@@ -38,7 +38,7 @@ namespace WOK.UI
             this.ViewDisappeared();
         }
 
-        public void ShowAlert(string title, string message, string[] buttonNames, AlertButtonTappedDelegate alertButtonDelegate, string imageURL = null)
+        public void ShowAlert(string title, string message, string[] buttonNames, AlertButtonTappedDelegate alertButtonDelegate = null, string imageURL = null)
         {
             // Alerts are dropped while AR is active: the view never opens and the callback never
             // runs.

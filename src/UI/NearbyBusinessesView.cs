@@ -2,6 +2,7 @@ using TMPro;
 using UIToolkit.UI;
 using UnityEngine;
 using WOK.Controllers;
+using WOK.Data;
 using WOK.Models;
 
 namespace WOK.UI

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 using WOK.Models;
 
 namespace WOK.UI

@@ -3,7 +3,7 @@ using UIToolkit.UI;
 using UnityEngine;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 using WOK.Models;
 
 namespace WOK.UI

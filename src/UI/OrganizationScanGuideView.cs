@@ -1,7 +1,6 @@
 using UIToolkit.UI;
 using UnityEngine;
 using WOK.Controllers;
-using WOK.Data.Menu;
 
 namespace WOK.UI
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Framework.UI;
 using TMPro;
 using UIToolkit.UI;
 using UnityEngine;
@@ -7,9 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Data.BrickColor;
-using WOK.Data.Menu;
-using WOK.Data.Tab;
+using static WOK.Data.Menu;
 using WOK.Models;
 
 namespace WOK.UI

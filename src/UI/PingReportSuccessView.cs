@@ -1,4 +1,3 @@
-using Framework;
 using UIToolkit.UI;
 using UnityEngine;
 using WOK.Controllers;

@@ -1,10 +1,9 @@
 using UnityEngine;
 using TMPro;
-using Framework;
 using UIToolkit.UI;
 using WOK.Controllers;
 using WOK.Models;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 
 namespace WOK.UI
 {

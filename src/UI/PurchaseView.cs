@@ -9,7 +9,7 @@ using UnityEngine.UI.Extensions;
 using WOK.Controllers;
 using WOK.Models;
 using WOK.Data;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 
 namespace WOK.UI
 {

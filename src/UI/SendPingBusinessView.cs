@@ -281,7 +281,7 @@ namespace WOK.UI
         public void ChoosePingImageButtonTapped()
         {
             ModalView.Instance.ShowAlert("Upload Ping Picture", "Upload from your library or choose from our fabulous Ping Designs.", new[] { "Photos", "Gallery", "Cancel" },
-            buttonTapped: (buttonName) =>
+            alertButtonDelegate: (buttonName) =>
             {
                 if (buttonName == "Photos")
                 {

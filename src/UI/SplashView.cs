@@ -116,12 +116,12 @@ namespace WOK.UI
 
                 switch (loginType)
                 {
-                    case (int)LoginType.Email:
+                    case (int)LoginType.Type.Email:
                         CheckEmailAutoLogin(OnSuccess, OnFailed);
                         break;
 
-                    case (int)LoginType.Google:
-                    case (int)LoginType.Apple:
+                    case (int)LoginType.Type.Google:
+                    case (int)LoginType.Type.Apple:
                         CheckSocialLogin(loginType, OnSuccess, OnFailed);
                         break;
 
@@ -178,7 +178,7 @@ namespace WOK.UI
             System.Action OnSuccess,
             System.Action OnFailed)
         {
-            if (type == (int)LoginType.Google)
+            if (type == (int)LoginType.Type.Google)
             {
                 PlayerController.GoogleLogin(
                     OnSuccess,

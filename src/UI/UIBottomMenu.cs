@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 
 namespace WOK.UI
 {

@@ -2,7 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 
 namespace WOK.UI
 {

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using Firebase.Auth;
 using WOK.Controllers;
 using WOK.Data;
-using WOK.Global;
 
 namespace WOK.UI {
 

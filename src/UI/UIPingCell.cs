@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using MDK;
 using UnityEngine;
 using UnityEngine.Networking;
 using TMPro;

@@ -1,5 +1,4 @@
 using System;
-using MDK;
 using UnityEngine;
 using TMPro;
 using WOK.Data;

@@ -5,7 +5,7 @@ using UIToolkit.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using WOK.Controllers;
-using WOK.Data.Menu;
+using static WOK.Data.Menu;
 using WOK.Models;
 
 namespace WOK.UI

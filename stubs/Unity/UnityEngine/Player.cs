@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -19,6 +20,7 @@ namespace UnityEngine
         static readonly List<Invocation> invocations = new();
         static readonly List<Object> destroyQueue = new();
         static readonly List<Action> frameHooks = new();
+        static readonly List<Action> resetHooks = new();
         static readonly List<Action> mainThreadQueue = new();
         static readonly List<Task> pendingTasks = new();
         static readonly Stack<List<MonoBehaviour>> deferred = new();
@@ -39,8 +41,18 @@ namespace UnityEngine
             foreach (var mb in added) Activate(mb);
         }
 
+        /// <summary>Calls the [RuntimeInitializeOnLoadMethod] methods of an assembly, as the engine does after the scene loads.</summary>
+        public static void RunInitializeOnLoadMethods(Assembly assembly)
+        {
+            var found = assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) && m.GetParameters().Length == 0);
+            foreach (var method in found) Guard(() => method.Invoke(null, null));
+        }
+
         /// <summary>Called each frame after LateUpdate (DOTween and other plug-ins run here).</summary>
         public static void AddFrameHook(Action hook) => frameHooks.Add(hook);
+        /// <summary>Called first by Reset (plug-ins such as DOTween drop their state here).</summary>
+        public static void AddResetHook(Action hook) => resetHooks.Add(hook);
         /// <summary>Runs action on the main thread at the next frame.</summary>
         public static void Post(Action action) { lock (mainThreadQueue) mainThreadQueue.Add(action); }
         /// <summary>Registers input/output in flight: frames wait a little for it.</summary>
@@ -48,8 +60,29 @@ namespace UnityEngine
         public static bool Busy { get { lock (pendingTasks) return pendingTasks.Any(t => !t.IsCompleted); } }
         public static void After(float seconds, Action action) => invocations.Add(new Invocation { Due = time + seconds, Action = action, Rate = -1 });
 
-        public static void Frame()
+        /// <summary>
+        /// Runs action on the main thread as the engine runs scripts: tasks continued there
+        /// (ContinueWith, await) come back to the main thread at the next frame.
+        /// </summary>
+        public static void Do(Action action)
         {
+            var previous = SynchronizationContext.Current;
+            MainThread.Scheduler.threadId = Environment.CurrentManagedThreadId;
+            SynchronizationContext.SetSynchronizationContext(MainThread.Context);
+            try
+            {
+                var task = new Task(action);
+                task.RunSynchronously(MainThread.Scheduler);
+                if (task.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+            }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+        }
+
+        public static void Frame() => Do(FrameBody);
+
+        static void FrameBody()
+        {
+            MainThread.Scheduler.RunPending();
             Task[] pending;
             lock (pendingTasks) { pendingTasks.RemoveAll(t => t.IsCompleted); pending = pendingTasks.ToArray(); }
             if (pending.Length > 0) Task.WaitAny(pending, 50);
@@ -109,6 +142,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all state: a fresh player, as for a new run.</summary>
         public static void Reset()
         {
+            foreach (var hook in resetHooks.ToArray()) hook();
             foreach (var go in GameObject.all.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             GameObject.all.Clear(); behaviours.Clear(); routines.Clear(); invocations.Clear(); destroyQueue.Clear();
             lock (mainThreadQueue) mainThreadQueue.Clear();
@@ -201,7 +235,7 @@ namespace UnityEngine
                     foreach (var c in t.gameObject.components.ToArray()) DestroyComponent(c);
                 go.transform.parentValue?.children.Remove(go.transform);
                 go.transform.parentValue = null;
-                foreach (var t in tree) { t.gameObject.destroyed = true; GameObject.all.Remove(t.gameObject); }
+                foreach (var t in tree) { t.gameObject.destroyed = true; GameObject.all.RemoveAll(g => ReferenceEquals(g, t.gameObject)); }
             }
             else if (obj is Component c) DestroyComponent(c);
             else obj.destroyed = true;
@@ -219,7 +253,8 @@ namespace UnityEngine
                 behaviours.Remove(mb);
             }
             c.destroyed = true;
-            if (c is not Transform) c.owner?.components.Remove(c);
+            // By reference: destroyed objects compare equal, so Remove(c) could take out the destroyed Transform.
+            if (c is not Transform) c.owner?.components.RemoveAll(x => ReferenceEquals(x, c));
         }
 
         // ---- coroutines ----
@@ -300,6 +335,35 @@ namespace UnityEngine
             invocations.Add(new Invocation { Owner = owner, Method = method, Due = time + Math.Max(delay, 0f), Rate = rate });
         internal static void CancelInvoke(MonoBehaviour owner, string method) => invocations.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
         internal static bool IsInvoking(MonoBehaviour owner, string method) => invocations.Any(i => i.Owner == owner && (method == null || i.Method == method));
+    }
+
+    /// <summary>The main thread's task scheduler and synchronization context: both run their work at the next frame.</summary>
+    static class MainThread
+    {
+        internal static readonly FrameScheduler Scheduler = new();
+        internal static readonly SynchronizationContext Context = new FrameContext();
+
+        internal sealed class FrameScheduler : TaskScheduler
+        {
+            readonly List<Task> queue = new();
+            protected override void QueueTask(Task task) { lock (queue) queue.Add(task); }
+            internal int threadId;
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => Environment.CurrentManagedThreadId == threadId && TryExecuteTask(task);
+            protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+            internal void RunPending()
+            {
+                Task[] tasks;
+                lock (queue) { tasks = queue.ToArray(); queue.Clear(); }
+                foreach (var task in tasks)
+                    if (TryExecuteTask(task) && task.IsFaulted && task.Exception.InnerException is Exception ex) { Player.Exceptions.Add(ex); Debug.LogException(ex); }
+            }
+        }
+
+        sealed class FrameContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => Player.Post(() => d(state));
+            public override void Send(SendOrPostCallback d, object state) => d(state);
+        }
     }
 
     public class YieldInstruction { }

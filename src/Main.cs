@@ -1,0 +1,284 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using TMPro;
+using UIToolkit.UI;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.UI;
+using WOK.Animation;
+using WOK.Data;
+using WOK.Models;
+using WOK.UI;
+
+namespace WOK
+{
+    /// <summary>
+    /// The start. Unity would load a scene holding one object per model, controller and view with
+    /// their fields filled in; scenes are not written, so this builds those objects, connects their
+    /// fields (by type, segues by their names), gives every UI field a blank UI object, shows
+    /// SplashView and runs the frame loop with the console screen.
+    /// </summary>
+    public static class App
+    {
+        /// <summary>Segues whose field name does not name their target view.</summary>
+        private static readonly Dictionary<string, string> SegueTargets = new()
+        {
+            ["segueToVarifySignupView"] = nameof(VerifySignupOTPView),
+            ["segueToVerifyOTPView"] = nameof(VerifyForgetPasswordOTPView),
+            ["segueToNextView"] = nameof(OrganizationMainView),
+            ["segueToPreviousView"] = nameof(OrganizationMainView),
+            ["segueToBackView"] = nameof(MainView),
+            ["segueToManageNotificationsView"] = nameof(ManagePushNotificationsView),
+            ["segueToSettingsView"] = nameof(SettingView),
+            ["segueToDismissView"] = null,
+        };
+
+        /// <summary>Views shown over the view that opens them, which stays visible.</summary>
+        private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
+
+        /// <summary>How many objects the scene puts in a list field.</summary>
+        private static readonly Dictionary<string, int> ListCounts = new()
+        {
+            ["otpInputs"] = 6, ["findBrickPanels"] = 3, ["pingsScrollViews"] = 3, ["balloonsObject"] = 3, ["giftAroundObject"] = 5,
+        };
+
+        /// <summary>The cells each list is made from, and the state of a ping cell by its list.</summary>
+        private static readonly Dictionary<string, Type> ListCells = new()
+        {
+            ["NearbyBusinessesView.businessList"] = typeof(UIBusinessDetailsCell),
+            ["GalleryView.mainCategoryList"] = typeof(UiCategoryItemCell),
+            ["BusinessGalleryView.galleryImageList"] = typeof(UIBusinessGalleryImageCell),
+            ["EventReminderView.remindersList"] = typeof(UIEventReminderCell),
+            ["PurchaseView.payAsYouGoList"] = typeof(UIPayAsYouGoPackageCell),
+            ["PurchaseView.subscriptionList"] = typeof(UISubscriptionPackageCell),
+            ["GallerySubCategoryView.galleryImageList"] = typeof(UiCategoryImageCell),
+            ["GalleryCategoryView.subCategoryList"] = typeof(UISubCategoryImageCell),
+            ["GalleryCategoryView.galleryImageList"] = typeof(UiCategoryImageCell),
+            ["SendPingBusinessView.receiversList"] = typeof(UIReceiverCell),
+            ["NotificationsView.notificationList"] = typeof(UINotificationCell),
+            ["MyPingDetailsView.ownedPingList"] = typeof(UIPingCell),
+            ["MyPingDetailsView.giftedPingList"] = typeof(UIPingCell),
+            ["MyPingDetailsView.receivedPingList"] = typeof(UIPingCell),
+        };
+
+        private static readonly Dictionary<string, Status> PingCellStates = new()
+        {
+            ["ownedPingList"] = Status.OWNED, ["giftedPingList"] = Status.GIFTED, ["receivedPingList"] = Status.RECEIVED,
+        };
+
+        /// <summary>The menus the side menu and the bottom menu offer, in their order.</summary>
+        private static readonly Menu.MenuType[] SideMenus =
+        {
+            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING,
+            Menu.MenuType.EVENTREMINDER, Menu.MenuType.NOTIFICATION, Menu.MenuType.SCAN, Menu.MenuType.AREXPERIANCE, Menu.MenuType.SETTINGS,
+        };
+
+        private static readonly Menu.MenuType[] BottomMenus =
+        {
+            Menu.MenuType.WOK, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING, Menu.MenuType.SETTINGS,
+        };
+
+        /// <summary>The scene's objects: one per model, controller and view.</summary>
+        public static readonly Dictionary<Type, MonoBehaviour> Objects = new();
+
+        public static void Main(string[] args)
+        {
+            Start();
+            ConsoleScreen.Run();
+        }
+
+        /// <summary>
+        /// Points the app at the server of the setting WOK_API_URL, builds the scene and shows
+        /// SplashView; the frame loop then runs it.
+        /// </summary>
+        public static void Start()
+        {
+            string url = Environment.GetEnvironmentVariable("WOK_API_URL");
+            if (string.IsNullOrEmpty(url)) url = "http://127.0.0.1:5080/";
+            if (!url.EndsWith("/")) url += "/";
+            Constant.ProductionURL = Constant.StagingURL = url;
+            Constant.TermsAndConditionsURL = Constant.BaseUrl + "terms-and-conditions";
+            Constant.PrivacyPolicyURL = Constant.BaseUrl + "privacy-policy";
+            Constant.DeepLinkURL = Constant.BaseUrl + "open-app-v2";
+
+            Objects.Clear();
+            Player.Load(BuildScene);
+            Player.RunInitializeOnLoadMethods(typeof(App).Assembly);
+
+            foreach (UIView view in Objects.Values.OfType<UIView>())
+                view.SetVisible(false);
+
+            UIView splash = (UIView)Objects[typeof(SplashView)];
+            splash.ViewWillAppear();
+            splash.SetVisible(true);
+            splash.ViewAppeared();
+        }
+
+        private static void BuildScene()
+        {
+            var types = typeof(App).Assembly.GetTypes()
+                .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType)
+                .ToList();
+            var sceneTypes = types.Where(t => (t.Namespace == "WOK.Models" || t.Namespace == "WOK.Controllers" || typeof(UIView).IsAssignableFrom(t))
+                                              && !types.Any(s => s.BaseType == t)).ToList();
+
+            foreach (Type type in sceneTypes)
+            {
+                var root = typeof(UIView).IsAssignableFrom(type)
+                    ? new GameObject(type.Name, typeof(RectTransform), typeof(Camera), typeof(Canvas))
+                    : new GameObject(type.Name);
+                Objects[type] = (MonoBehaviour)root.AddComponent(type);
+            }
+
+            foreach (MonoBehaviour behaviour in Objects.Values.ToList())
+                Fill(behaviour);
+
+            ((ModelsInitializer)Objects[typeof(ModelsInitializer)]).Models =
+                Objects.Values.Where(o => o is IModel).Select(o => o.gameObject).ToList();
+
+            foreach (Type animation in types.Where(t => t.IsSubclassOf(typeof(GiftAnimations))))
+            {
+                Type type = animation;
+                Addressables.Register(type.Name.Replace("Animation", ""), parent =>
+                {
+                    var gift = new GameObject(type.Name);
+                    gift.transform.SetParent(parent, false);
+                    Fill(gift.AddComponent(type));
+                    return gift;
+                });
+            }
+        }
+
+        /// <summary>Fills the serialized fields that a scene would fill, then those of what it made.</summary>
+        private static void Fill(Component owner)
+        {
+            for (Type type = owner.GetType(); type != null && type.Assembly != typeof(MonoBehaviour).Assembly; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsInitOnly || (!field.IsPublic && !field.IsDefined(typeof(SerializeField))) || field.IsDefined(typeof(NonSerializedAttribute))
+                        || typeof(Delegate).IsAssignableFrom(field.FieldType))
+                        continue;
+
+                    object value = field.GetValue(owner);
+                    if (value is UnityEngine.Object unityObject ? unityObject != null : value is IList { Count: > 0 } || (value != null && value is not IList))
+                        continue;
+
+                    field.SetValue(owner, Make(owner, field.Name, field.FieldType));
+                }
+            }
+        }
+
+        private static object Make(Component owner, string name, Type type)
+        {
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsArray)
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                foreach (object item in MakeList(owner, name, element))
+                    items.Add(item);
+                if (!type.IsArray) return items;
+                Array array = Array.CreateInstance(element, items.Count);
+                items.CopyTo(array, 0);
+                return array;
+            }
+
+            var shared = Objects.Values.Where(o => type.IsInstanceOfType(o)).Take(2).ToList();
+            if (shared.Count == 1)
+                return shared[0];
+
+            if (type == typeof(UISegue))
+                return MakeSegue(owner, name);
+            if (type == typeof(UIList))
+                return MakeList(owner, name);
+            if (type == typeof(GameObject))
+                return Child(owner, name).gameObject;
+            if (type == typeof(Sprite))
+                return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+            if (type == typeof(Texture2D) || type == typeof(Texture))
+                return new Texture2D(2, 2);
+            if (type == typeof(Material) || type == typeof(AudioClip))
+                return Activator.CreateInstance(type);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var asset = Activator.CreateInstance(type);
+                JsonConvert.PopulateObject(Resources.Load<TextAsset>(type.Name).text, asset);
+                return asset;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                Type concrete = type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type == typeof(Graphic) ? typeof(Image) : type;
+                if (concrete.IsAbstract || typeof(UIView).IsAssignableFrom(concrete))
+                    return null;
+                Component component = concrete == typeof(RectTransform) || concrete == typeof(Transform)
+                    ? Child(owner, name)
+                    : Child(owner, name).gameObject.AddComponent(concrete);
+                if (component is Button)
+                    Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
+                int depth = 0;
+                for (Transform parent = component.transform; parent != null; parent = parent.parent)
+                    depth++;
+                if (depth < 10)
+                    Fill(component);
+                return component;
+            }
+            if (type.IsClass && type != typeof(string) && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
+                return Activator.CreateInstance(type);
+            return null;
+        }
+
+        private static IEnumerable<object> MakeList(Component owner, string name, Type element)
+        {
+            if (element == typeof(UISideMenuButton) || element == typeof(UIBottomMenuButton))
+            {
+                foreach (Menu.MenuType menu in element == typeof(UISideMenuButton) ? SideMenus : BottomMenus)
+                {
+                    var button = (Component)Make(owner, menu.ToString(), element);
+                    element.GetField("bottomType").SetValue(button, menu);
+                    yield return button;
+                }
+                yield break;
+            }
+
+            ListCounts.TryGetValue(name, out int count);
+            for (int i = 0; i < count; i++)
+                yield return Make(owner, name + i, element);
+        }
+
+        private static UISegue MakeSegue(Component owner, string name)
+        {
+            var segue = Child(owner, name).gameObject.AddComponent<UISegue>();
+            if (!SegueTargets.TryGetValue(name, out string target))
+                target = name.Replace("segueTo", "");
+            segue.targetView = Objects.Values.OfType<UIView>().FirstOrDefault(v => v.GetType().Name == target);
+            if (target != null && (target.EndsWith("PopupView") || Popups.Contains(target)))
+                typeof(UISegue).GetField("popup", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(segue, true);
+            return segue;
+        }
+
+        private static UIList MakeList(Component owner, string name)
+        {
+            var list = Child(owner, name).gameObject.AddComponent<UIList>();
+            list.Prototypes = new List<MonoBehaviour>();
+            if (ListCells.TryGetValue(owner.GetType().Name + "." + name, out Type cellType))
+            {
+                var cell = (MonoBehaviour)Make(list, cellType.Name, cellType);
+                if (cell is UIPingCell pingCell)
+                    pingCell.BrickState = PingCellStates[name];
+                list.Prototypes.Add(cell);
+            }
+            return list;
+        }
+
+        private static Transform Child(Component owner, string name)
+        {
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(owner.transform, false);
+            return child.transform;
+        }
+    }
+}
