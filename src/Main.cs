@@ -29,9 +29,10 @@ namespace WOK
         {
             ["segueToVarifySignupView"] = nameof(VerifySignupOTPView),
             ["segueToVerifyOTPView"] = nameof(VerifyForgetPasswordOTPView),
-            ["segueToNextView"] = nameof(OrganizationMainView),
+            ["segueToNextView"] = nameof(MainView),
             ["segueToPreviousView"] = nameof(OrganizationMainView),
             ["segueToBackView"] = nameof(MainView),
+            ["FilterPopupView.segueToBackView"] = nameof(NearbyBusinessesView),
             ["segueToManageNotificationsView"] = nameof(ManagePushNotificationsView),
             ["segueToSettingsView"] = nameof(SettingView),
             ["segueToDismissView"] = null,
@@ -252,7 +253,7 @@ namespace WOK
         private static UISegue MakeSegue(Component owner, string name)
         {
             var segue = Child(owner, name).gameObject.AddComponent<UISegue>();
-            if (!SegueTargets.TryGetValue(name, out string target))
+            if (!SegueTargets.TryGetValue(owner.GetType().Name + "." + name, out string target) && !SegueTargets.TryGetValue(name, out target))
                 target = name.Replace("segueTo", "");
             segue.targetView = Objects.Values.OfType<UIView>().FirstOrDefault(v => v.GetType().Name == target);
             if (target != null && (target.EndsWith("PopupView") || Popups.Contains(target)))

@@ -175,6 +175,8 @@ namespace UnityEngine
         public Transform transform => owner?.transform;
         public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
         public string tag { get => owner.tag; set => owner.tag = value; }
+        [Obsolete("Property camera has been deprecated. Use GetComponent<Camera>() instead.")]
+        public Component camera => GetComponent(typeof(Camera));
         public bool CompareTag(string t) => owner.CompareTag(t);
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
