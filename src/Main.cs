@@ -172,6 +172,18 @@ namespace WOK
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
                 }
             }
+
+            // Password fields hide what is typed, and each eye toggle shows the field it is named for.
+            foreach (var input in owner.GetComponentsInChildren<UIInputField>(true).Where(i => i.name.Contains("assword")))
+                input.GetComponentInChildren<TMP_InputField>(true).contentType = TMP_InputField.ContentType.Password;
+            foreach (FieldInfo field in owner.GetType().GetFields().Where(f => f.FieldType == typeof(PasswordVisibilityToggle)))
+            {
+                string prefix = field.Name.Replace("PasswordVisibilityToggle", "").Replace("PasswordToggle", "").Replace("Toggle", "");
+                var input = owner.transform.Find((prefix.Length > 0 ? char.ToLower(prefix[0]) + prefix[1..] + "PasswordInputField" : "passwordInputField"));
+                if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
+                    typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+            }
         }
 
         private static object Make(Component owner, string name, Type type)

@@ -55,13 +55,7 @@ namespace WOK.UI
                 // nothing to change and stops.
                 inputField.text = inputField.text.Trim();
             }
-            
-            if (inputField.contentType == TMP_InputField.ContentType.Password)
-            {
-                // Password input is forced to lower case, so the value sent on differs from what
-                // was typed.
-                inputField.text = inputField.text.ToLower();
-            }
+
             OnSetInputFieldText?.Invoke(inputField.text);
         }
 

@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Builder;
 using UIToolkit.UI;
 using UnityEngine;
 using WOK.Server;
+using WOK.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,7 +36,7 @@ namespace WOK.Tests
             DataPath = dataPath ?? Directory.CreateTempSubdirectory("wok-test-").FullName;
             Environment.SetEnvironmentVariable("WOK_API_URL", Url);
             Application.persistentDataPath = DataPath;
-            Debug.Sink = null;
+            if (Environment.GetEnvironmentVariable("WOK_LOG") != "console") Debug.Sink = null;
             Player.Reset();
             ResetStatics();
             if (start)
@@ -53,6 +54,29 @@ namespace WOK.Tests
 
         public void Run(float seconds = 1f) => Player.Run(seconds);
 
+        /// <summary>Types into the input field named field (or inside the object so named) on a view, as a person does.</summary>
+        public void Type<T>(string field, string text) where T : MonoBehaviour
+        {
+            var view = Get<T>().transform;
+            var input = (view.Find(field) ?? view.GetComponentsInChildren<Transform>(true).First(t => t.name == field)).GetComponentInChildren<TMPro.TMP_InputField>(true);
+            Player.Do(() => Assert.True(input.TypeText(text), "cannot type into " + field));
+        }
+
+        /// <summary>Taps: calls what a button calls, on the main thread as the engine does.</summary>
+        public void Tap(Action handler) => Player.Do(handler);
+
+        /// <summary>Passes the guide and logs in through LoginView; true when the app reaches MainView or PurchaseView.</summary>
+        public bool LogIn(string email, string password = "Secret#123")
+        {
+            if (!Until(() => Shows<LoginView>() || Shows<GuideView>())) return false;
+            if (Shows<GuideView>()) Tap(Get<GuideView>().ContinueButtonTapped);
+            if (!Until(() => Shows<LoginView>())) return false;
+            Type<LoginView>("emailInputField", email);
+            Type<LoginView>("passwordInputField", password);
+            Tap(Get<LoginView>().LoginButtonTapped);
+            return Until(() => Shows<MainView>() || Shows<PurchaseView>());
+        }
+
         /// <summary>A verified account made on the server's store.</summary>
         public static string Account(string password = "Secret#123")
         {
@@ -67,16 +91,19 @@ namespace WOK.Tests
             return email;
         }
 
-        // A new process starts with the app's statics as their initialisers leave them.
+        // A new process starts with the app's statics as their initialisers leave them: they are
+        // read once, before the first start, and put back for each run.
+        private static readonly (FieldInfo Field, object Value)[] statics = typeof(App).Assembly.GetTypes()
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .Select(f => (f, f.GetValue(null)))
+            .ToArray();
+
         private static void ResetStatics()
         {
-            foreach (Type type in typeof(App).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsLiteral && !field.IsInitOnly && !field.Name.Contains('<'))
-                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-                type.TypeInitializer?.Invoke(null, null);
-            }
+            foreach (var (field, value) in statics)
+                field.SetValue(null, value is System.Collections.IList { Count: 0 } ? Activator.CreateInstance(value.GetType()) : value);
         }
 
         public void Dispose()
