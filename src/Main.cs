@@ -173,7 +173,10 @@ namespace WOK
                 }
             }
 
-            // Password fields hide what is typed, and each eye toggle shows the field it is named for.
+            // Every input field is one a person must fill (IsEmptied counts an optional one as empty);
+            // password fields hide what is typed, and each eye toggle shows the field it is named for.
+            foreach (var input in owner.GetComponentsInChildren<UIInputField>(true))
+                input.isMandatory = true;
             foreach (var input in owner.GetComponentsInChildren<UIInputField>(true).Where(i => i.name.Contains("assword")))
                 input.GetComponentInChildren<TMP_InputField>(true).contentType = TMP_InputField.ContentType.Password;
             foreach (FieldInfo field in owner.GetType().GetFields().Where(f => f.FieldType == typeof(PasswordVisibilityToggle)))

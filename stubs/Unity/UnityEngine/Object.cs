@@ -144,7 +144,9 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.Walk().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
+        // Inactive children are left out, counted from this object: a copy of an inactive prototype finds its own parts (ModalView's buttons).
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.Walk().Where(t => includeInactive || ActiveBelow(t)).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
+        bool ActiveBelow(Transform t) { for (; t != transform; t = t.parent) if (!t.gameObject.activeSelf) return false; return true; }
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
             for (var t = transform; t != null; t = t.parent)

@@ -1,0 +1,67 @@
+using System.Linq;
+using UnityEngine;
+using WOK.Data;
+using WOK.UI;
+using Xunit;
+
+namespace WOK.Tests
+{
+    public class BusinessTests
+    {
+        /// <summary>Opens the side menu and taps its button for menu.</summary>
+        private static void Menu(World world, Menu.MenuType menu)
+        {
+            world.Tap(world.Get<MainView>().MenuButtonTapped);
+            var button = world.Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu);
+            world.Tap(() => button.OnPointerClick(null));
+        }
+
+        private static void Tag(World world, string first, string last, string email)
+        {
+            world.Type<SendPingBusinessView>("firstNameInputField", first);
+            world.Type<SendPingBusinessView>("lastNameInputField", last);
+            world.Type<SendPingBusinessView>("emailInputField", email);
+        }
+
+        /// <summary>Taps the button so labelled on the alert shown.</summary>
+        private static void Alert(World world, string label)
+        {
+            Assert.True(world.Until(() => world.Shows<ModalView>()));
+            var button = world.Get<ModalView>().GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == label);
+            world.Tap(() => world.Get<ModalView>().ButtonTapped(button));
+        }
+
+        [Fact]
+        public void ScanATagAndBulkSend()
+        {
+            using var world = new World();
+            string me = World.Account(), friend = World.Account();
+            Assert.True(world.LogIn(me));
+            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationScanGuideView>()));
+            world.Tap(world.Get<OrganizationScanGuideView>().NextButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingBusinessView>()));
+            Tag(world, "Ann", "Lee", friend);
+            world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
+            Tag(world, "Bob", "Ray", "bob@example.com");
+            world.Type<SendPingBusinessView>("personalMessageInputField", "Thanks for coming");
+            world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
+            Alert(world, "Gallery");
+            UIBusinessGalleryImageCell cell = null;
+            Assert.True(world.Until(() => (cell = world.Get<BusinessGalleryView>().GetComponentInChildren<UIBusinessGalleryImageCell>()) != null && !cell.transform.Find("placeholder").gameObject.activeSelf));
+            world.Tap(cell.SelectImageTapped);
+            Assert.True(world.Until(() => !world.Shows<BusinessGalleryView>()));
+            world.Run(1);
+            world.Tap(world.Get<SendPingBusinessView>().SendPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            var sent = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
+            Assert.Equal(new[] { friend, "bob@example.com" }, sent.Bulk.Select(r => r.Email));
+            Assert.Contains(World.Store.Notifications, n => n.UserId == World.Store.FindUser(friend).Id);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+}
