@@ -208,7 +208,11 @@ namespace WOK.Models
                 if (Application.isEditor)
                 {
                     this.CropAvatar(Resources.Load<Texture2D>("debugAvatar"));
+                    return;
                 }
+                var paths = StandaloneFileBrowser.OpenFilePanel("Title", "", new[] { new ExtensionFilter("Image Files", "png", "jpg", "jpeg") }, false);
+                if (paths.Length > 0)
+                    StartCoroutine(OutputRoutine(new System.Uri(paths[0]).AbsoluteUri));
             }
         }
 

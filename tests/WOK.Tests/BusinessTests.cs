@@ -31,12 +31,10 @@ namespace WOK.Tests
             world.Tap(() => world.Get<ModalView>().ButtonTapped(button));
         }
 
-        [Fact]
-        public void ScanATagAndBulkSend()
+        /// <summary>Logs in and opens the business send form from the menu's SCAN, through the guide.</summary>
+        private static void OpenSendForm(World world, string email)
         {
-            using var world = new World();
-            string me = World.Account(), friend = World.Account();
-            Assert.True(world.LogIn(me));
+            Assert.True(world.LogIn(email));
             Menu(world, WOK.Data.Menu.MenuType.SCAN);
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
             world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
@@ -45,6 +43,14 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
             world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
             Assert.True(world.Until(() => world.Shows<SendPingBusinessView>()));
+        }
+
+        [Fact]
+        public void ScanATagAndBulkSend()
+        {
+            using var world = new World();
+            string me = World.Account(), friend = World.Account();
+            OpenSendForm(world, me);
             Tag(world, "Ann", "Lee", friend);
             world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
             Tag(world, "Bob", "Ray", "bob@example.com");
@@ -61,6 +67,34 @@ namespace WOK.Tests
             var sent = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
             Assert.Equal(new[] { friend, "bob@example.com" }, sent.Bulk.Select(r => r.Email));
             Assert.Contains(World.Store.Notifications, n => n.UserId == World.Store.FindUser(friend).Id);
+            Assert.Empty(Player.Exceptions);
+        }
+    
+        [Fact]
+        public void AnUnknownQRCodeAndATwiceTaggedEmailAreRefusedAndAPhotoComesFromTheFilePanel()
+        {
+            using var world = new World();
+            string friend = World.Account();
+            OpenSendForm(world, World.Account());
+            Tag(world, "Ann", "Lee", friend);
+            world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
+            Tag(world, "Ann", "Lee", friend);
+            world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
+            Assert.True(world.Until(() => world.Get<ModalView>().message.text == "You can not use same email address"));
+            Alert(world, "OK");
+
+            string png = System.IO.Path.Combine(world.DataPath, "photo.png");
+            System.IO.File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
+            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { png };
+            world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
+            Alert(world, "Photos");
+            Assert.True(world.Until(() => world.Get<SendPingBusinessView>().transform.Find("pingImage").GetComponent<UnityEngine.UI.Image>().sprite?.texture.width == 8));
+
+            var scan = world.Get<QRScanView>();
+            world.Tap(scan.ScanningStart);
+            Assert.Equal(1, QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label"));
+            Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
             Assert.Empty(Player.Exceptions);
         }
     }
