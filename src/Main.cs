@@ -33,6 +33,10 @@ namespace WOK
             ["segueToPreviousView"] = nameof(OrganizationMainView),
             ["segueToBackView"] = nameof(MainView),
             ["FilterPopupView.segueToBackView"] = nameof(NearbyBusinessesView),
+            ["OrganizationMainView.segueToPingDetailsView"] = nameof(OrganizationPingDetailsView),
+            ["OrganizationPingDetailsView.segueToPingReportView"] = nameof(OrganizationPingReportView),
+            ["OrganizationPingReportView.segueToPingDetailsView"] = nameof(OrganizationPingDetailsView),
+            ["OrganizationPingReportView.segueToPingReportSuccessView"] = nameof(OrganizationPingReportSuccessView),
             ["segueToManageNotificationsView"] = nameof(ManagePushNotificationsView),
             ["segueToSettingsView"] = nameof(SettingView),
             ["segueToDismissView"] = null,
@@ -138,6 +142,11 @@ namespace WOK
             foreach (MonoBehaviour behaviour in Objects.Values.ToList())
                 Fill(behaviour);
 
+            // The filter popup's two toggles are one choice: the scene puts them in a toggle group.
+            var filterGroup = Objects[typeof(FilterPopupView)].gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle toggle in Objects[typeof(FilterPopupView)].GetComponentsInChildren<Toggle>(true))
+                toggle.group = filterGroup;
+
             ((ModelsInitializer)Objects[typeof(ModelsInitializer)]).Models =
                 Objects.Values.Where(o => o is IModel).Select(o => o.gameObject).ToList();
 
@@ -235,6 +244,8 @@ namespace WOK
                     : Child(owner, name).gameObject.AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
+                if (component is ScrollRect scroll)
+                    scroll.verticalScrollbar = Child(component, "Scrollbar Vertical").gameObject.AddComponent<Scrollbar>();
                 int depth = 0;
                 for (Transform parent = component.transform; parent != null; parent = parent.parent)
                     depth++;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WOK.Data;
@@ -95,6 +96,59 @@ namespace WOK.Tests
             Assert.Equal(1, QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label"));
             Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            Assert.Empty(Player.Exceptions);
+        }
+    
+        /// <summary>Taps the button so named inside root, as a person does.</summary>
+        private static void Press(World world, Component root, string name) =>
+            world.Tap(() => root.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == name).onClick.Invoke());
+
+        /// <summary>Logs in and opens the nearby businesses from the menu's SCAN, through the guide.</summary>
+        private static NearbyBusinessesView OpenNearby(World world, string email)
+        {
+            Assert.True(world.LogIn(email));
+            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().NearbyBusinessButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationNearbyBusinessGuideView>()));
+            world.Tap(world.Get<OrganizationNearbyBusinessGuideView>().NextButtonTapped);
+            var nearby = world.Get<NearbyBusinessesView>();
+            Assert.True(world.Until(() => world.Shows<NearbyBusinessesView>() && nearby.GetComponentsInChildren<UIBusinessDetailsCell>().Length == 4));
+            return nearby;
+        }
+
+        [Fact]
+        public void ANearbyBusinessWallPingGetsAReactionAndAReport()
+        {
+            Server.Brick ping;
+            lock (World.Store.Sync)
+            {
+                ping = World.Store.Mint(null, "ORGANIZATION");
+                ping.Sent = ping.Delivered = ping.OnWall = true;
+                ping.WallAt = ping.SentAt = World.Store.Now;
+                (ping.OrganizationId, ping.LabelId, ping.SenderName, ping.Message) = ("org-peak-fitness", "lbl-peak-fitness", "Coach", "Well done");
+            }
+            using var world = new World();
+            string me = World.Account();
+            var nearby = OpenNearby(world, me);
+            var cell = nearby.GetComponentsInChildren<UIBusinessDetailsCell>().First(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Peak Fitness"));
+            world.Tap(cell.BusinessButtonTapped);
+            var wall = world.Get<OrganizationMainView>();
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && wall.GetComponentsInChildren<UICell>().Length > 0));
+            Assert.Equal("Peak Fitness", wall.transform.Find("businessNameText").GetComponent<TMPro.TMP_Text>().text);
+            Press(world, wall.GetComponentsInChildren<UICell>().First(), "button");
+            Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
+            Alert(world, "OK");
+            var details = world.Get<OrganizationPingDetailsView>();
+            Assert.True(world.Until(() => details.GetComponentsInChildren<UIBusinessBrickDetailsCell>().Any(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.EndsWith("Well done")))));
+            Press(world, details, "likeEmojiButton");
+            var user = World.Store.FindUser(me);
+            Assert.True(world.Until(() => ping.Reactions.GetValueOrDefault(user.Id) == 1));
+            Press(world, details, "reportButton");
+            Assert.True(world.Until(() => world.Shows<OrganizationPingReportView>()));
+            world.Tap(world.Get<OrganizationPingReportView>().ProceedButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationPingReportSuccessView>()));
+            Assert.Contains(user.Id, ping.ReportedBy);
             Assert.Empty(Player.Exceptions);
         }
     }
