@@ -151,5 +151,20 @@ namespace WOK.Tests
             Assert.Contains(user.Id, ping.ReportedBy);
             Assert.Empty(Player.Exceptions);
         }
+    
+        [Fact]
+        public void TheFilterByDistanceLeavesOutFarBusinesses()
+        {
+            using var world = new World();
+            var nearby = OpenNearby(world, World.Account());
+            world.Tap(nearby.FilterButtonTapped);
+            var filter = world.Get<FilterPopupView>();
+            Assert.True(world.Until(() => world.Shows<FilterPopupView>()));
+            world.Tap(() => filter.transform.Find("byDistanceToggle").GetComponent<UnityEngine.UI.Toggle>().OnPointerClick(null));
+            world.Tap(filter.FilterButtonTapped);
+            Assert.True(world.Until(() => !world.Shows<FilterPopupView>() && nearby.GetComponentsInChildren<UIBusinessDetailsCell>().Length == 3));
+            Assert.True(world.Shows<NearbyBusinessesView>());
+            Assert.DoesNotContain(nearby.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Old Town Bakery");
+        }
     }
 }
