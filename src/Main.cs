@@ -8,7 +8,9 @@ using TMPro;
 using UIToolkit.UI;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.XR.ARFoundation;
 using WOK.Animation;
 using WOK.Data;
 using WOK.Models;
@@ -111,6 +113,8 @@ namespace WOK
             Constant.DeepLinkURL = Constant.BaseUrl + "open-app-v2";
 
             Objects.Clear();
+            SceneManager.Register("AR", () => BuildARScene(typeof(ARView), typeof(ARPingDetailsView), false));
+            SceneManager.Register("BusinessAR", () => BuildARScene(typeof(BusinessARView), typeof(BusinessARPingDetailsView), true));
             Player.Load(BuildScene);
             Player.RunInitializeOnLoadMethods(typeof(App).Assembly);
 
@@ -131,13 +135,18 @@ namespace WOK
             var sceneTypes = types.Where(t => (t.Namespace == "WOK.Models" || t.Namespace == "WOK.Controllers" || typeof(UIView).IsAssignableFrom(t))
                                               && !types.Any(s => s.BaseType == t)).ToList();
 
+            // The views sit in the storyboard, which ManageARModel turns off while AR shows.
+            var storyBoard = new GameObject("StoryBoard");
             foreach (Type type in sceneTypes)
             {
                 var root = typeof(UIView).IsAssignableFrom(type)
                     ? new GameObject(type.Name, typeof(RectTransform), typeof(Camera), typeof(Canvas))
                     : new GameObject(type.Name);
+                if (typeof(UIView).IsAssignableFrom(type))
+                    root.transform.SetParent(storyBoard.transform, false);
                 Objects[type] = (MonoBehaviour)root.AddComponent(type);
             }
+            ((ManageARModel)Objects[typeof(ManageARModel)]).storyBoard = storyBoard;
 
             foreach (MonoBehaviour behaviour in Objects.Values.ToList())
                 Fill(behaviour);
@@ -161,6 +170,39 @@ namespace WOK
                     return gift;
                 });
             }
+        }
+
+        /// <summary>
+        /// What an AR scene holds: the AR session, the session origin placing on planes, the placement
+        /// indicator, and over them the wall, its ping details (each turning on the other) and the back
+        /// button; linked to one another and to the app's models and controllers.
+        /// </summary>
+        private static IEnumerable<GameObject> BuildARScene(Type wallType, Type detailsType, bool businessAR)
+        {
+            var origin = new GameObject("AR Session Origin", typeof(ARRaycastManager), typeof(ARPlaneManager));
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var parts = new List<MonoBehaviour>
+            {
+                new GameObject("AR Session").AddComponent<ARSession>(), origin.GetComponent<ARRaycastManager>(), origin.GetComponent<ARPlaneManager>(),
+                origin.AddComponent<PlaceOnPlane>(), origin.AddComponent<ARPlaceCube>(), new GameObject("PlacementIndicator").AddComponent<PlacementIndicator>(),
+            };
+            foreach (Type type in new[] { wallType, detailsType, typeof(ARSceneView) })
+            {
+                var view = new GameObject(type.Name, typeof(RectTransform));
+                view.transform.SetParent(canvas.transform, false);
+                parts.Add((MonoBehaviour)view.AddComponent(type));
+            }
+            MonoBehaviour wall = parts[^3], details = parts[^2];
+            wallType.GetField("ARPingDetailsObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wall, details.gameObject);
+            detailsType.GetField("ARViewObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(details, wall.gameObject);
+            ((ARSceneView)parts[^1]).isBusinessAR = businessAR;
+            foreach (MonoBehaviour part in parts)
+                Objects[part.GetType()] = part;
+            foreach (MonoBehaviour part in parts)
+                Fill(part);
+            foreach (MonoBehaviour part in parts)
+                Objects.Remove(part.GetType());
+            return new[] { parts[0].gameObject, origin, parts[5].gameObject, canvas };
         }
 
         /// <summary>Fills the serialized fields that a scene would fill, then those of what it made.</summary>

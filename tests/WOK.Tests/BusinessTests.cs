@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WOK.Data;
+using WOK.Models;
 using WOK.UI;
 using Xunit;
 
@@ -165,6 +166,59 @@ namespace WOK.Tests
             Assert.True(world.Until(() => !world.Shows<FilterPopupView>() && nearby.GetComponentsInChildren<UIBusinessDetailsCell>().Length == 3));
             Assert.True(world.Shows<NearbyBusinessesView>());
             Assert.DoesNotContain(nearby.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Old Town Bakery");
+        }
+    
+        /// <summary>A ping on a wall, newest of all (its wall time ahead by seconds).</summary>
+        private static Server.Brick WallPing(string recipientId, string orgId, string message, int seconds = 60)
+        {
+            lock (World.Store.Sync)
+            {
+                var ping = World.Store.Mint(null, orgId == null ? "PURCHASED" : "ORGANIZATION");
+                ping.Sent = ping.Delivered = ping.OnWall = true;
+                ping.SentAt = World.Store.Now;
+                ping.WallAt = World.Store.Now + seconds;
+                (ping.RecipientId, ping.OrganizationId, ping.SenderName, ping.Message) = (recipientId, orgId, "Coach", message);
+                return ping;
+            }
+        }
+
+        [Fact]
+        public void TheARWallShowsAPingsDetailsWithReactionsAndVisibilityAndHoldsAlertsBack()
+        {
+            using var world = new World();
+            string me = World.Account();
+            var user = World.Store.FindUser(me);
+            var ping = WallPing(user.Id, null, "Seen in AR");
+            WallPing(null, null, "Reported", 59).ReportedBy.Add("someone");
+            Assert.True(world.LogIn(me));
+            Menu(world, WOK.Data.Menu.MenuType.AREXPERIANCE);
+            ARView wall = null;
+            Assert.True(world.Until(() => (wall = Object.FindFirstObjectByType<ARView>()) != null && wall.GetComponentsInChildren<UICell>().Length > 1));
+            Assert.True(ManageARModel.isARActive);
+            Assert.False(world.Get<MainView>().gameObject.activeInHierarchy);
+            Press(world, wall.GetComponentsInChildren<UICell>()[1], "button");
+            world.Run(1);
+            Assert.False(world.Shows<ModalView>());
+            Press(world, wall.GetComponentsInChildren<UICell>()[0], "button");
+            ARPingDetailsView details = null;
+            Assert.True(world.Until(() => (details = Object.FindFirstObjectByType<ARPingDetailsView>()) != null
+                && details.transform.Find("messageText").GetComponent<TMPro.TMP_Text>().text.EndsWith("Seen in AR")));
+            Assert.False(wall.gameObject.activeSelf);
+            world.Tap(details.OnLikeButtonClick);
+            Assert.True(world.Until(() => ping.Reactions.GetValueOrDefault(user.Id) == 1));
+            world.Tap(() => details.transform.Find("isApprovedToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true);
+            world.Tap(details.OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => ping.IsPrivate));
+            world.Run(1);
+
+            var back = Object.FindFirstObjectByType<ARSceneView>();
+            world.Tap(back.BackButtonTapped);
+            Assert.True(wall.gameObject.activeSelf && !details.gameObject.activeSelf);
+            world.Tap(back.BackButtonTapped);
+            Assert.True(world.Until(() => Object.FindFirstObjectByType<ARView>() == null));
+            Assert.False(ManageARModel.isARActive);
+            Assert.True(world.Get<MainView>().gameObject.activeInHierarchy);
+            Assert.Empty(Player.Exceptions);
         }
     }
 }
