@@ -29,7 +29,8 @@ namespace UnityEngine
 
         const string Help = @"Commands (command words in any case):
   screen                      print the screen again
-  tap <label>                 tap the button with that label (top view first), or a tappable object by name (side menu: tap WOK)
+  tap <label>                 tap the button with that label (top view first), or a tappable object by name
+                              (side menu: tap WOK; a/b names b inside a: tap uiBottomMenu/WOK)
   <Handler> [args]            call a view's public method, e.g. LoginButtonTapped; an alert: ButtonTapped YES
   <Handler> <n> [args]        call it on the n-th list cell (or other part) of the visible views that has it
   type <name> <text>          type into the input field named so (or inside the object named so); text may be empty
@@ -37,7 +38,7 @@ namespace UnityEngine
   wait <seconds>              let that much time pass
   help, quit
 On the screen: [ label ] a button (""disabled"" when it can't be tapped), ( name ) a tappable object,
-name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a dropdown, name: 0.5 a slider.";
+name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i of n options) a dropdown, name: 0.5 a slider.";
 
         /// <summary>Prints the screen after the start has settled, then takes typed lines until "quit" or the end of input.</summary>
         public static void Run()
@@ -56,11 +57,14 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
             }
         }
 
+        static string logPath;
+
         /// <summary>Debug.Log lines go to wok.log under Application.persistentDataPath; with WOK_LOG=console warnings and errors are printed too.</summary>
         static void LogToFile()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            var log = new StreamWriter(Path.Combine(Application.persistentDataPath, "wok.log"), false) { AutoFlush = true };
+            logPath = Path.Combine(Application.persistentDataPath, "wok.log");
+            var log = new StreamWriter(new FileStream(logPath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
             bool toConsole = string.Equals(Environment.GetEnvironmentVariable("WOK_LOG"), "console", StringComparison.OrdinalIgnoreCase);
             Debug.Sink = (type, line) =>
             {
@@ -90,11 +94,11 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
         {
             Watch();
             if (minSeconds < 0) minSeconds = MinSeconds;
-            float start = Player.time, lastBusy = start;
+            float start = Player.time, until = start + minSeconds;
             while (Player.time - start < MaxSeconds)
             {
-                if (Player.Busy) lastBusy = Player.time;
-                else if (Player.time - start >= minSeconds - 1e-4f && Player.time - lastBusy >= QuietSeconds - 1e-4f) break;
+                if (Player.Busy) until = Math.Max(until, Player.time + QuietSeconds);
+                else if (Player.time >= until - 1e-4f) break;
                 Player.Frame();
             }
         }
@@ -103,8 +107,8 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
         static (PropertyInfo visible, PropertyInfo camera) ViewShape(Type t)
         {
             if (viewTypes.TryGetValue(t, out var shape)) return shape;
-            var visible = t.GetProperties(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(p => p.Name == "IsVisible" && p.PropertyType == typeof(bool));
-            var camera = t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(p => p.Name == "camera" && p.PropertyType == typeof(Camera));
+            var props = t.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            var (visible, camera) = (props.FirstOrDefault(p => p.Name == "IsVisible" && p.PropertyType == typeof(bool)), props.FirstOrDefault(p => p.Name == "camera" && p.PropertyType == typeof(Camera)));
             return viewTypes[t] = visible != null && camera != null ? (visible, camera) : default;
         }
 
@@ -139,24 +143,16 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
 
         /// <summary>Active objects of a view in hierarchy order.</summary>
         static IEnumerable<GameObject> Objects(MonoBehaviour view) => Walk(view.transform).Select(t => t.gameObject);
-        static IEnumerable<Transform> Walk(Transform t)
-        {
-            if (!t.gameObject.activeInHierarchy) yield break;
-            yield return t;
-            foreach (var c in t.children.ToList()) foreach (var d in Walk(c)) yield return d;
-        }
+        static IEnumerable<Transform> Walk(Transform t) => t.gameObject.activeInHierarchy ? t.children.ToList().SelectMany(Walk).Prepend(t) : Enumerable.Empty<Transform>();
 
         static TMP_Text Label(Button b) => b.GetComponentsInChildren<TMP_Text>(true).FirstOrDefault();
         static string LabelText(Button b) => Label(b)?.text is { Length: > 0 } s ? s : b.name;
         static bool Usable(Selectable s) => s.isActiveAndEnabled && s.IsInteractable();
         static bool IsAppType(Type t) => t.Assembly != typeof(MonoBehaviour).Assembly && t != typeof(object);
-        static string InputName(TMP_InputField f)
-        {
-            var parent = f.transform.parent;
-            return parent != null && parent.parent != null && parent.gameObject.components.Any(c => c is MonoBehaviour && IsAppType(c.GetType()) && ViewShape(c.GetType()).visible == null) ? parent.name : f.name;
-        }
+        /// <summary>An input field is named by the app's wrapper around it (UIInputField), else by its own object.</summary>
+        static string InputName(TMP_InputField f) => f.transform.parent is Transform p && p.parent != null
+            && p.gameObject.components.Any(c => c is MonoBehaviour && IsAppType(c.GetType()) && ViewShape(c.GetType()).visible == null) ? p.name : f.name;
         static string Short(string s) => s.Length > MaxText ? s[..MaxText] + "..." : s;
-        static string Number(float f) => f.ToString("0.###", CultureInfo.InvariantCulture);
 
         // ---- printing ----
         /// <summary>What the screen shows: each visible view, top first, with its texts and controls.</summary>
@@ -168,14 +164,20 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
             foreach (var view in shown)
             {
                 sb.AppendLine("=== " + view.name + " ===");
+                int start = sb.Length;
                 var skip = new HashSet<Object>();
+                string previous = "";
                 foreach (var go in Objects(view))
                     foreach (var c in go.components.ToArray())
                     {
                         if (c.destroyed || skip.Contains(c) || (c is Behaviour b && !b.enabled)) continue;
                         string line = Describe(c, skip);
-                        if (line != null) sb.Append("  ").AppendLine(line.Replace("\n", "\n    "));
+                        if (line == null) continue;
+                        if (line.StartsWith("( ") && previous.StartsWith("( ")) { sb.Length -= Environment.NewLine.Length; sb.Append(' ').AppendLine(line); }
+                        else sb.Append("  ").AppendLine(line.Replace("\n", "\n    "));
+                        previous = line;
                     }
+                if (sb.Length == start) sb.AppendLine($"  (no texts or controls; its handlers: {string.Join(", ", ViewHandlers(view).Select(Usage).Distinct())})");
             }
             return sb.ToString().TrimEnd();
         }
@@ -196,9 +198,9 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
                 case TMP_Dropdown d:
                     skip.Add(d.captionText);
                     string caption = d.options.Count == 0 ? "" : d.options[Math.Clamp(d.value, 0, d.options.Count - 1)].text;
-                    return d.name + ": \"" + caption + "\" (" + (d.options.Count == 0 ? 0 : d.value + 1) + "/" + d.options.Count + ")" + (Usable(d) ? "" : " disabled");
+                    return $"{d.name}: \"{caption}\" (value {d.value} of {d.options.Count} options)" + (Usable(d) ? "" : " disabled");
                 case Toggle t: return t.name + ": " + (t.isOn ? "on" : "off") + (Usable(t) ? "" : " disabled");
-                case Slider s: return s.name + ": " + Number(s.value);
+                case Slider s: return s.name + ": " + s.value.ToString("0.###", CultureInfo.InvariantCulture);
                 case TMP_Text t:
                     string text = t.GetParsedText().Trim();
                     return text.Length == 0 ? null : Short(text);
@@ -216,8 +218,7 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
             line = (line ?? "").Trim('\r', '\n');
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return "";
-            string command = words[0].ToLowerInvariant(), rest = line.TrimStart()[words[0].Length..];
-            rest = rest.StartsWith(' ') ? rest[1..] : rest;
+            string command = words[0].ToLowerInvariant(), rest = After(line, words[0]);
             int errors = Player.Exceptions.Count;
             string reply;
             try
@@ -242,14 +243,22 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
             catch (Exception ex)
             {
                 if (ex is TargetInvocationException { InnerException: not null } t) ex = t.InnerException;
-                reply = "! the app threw " + ex.GetType().Name + ": " + ex.Message + "\n";
+                Debug.LogException(ex);
+                reply = Thrown(ex, 1);
             }
             if (reply == null || !reply.EndsWith("\n")) return reply;
             reply = reply.TrimStart('\n');
             Settle();
             int thrown = Player.Exceptions.Count - errors;
-            if (thrown > 0) reply += $"! the app threw {thrown} exception(s) meanwhile, last: {Player.Exceptions[^1].GetType().Name}: {Short(Player.Exceptions[^1].Message)}\n";
+            if (thrown > 0) reply += Thrown(Player.Exceptions[^1], thrown);
             return reply + Screen();
+        }
+
+        /// <summary>One line about exceptions the app threw: the last one's type and where (the details are in the log).</summary>
+        static string Thrown(Exception ex, int count)
+        {
+            var at = new System.Diagnostics.StackTrace(ex).GetFrames().Select(f => f.GetMethod()).FirstOrDefault(m => m?.DeclaringType != null && IsAppType(m.DeclaringType));
+            return $"! the app threw {ex.GetType().Name}{(at == null ? "" : " in " + at.DeclaringType.Name + "." + at.Name)}: {Short(ex.Message)}{(count > 1 ? $" ({count} exceptions)" : "")}\n";
         }
 
         static string After(string rest, string word) { var r = rest.TrimStart()[word.Length..]; return r.StartsWith(' ') ? r[1..] : r; }
@@ -273,7 +282,7 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
                 {
                     if (!Usable(button)) return $"\"{label}\" is disabled: nothing happened";
                     Player.Do(() => button.OnPointerClick(new PointerEventData(EventSystem.current)));
-                    return button.onClick.ListenerCount > 0 ? "\n" : $"nothing listens to \"{label}\" (the scene would wire it): call its handler instead{Suggest(view, button.name)}\n";
+                    return button.onClick.ListenerCount > 0 ? "\n" : $"nothing listens to \"{label}\" (the scene would wire it): call its handler instead{Suggest(view, button)}\n";
                 }
             }
             foreach (var view in Visible())
@@ -284,8 +293,13 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
             return $"nothing labelled or named \"{label}\" can be tapped on the screen";
         }
 
-        static string Suggest(MonoBehaviour view, string buttonName) =>
-            Handlers(view.GetType()).FirstOrDefault(m => Same(m.Name, buttonName + "Tapped") || Same(m.Name, buttonName.Replace("Button", "") + "ButtonTapped")) is MethodInfo m ? ", e.g. " + m.Name : "";
+        static string Suggest(MonoBehaviour view, Button button)
+        {
+            var handlers = Handlers(view.GetType()).ToList();
+            var named = handlers.FirstOrDefault(m => m.GetParameters().Length == 0 && (Same(m.Name, button.name + "Tapped") || Same(m.Name, button.name.Replace("Button", "") + "ButtonTapped")));
+            var byButton = handlers.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(Button));
+            return named != null ? ", e.g. " + named.Name : byButton != null ? $", e.g. {byButton.Name} {LabelText(button)}" : "";
+        }
 
         static string TypeInto(string name, string text)
         {
@@ -320,13 +334,12 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
                         return "\n";
                     case TMP_Dropdown d:
                         int index = d.options.FindIndex(o => Same(o.text, value));
-                        if (index < 0) index = d.options.FindIndex(o => o.text != null && o.text.StartsWith(value, StringComparison.OrdinalIgnoreCase));
                         if (index < 0 && int.TryParse(value, out int i) && i >= 0 && i < d.options.Count) index = i;
+                        if (index < 0) index = d.options.FindIndex(o => o.text != null && o.text.StartsWith(value, StringComparison.OrdinalIgnoreCase));
                         if (index < 0) return $"{name} has no option \"{value}\" (options: {Short(string.Join(", ", d.options.Select((o, k) => k + " " + o.text)))})";
                         Player.Do(() => d.value = index);
                         return "\n";
-                    case Slider s when isNumber: Player.Do(() => s.value = number); return "\n";
-                    case Scrollbar s when isNumber: Player.Do(() => s.value = number); return "\n";
+                    case Slider or Scrollbar when isNumber: Player.Do(() => { if (control is Slider s) s.value = number; else ((Scrollbar)control).value = number; }); return "\n";
                     default: return $"{name} takes a number";
                 }
             }
@@ -340,14 +353,25 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
         static IEnumerable<MethodInfo> Handlers(Type type) => type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .Where(m => IsAppType(m.DeclaringType) && !m.IsSpecialName && !m.IsGenericMethodDefinition);
 
+        /// <summary>A view's handlers, without the view steps and engine messages every view has.</summary>
+        static IEnumerable<MethodInfo> ViewHandlers(MonoBehaviour view) =>
+            Handlers(view.GetType()).Where(m => m.GetBaseDefinition().DeclaringType != ViewShape(view.GetType()).visible.DeclaringType && !messages.Contains(m.Name));
+        static string Usage(MethodInfo m) => m.Name + string.Concat(m.GetParameters().Select(p => " <" + p.Name + ">"));
+
+        /// <summary>The handlers of the visible views, and the Tapped/Changed handlers of the cells and parts inside them.</summary>
         static string HandlersHelp()
         {
-            var top = Visible().FirstOrDefault();
-            if (top == null) return "";
-            var declaring = ViewShape(top.GetType()).visible.DeclaringType;
-            var names = Handlers(top.GetType()).Where(m => m.GetBaseDefinition().DeclaringType != declaring && !messages.Contains(m.Name))
-                .Select(m => m.Name + (m.GetParameters().Length == 0 ? "" : " " + string.Join(" ", m.GetParameters().Select(p => "<" + p.Name + ">")))).Distinct();
-            return $"\nHandlers of {top.name}: {string.Join(", ", names)}";
+            var sb = new StringBuilder();
+            foreach (var view in Visible())
+            {
+                sb.Append($"\n{view.name}: {string.Join(", ", ViewHandlers(view).Select(Usage).Distinct())}");
+                foreach (var part in Objects(view).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(c => c != view && c.isActiveAndEnabled).GroupBy(c => c.GetType()))
+                {
+                    var handlers = Handlers(part.Key).Where(m => m.Name.EndsWith("Tapped") || m.Name.EndsWith("Changed")).Select(Usage).Distinct().ToList();
+                    if (handlers.Count > 0) sb.Append($"\n  {part.Count()} x {part.Key.Name}: {string.Join(", ", handlers)}");
+                }
+            }
+            return (sb.Length == 0 ? "" : "\nHandlers on the screen:" + sb) + (logPath == null ? "" : "\nThe app's log: " + logPath);
         }
 
         static string Call(string name, string[] args)
@@ -358,7 +382,7 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
                 .Where(c => Handlers(c.GetType()).Any(m => Same(m.Name, name))).Select(c => (view: v, part: c))).ToList();
             if (parts.Count == 0) return $"unknown command, or no visible view or list cell has a handler \"{name}\" (type help)";
             if (args.Length == 0 || !int.TryParse(args[0], out int n))
-                return parts.Count == 1 ? Invoke(parts[0].view, parts[0].part, name, args) : $"{parts.Count} {parts[0].part.GetType().Name}s have {name}: say which, e.g. {name} 1";
+                return parts.Count == 1 ? Invoke(parts[0].view, parts[0].part, name, args) : $"{parts.Count} parts have {name} ({string.Join(", ", parts.Select(p => p.part.GetType().Name).Distinct())}): say which, e.g. {name} 1";
             if (n < 1 || n > parts.Count) return $"there {(parts.Count == 1 ? "is 1" : "are " + parts.Count)} with {name}: pick 1..{parts.Count}";
             return Invoke(parts[n - 1].view, parts[n - 1].part, name, args.Skip(1).ToArray());
         }
@@ -377,9 +401,9 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
                 bool ok = true;
                 for (int i = 0; i < ps.Length && ok; i++)
                     if (i >= words.Count) values[i] = ps[i].DefaultValue;
-                    else if (!Convert(words[i], ps[i].ParameterType, view, target, out values[i])) { why = $"can't read \"{words[i]}\" as the {ps[i].ParameterType.Name} {ps[i].Name} of {m.Name} ({Signature(m)})"; ok = false; }
+                    else if (!Parse(words[i], ps[i].ParameterType, view, target, out values[i])) { why = $"can't read \"{words[i]}\" as the {ps[i].ParameterType.Name} {ps[i].Name} of {m.Name} ({Signature(m)})"; ok = false; }
                 if (!ok) continue;
-                Player.Do(() => m.Invoke(target, values));
+                Player.Do(() => { if (m.Invoke(target, values) is System.Collections.IEnumerator routine) target.StartCoroutine(routine); });
                 return "\n";
             }
             return why;
@@ -387,15 +411,12 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (i/n) a 
 
         static string Signature(MethodInfo m) => m.GetParameters().Length == 0 ? "no arguments" : string.Join(" ", m.GetParameters().Select(p => $"<{p.Name}: {p.ParameterType.Name}>"));
 
-        static bool Convert(string word, Type type, MonoBehaviour view, MonoBehaviour target, out object value)
+        static bool Parse(string word, Type type, MonoBehaviour view, MonoBehaviour target, out object value)
         {
             value = null;
-            var inv = CultureInfo.InvariantCulture;
             if (type == typeof(string)) { value = word; return true; }
-            if (type == typeof(int) && int.TryParse(word, out int i)) { value = i; return true; }
-            if (type == typeof(long) && long.TryParse(word, out long l)) { value = l; return true; }
-            if (type == typeof(float) && float.TryParse(word, NumberStyles.Float, inv, out float f)) { value = f; return true; }
-            if (type == typeof(double) && double.TryParse(word, NumberStyles.Float, inv, out double d)) { value = d; return true; }
+            if (type.IsPrimitive && type != typeof(bool) && type != typeof(char) || type == typeof(decimal))
+                try { value = System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture); return true; } catch (Exception) { return false; }
             if (type == typeof(bool) && (Same(word, "on") || Same(word, "off") || bool.TryParse(word, out _))) { value = Same(word, "on") || Same(word, "true"); return true; }
             if (type.IsEnum && Enum.TryParse(type, word, true, out var e)) { value = e; return true; }
             if (typeof(Component).IsAssignableFrom(type))
