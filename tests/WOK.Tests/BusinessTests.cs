@@ -100,6 +100,9 @@ namespace WOK.Tests
             Assert.Empty(Player.Exceptions);
         }
     
+        /// <summary>The wall cells inside root showing a ping (not the cell template).</summary>
+        private static UICell[] Cells(Component root) => root == null ? new UICell[0] : root.GetComponentsInChildren<UICell>().Where(c => c.Index >= 0).ToArray();
+
         /// <summary>Taps the button so named inside root, as a person does.</summary>
         private static void Press(World world, Component root, string name) =>
             world.Tap(() => root.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == name).onClick.Invoke());
@@ -119,7 +122,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void ANearbyBusinessWallPingGetsAReactionAndAReport()
+        public void ANearbyBusinessWallShowsInARAndItsPingGetsAReactionAndAReport()
         {
             Server.Brick ping;
             lock (World.Store.Sync)
@@ -135,9 +138,13 @@ namespace WOK.Tests
             var cell = nearby.GetComponentsInChildren<UIBusinessDetailsCell>().First(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Peak Fitness"));
             world.Tap(cell.BusinessButtonTapped);
             var wall = world.Get<OrganizationMainView>();
-            Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && wall.GetComponentsInChildren<UICell>().Length > 0));
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
             Assert.Equal("Peak Fitness", wall.transform.Find("businessNameText").GetComponent<TMPro.TMP_Text>().text);
-            Press(world, wall.GetComponentsInChildren<UICell>().First(), "button");
+            world.Tap(wall.ViewInARButtonTapped);
+            Assert.True(world.Until(() => Cells(Object.FindFirstObjectByType<BusinessARView>()).Length > 0));
+            world.Tap(Object.FindFirstObjectByType<ARSceneView>().BackButtonTapped);
+            Assert.True(world.Until(() => Object.FindFirstObjectByType<BusinessARView>() == null && wall.gameObject.activeInHierarchy));
+            Press(world, Cells(wall)[0], "button");
             Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
             Alert(world, "OK");
             var details = world.Get<OrganizationPingDetailsView>();
@@ -193,13 +200,13 @@ namespace WOK.Tests
             Assert.True(world.LogIn(me));
             Menu(world, WOK.Data.Menu.MenuType.AREXPERIANCE);
             ARView wall = null;
-            Assert.True(world.Until(() => (wall = Object.FindFirstObjectByType<ARView>()) != null && wall.GetComponentsInChildren<UICell>().Length > 1));
+            Assert.True(world.Until(() => Cells(wall = Object.FindFirstObjectByType<ARView>()).Length > 1));
             Assert.True(ManageARModel.isARActive);
             Assert.False(world.Get<MainView>().gameObject.activeInHierarchy);
-            Press(world, wall.GetComponentsInChildren<UICell>()[1], "button");
+            Press(world, Cells(wall)[1], "button");
             world.Run(1);
             Assert.False(world.Shows<ModalView>());
-            Press(world, wall.GetComponentsInChildren<UICell>()[0], "button");
+            Press(world, Cells(wall)[0], "button");
             ARPingDetailsView details = null;
             Assert.True(world.Until(() => (details = Object.FindFirstObjectByType<ARPingDetailsView>()) != null
                 && details.transform.Find("messageText").GetComponent<TMPro.TMP_Text>().text.EndsWith("Seen in AR")));
