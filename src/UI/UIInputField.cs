@@ -26,11 +26,8 @@ namespace WOK.UI
         private State currentState = State.Normal;
 
         public bool IsValidated => currentState == State.Validated;
-        /// <summary>
-        /// True for any optional field, so it reports "empty" even when text is present.
-        /// </summary>
         public bool IsEmptied => 
-            !isMandatory || string.IsNullOrWhiteSpace(inputField.text);
+            string.IsNullOrWhiteSpace(inputField.text);
 
         public void Init(string text = "", State state = State.Normal)
         {
