@@ -57,8 +57,121 @@ namespace WOK.Tests
             Assert.Empty(Player.Exceptions);
         }
 
-        static UIEventReminderCell[] Cells(EventReminderView view) =>
-            Find<UIList>(view, "remindersList").Cells.Where(c => c != null).Select(c => c.GetComponent<UIEventReminderCell>()).ToArray();
+        [Fact]
+        public void NotificationsOfReceivedPingsAreReadOneAndAllDeletedAndCleared()
+        {
+            using var world = new World();
+            string email = World.Account();
+            var user = World.Store.FindUser(email);
+            Receive(user, 3);
+            Assert.True(world.LogIn(email));
+            Open(world, Menu.MenuType.NOTIFICATION);
+            var view = world.Get<NotificationsView>();
+            var mine = World.Store.Notifications.Where(n => n.UserId == user.Id);
+            Assert.True(world.Until(() => Cells<UINotificationCell>(view, "notificationList").Length == 3));
+            Assert.Equal("You've received a Ping!", Find<TMP_Text>(Cells<UINotificationCell>(view, "notificationList")[0], "titleText").text);
+            world.Tap(Cells<UINotificationCell>(view, "notificationList")[0].ReadNotificationButtonTapped);
+            Assert.True(world.Until(() => mine.Count(n => n.Read) == 1));
+            world.Tap(Cells<UINotificationCell>(view, "notificationList")[1].DeleteNotificationButtonTapped);
+            Assert.True(world.Until(() => mine.Count() == 2 && Cells<UINotificationCell>(view, "notificationList").Length == 2));
+            world.Tap(view.ReadAllButtonTapped);
+            Assert.True(world.Until(() => mine.All(n => n.Read)));
+            world.Tap(view.ClearAllButtonTapped);
+            Assert.True(world.Until(() => !mine.Any() && Cells<UINotificationCell>(view, "notificationList").Length == 0));
+            Assert.True(Find<TMP_Text>(view, "notificationText").gameObject.activeSelf);
+            Assert.False(Find<Button>(view, "ClearAllButton").gameObject.activeSelf);
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void ThePushNotificationSettingIsSavedOnTheServerAndShownAgain()
+        {
+            using var world = new World();
+            string email = World.Account();
+            Assert.True(world.LogIn(email));
+            Open(world, Menu.MenuType.SETTINGS);
+            var setting = world.Get<SettingView>();
+            var toggle = Find<UINotificationToggle>(world.Get<ManagePushNotificationsView>(), "notificationToggle");
+            world.Tap(setting.PushNotificationsButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()) && toggle.IsOn);
+            world.Tap(toggle.ToggleSprite);
+            Assert.True(world.Until(() => World.Store.FindUser(email).NotificationEnabled == 0 && !world.Get<LoadingView>().IsVisible));
+            world.Tap(world.Get<ManagePushNotificationsView>().BackButtonTapped);
+            Assert.True(world.Until(() => setting.IsVisible));
+            world.Tap(setting.PushNotificationsButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()));
+            Assert.False(toggle.IsOn);
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void SettingsEntriesReachPurchasesDeleteAccountAndLogout()
+        {
+            using var world = new World();
+            string email = World.Account();
+            Assert.True(world.LogIn(email));
+            var setting = world.Get<SettingView>();
+            foreach (var (tap, shows) in new (System.Action, System.Func<bool>)[]
+            {
+                (setting.PurchasesButtonTapped, () => world.Shows<PurchaseView>()),
+                (setting.DeleteMyAccountButtonTapped, () => world.Shows<DeleteAccountView>()),
+            })
+            {
+                Open(world, Menu.MenuType.SETTINGS);
+                Assert.True(world.Until(() => setting.IsVisible));
+                world.Tap(tap);
+                Assert.True(world.Until(() => shows() && !setting.IsVisible));
+            }
+            Open(world, Menu.MenuType.SETTINGS);
+            Assert.True(world.Until(() => setting.IsVisible));
+            world.Tap(setting.LogoutButtonTapped);
+            Answer(world, "YES");
+            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible && world.Get<ModalView>().message.text.Length > 0));
+            Answer(world, "Ok");
+            Assert.True(world.Until(() => world.Shows<LoginView>() && !setting.IsVisible));
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void TermsAndPrivacyLinksOpenTheServersUrlsFromSignupSettingsAndSendPing()
+        {
+            using var world = new World();
+            string email = World.Account(), terms = World.Url + "terms-and-conditions", privacy = World.Url + "privacy-policy";
+            World.Store.GrantPings(email, 1);
+            Application.OpenedURLs.Clear();
+            Assert.True(world.Until(() => world.Shows<GuideView>()));
+            world.Tap(world.Get<GuideView>().ContinueButtonTapped);
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            world.Tap(world.Get<LoginView>().SignupButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SignupView>()));
+            world.Tap(world.Get<SignupView>().TermsAndConditionsButtonTapped);
+            world.Tap(world.Get<SignupView>().PrivacyPolicyButtonTapped);
+            world.Tap(world.Get<SignupView>().MemberLoginButtonTapped);
+            Assert.True(world.LogIn(email));
+            Open(world, Menu.MenuType.SETTINGS);
+            Assert.True(world.Until(() => world.Shows<SettingView>()));
+            world.Tap(world.Get<SettingView>().TermsAndConditionsButtonTapped);
+            world.Tap(world.Get<SettingView>().PrivacyPolicyButtonTapped);
+            Open(world, Menu.MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            world.Tap(world.Get<SendPingView>().TermsAndConditionsButtonTapped);
+            Assert.Equal(new[] { terms, privacy, terms, privacy, terms }, Application.OpenedURLs);
+            Assert.Empty(Player.Exceptions);
+        }
+
+        /// <summary>Another account sends count pings to user; the server delivers them on its next request.</summary>
+        static void Receive(WOK.Server.User user, int count)
+        {
+            string sender = World.Account();
+            foreach (var brick in World.Store.GrantPings(sender, count))
+                lock (World.Store.Sync)
+                    (brick.Sent, brick.SenderId, brick.SenderName, brick.RecipientId, brick.SendAt) = (true, brick.OwnerId, "Test User", user.Id, World.Store.Now);
+        }
+
+        static T[] Cells<T>(Component view, string list) where T : Component =>
+            Find<UIList>(view, list).Cells.Where(c => c != null).Select(c => c.GetComponent<T>()).ToArray();
+
+        static UIEventReminderCell[] Cells(EventReminderView view) => Cells<UIEventReminderCell>(view, "remindersList");
 
         /// <summary>The object named name on a view, of type T.</summary>
         static T Find<T>(Component view, string name) where T : Component =>
