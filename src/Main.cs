@@ -173,7 +173,10 @@ namespace WOK
                 }
             }
 
-            // Password fields hide what is typed, and each eye toggle shows the field it is named for.
+            // Every input field is one a person must fill (IsEmptied counts an optional one as empty);
+            // password fields hide what is typed, and each eye toggle shows the field it is named for.
+            foreach (var input in owner.GetComponentsInChildren<UIInputField>(true))
+                input.isMandatory = true;
             foreach (var input in owner.GetComponentsInChildren<UIInputField>(true).Where(i => i.name.Contains("assword")))
                 input.GetComponentInChildren<TMP_InputField>(true).contentType = TMP_InputField.ContentType.Password;
             foreach (FieldInfo field in owner.GetType().GetFields().Where(f => f.FieldType == typeof(PasswordVisibilityToggle)))
@@ -183,6 +186,14 @@ namespace WOK
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
                     typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
                         .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+            }
+
+            // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
+            if (owner.GetType().GetField("purchaseToggle", BindingFlags.Instance | BindingFlags.NonPublic) is { } purchase
+                && owner.GetType().GetField("toggleButton", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(owner) is Toggle packageToggle)
+            {
+                UnityEngine.Object.Destroy(((Component)purchase.GetValue(owner)).gameObject);
+                purchase.SetValue(owner, packageToggle.gameObject.AddComponent<UIPurchaseToggleButton>());
             }
         }
 

@@ -26,8 +26,11 @@ namespace WOK.UI
         private State currentState = State.Normal;
 
         public bool IsValidated => currentState == State.Validated;
+        /// <summary>
+        /// True for any optional field, so it reports "empty" even when text is present.
+        /// </summary>
         public bool IsEmptied => 
-            string.IsNullOrWhiteSpace(inputField.text);
+            !isMandatory || string.IsNullOrWhiteSpace(inputField.text);
 
         public void Init(string text = "", State state = State.Normal)
         {

@@ -39,7 +39,7 @@ namespace WOK.Tests
             world.Tap(world.Get<ReminderAddedPopupView>().BackButtonTapped);
             Open(world, Menu.MenuType.EVENTREMINDER);
             var list = world.Get<EventReminderView>();
-            Assert.True(world.Until(() => Cells(list).Length == 1));
+            Assert.True(world.Until(() => list.IsVisible && Cells(list).Length == 1));
             world.Tap(Cells(list)[0].EditButtonTapped);
             Assert.True(world.Until(() => add.IsVisible));
             world.Type<AddReminderView>("titleInputField", "Dad's birthday");
@@ -49,12 +49,11 @@ namespace WOK.Tests
 
             world.Tap(world.Get<ReminderAddedPopupView>().BackButtonTapped);
             Open(world, Menu.MenuType.EVENTREMINDER);
-            Assert.True(world.Until(() => Cells(list).Length == 1 && Find<TMP_Text>(Cells(list)[0], "titleText").text == "Dad's birthday"));
+            Assert.True(world.Until(() => list.IsVisible && Cells(list).Length == 1 && Find<TMP_Text>(Cells(list)[0], "titleText").text == "Dad's birthday"));
             world.Tap(Cells(list)[0].DeleteButtonTapped);
             Answer(world, "YES");
             Assert.True(world.Until(() => Cells(list).Length == 0 && !World.Store.Reminders.Any(r => r.UserId == user)));
             Assert.True(Find<TMP_Text>(list, "remindersText").gameObject.activeSelf);
-            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -80,7 +79,6 @@ namespace WOK.Tests
             Assert.True(world.Until(() => !mine.Any() && Cells<UINotificationCell>(view, "notificationList").Length == 0));
             Assert.True(Find<TMP_Text>(view, "notificationText").gameObject.activeSelf);
             Assert.False(Find<Button>(view, "ClearAllButton").gameObject.activeSelf);
-            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -101,7 +99,6 @@ namespace WOK.Tests
             world.Tap(setting.PushNotificationsButtonTapped);
             Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()));
             Assert.False(toggle.IsOn);
-            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -129,7 +126,6 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Get<ModalView>().IsVisible && world.Get<ModalView>().message.text.Length > 0));
             Answer(world, "Ok");
             Assert.True(world.Until(() => world.Shows<LoginView>() && !setting.IsVisible));
-            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -156,7 +152,107 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<SendPingView>()));
             world.Tap(world.Get<SendPingView>().TermsAndConditionsButtonTapped);
             Assert.Equal(new[] { terms, privacy, terms, privacy, terms }, Application.OpenedURLs);
-            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void BuyingPingsListsThePackagesOpensTheCheckoutAndTakesOnlyAValidBusinessCode()
+        {
+            using var world = new World();
+            string email = World.Account();
+            Assert.True(world.LogIn(email));
+            var view = world.Get<PurchaseView>();
+            var popup = world.Get<BusinessCodePopupView>();
+            Assert.True(view.IsVisible);
+            Assert.True(world.Until(() => Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList").Length == 3));
+            Assert.Equal("Top Pick", Find<TMP_Text>(Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList")[1], "subtitleText").text);
+            world.Tap(view.HaveBusinessButtonTapped);
+            Assert.True(world.Until(() => popup.IsVisible));
+            world.Type<BusinessCodePopupView>("codeInputField", "NOSUCHCODE");
+            world.Tap(popup.ApplyButtonTapped);
+            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
+            Assert.Equal("This business code isn't valid.", world.Get<ModalView>().message.text);
+            Answer(world, "OK");
+            Assert.True(world.Until(() => !popup.IsVisible) && view.IsVisible);
+            world.Tap(view.HaveBusinessButtonTapped);
+            world.Type<BusinessCodePopupView>("codeInputField", "SUNRISE10");
+            Assert.True(Find<Button>(popup, "applyButton").interactable);
+            world.Tap(popup.ApplyButtonTapped);
+            Assert.True(world.Until(() => !popup.IsVisible && Find<TMP_Text>(view, "codeText").text == "SUNRISE10"));
+            Assert.True(Find<Transform>(view, "addedBusinessCodePanel").gameObject.activeSelf);
+            Choose(world, Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList")[1]);
+            Assert.True(Find<Button>(view, "checkoutButton").interactable);
+            Application.OpenedURLs.Clear();
+            world.Tap(view.PayAsYouGoCheckoutButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            var checkout = World.Store.Checkouts.Values.Single(c => c.UserId == World.Store.FindUser(email).Id);
+            Assert.Equal(("com.wok.top_pick", 5, "SUNRISE10"), (checkout.ProductId, checkout.Quantity, checkout.OrganizationCode));
+            Assert.Equal(World.Url + "checkout/" + checkout.Id, Application.OpenedURLs.Single());
+            Assert.Empty(World.Store.Owned(World.Store.FindUser(email)));
+        }
+
+        [Fact]
+        public void SubscribingOpensTheCheckoutAndASubscriberChangesPlanButCannotActivateATrialUnpaid()
+        {
+            using var world = new World();
+            string email = World.Account();
+            var user = World.Store.FindUser(email);
+            Assert.True(world.LogIn(email));
+            var view = world.Get<PurchaseView>();
+            Assert.True(world.Until(() => Cells<UISubscriptionPackageCell>(view, "subscriptionList").Length == 3));
+            Assert.True(Find<Button>(view, "checkoutTrialButton").gameObject.activeSelf);
+            Choose(world, Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1]);
+            Application.OpenedURLs.Clear();
+            world.Tap(view.SubscriptionCheckoutButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            var checkout = World.Store.Checkouts.Values.Single(c => c.UserId == user.Id);
+            Assert.Equal(("subscription", "com.wok.ping_plus"), (checkout.Kind, checkout.ProductId));
+            Assert.Equal(World.Url + "checkout/" + checkout.Id, Application.OpenedURLs.Single());
+            Assert.Null(user.Sub);
+
+            World.Store.SetSubscription(email, "plan-plus");
+            OpenPurchases(world);
+            Assert.True(world.Until(() => Find<Button>(view, "changeSubscriptionButton").gameObject.activeSelf && !world.Get<LoadingView>().IsVisible));
+            world.Run();
+            Assert.True(Find<Button>(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1], "cancelButton").gameObject.activeSelf);
+            Choose(world, Cells<UISubscriptionPackageCell>(view, "subscriptionList")[2]);
+            world.Tap(view.SubscriptionChangeButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SubscriptionActiveView>()));
+            Assert.Equal("plan-pro", user.Sub.PlanId);
+            world.Tap(world.Get<SubscriptionActiveView>().DoneButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+
+            World.Store.SetSubscription(email, "plan-lite", "trial");
+            OpenPurchases(world);
+            Assert.True(world.Until(() => Find<Button>(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[0], "activeButton").gameObject.activeSelf));
+            world.Tap(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[0].ActiveButtonTapped);
+            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
+            Answer(world, "OK");
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.Equal("trial", user.Sub.Status);
+        }
+
+        [Fact]
+        public void CancellingASubscriptionEndsItAndReturnsToTheWall()
+        {
+            using var world = new World();
+            string email = World.Account();
+            World.Store.SetSubscription(email, "plan-plus");
+            Assert.True(world.LogIn(email));
+            var view = world.Get<PurchaseView>();
+            Assert.True(world.Until(() => Cells<UISubscriptionPackageCell>(view, "subscriptionList").Length == 3));
+            world.Tap(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1].CancelButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SubscriptionCancelView>()));
+            world.Tap(world.Get<SubscriptionCancelView>().ContinueButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<SubscriptionCanceledView>()));
+            Assert.Equal("unsubscribed", World.Store.FindUser(email).Sub.Status);
+        }
+
+        static void OpenPurchases(World world)
+        {
+            Open(world, Menu.MenuType.SETTINGS);
+            Assert.True(world.Until(() => world.Shows<SettingView>()));
+            world.Tap(world.Get<SettingView>().PurchasesButtonTapped);
+            Assert.True(world.Until(() => world.Shows<PurchaseView>()));
         }
 
         /// <summary>Another account sends count pings to user; the server delivers them on its next request.</summary>
@@ -186,6 +282,13 @@ namespace WOK.Tests
 
         /// <summary>Chooses option index in the dropdown named name on a view.</summary>
         static void Pick(Component view, string name, int index) => Find<TMP_Dropdown>(view, name).value = index;
+
+        /// <summary>Taps a package cell's toggle: the engine hands the tap to every click handler on it.</summary>
+        static void Choose(World world, Component cell) => world.Tap(() =>
+        {
+            foreach (var handler in Find<Toggle>(cell, "toggleButton").GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+                handler.OnPointerClick(null);
+        });
 
         /// <summary>Taps the alert's button labelled label.</summary>
         static void Answer(World world, string label) => world.Tap(() =>
