@@ -67,16 +67,20 @@ namespace WOK.Tests
             Open(world, Menu.MenuType.NOTIFICATION);
             var view = world.Get<NotificationsView>();
             var mine = World.Store.Notifications.Where(n => n.UserId == user.Id);
-            Assert.True(world.Until(() => Cells<UINotificationCell>(view, "notificationList").Length == 3));
-            Assert.Equal("You've received a Ping!", Find<TMP_Text>(Cells<UINotificationCell>(view, "notificationList")[0], "titleText").text);
-            world.Tap(Cells<UINotificationCell>(view, "notificationList")[0].ReadNotificationButtonTapped);
-            Assert.True(world.Until(() => mine.Count(n => n.Read) == 1));
-            world.Tap(Cells<UINotificationCell>(view, "notificationList")[1].DeleteNotificationButtonTapped);
-            Assert.True(world.Until(() => mine.Count() == 2 && Cells<UINotificationCell>(view, "notificationList").Length == 2));
+            UINotificationCell[] cells() => Cells<UINotificationCell>(view, "notificationList");
+            string text(int i) => Find<TMP_Text>(cells()[i], "messageText").text;
+            Assert.True(world.Until(() => cells().Length == 3));
+            Assert.Equal("You've received a Ping!", Find<TMP_Text>(cells()[0], "titleText").text);
+            string first = text(0), second = text(1);
+            world.Tap(cells()[0].ReadNotificationButtonTapped);
+            Assert.True(world.Until(() => mine.SingleOrDefault(n => n.Read)?.Desc == first && !Find<Transform>(cells()[0], "UnreadReadBackground").gameObject.activeSelf));
+            world.Tap(cells()[1].DeleteNotificationButtonTapped);
+            Assert.True(world.Until(() => mine.Count() == 2 && cells().Length == 2));
+            Assert.DoesNotContain(mine, n => n.Desc == second);
             world.Tap(view.ReadAllButtonTapped);
             Assert.True(world.Until(() => mine.All(n => n.Read)));
             world.Tap(view.ClearAllButtonTapped);
-            Assert.True(world.Until(() => !mine.Any() && Cells<UINotificationCell>(view, "notificationList").Length == 0));
+            Assert.True(world.Until(() => !mine.Any() && cells().Length == 0));
             Assert.True(Find<TMP_Text>(view, "notificationText").gameObject.activeSelf);
             Assert.False(Find<Button>(view, "ClearAllButton").gameObject.activeSelf);
         }
@@ -245,6 +249,57 @@ namespace WOK.Tests
             world.Tap(world.Get<SubscriptionCancelView>().ContinueButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<SubscriptionCanceledView>()));
             Assert.Equal("unsubscribed", World.Store.FindUser(email).Sub.Status);
+        }
+
+        [Fact]
+        public void AReminderNeedsADateBeforeItCanBeSetAndANoteOfTwoToTwoHundredLetters()
+        {
+            using var world = new World();
+            string email = World.Account();
+            Assert.True(world.LogIn(email));
+            Open(world, Menu.MenuType.EVENTREMINDER);
+            var add = world.Get<AddReminderView>();
+            world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
+            Assert.True(world.Until(() => add.IsVisible));
+            world.Type<AddReminderView>("titleInputField", "Anniversary");
+            world.Type<AddReminderView>("titleInputField", "");
+            Assert.Equal(Constant.CHECK_EMPTY_FIELD_LABEL, Find<TMP_Text>(add, "errorIndicatorText").text);
+            world.Type<AddReminderView>("titleInputField", "Anniversary");
+            world.Type<AddReminderView>("noteInputField", new string('x', 201));
+            Assert.False(Find<Button>(add, "SetReminderButton").interactable);
+            world.Tap(add.OpenDateAndTimePicker);
+            world.Tap(world.Get<DateTimePickerPopupView>().DoneButtonTapped);
+            Assert.True(Find<Button>(add, "SetReminderButton").interactable);
+            world.Tap(add.SetReminderButtonTapped);
+            Assert.Equal(Constant.CHECK_NOTE_MIN_MAX_LENGTH, Find<TMP_Text>(add, "errorIndicatorText").text);
+            world.Run();
+            Assert.DoesNotContain(World.Store.Reminders, r => r.UserId == World.Store.FindUser(email).Id);
+        }
+
+        [Fact]
+        public void PurchaseButtonsFollowTheSubscriptionAndOnlyStripeOnesAreCancelledInTheApp()
+        {
+            using var world = new World();
+            string email = World.Account();
+            World.Store.SetSubscription(email, "plan-plus", "expired");
+            Assert.True(world.LogIn(email));
+            var view = world.Get<PurchaseView>();
+            Assert.True(world.Until(() => Cells<UISubscriptionPackageCell>(view, "subscriptionList").Length == 3));
+            Assert.Equal(new[] { true, false, false }, new[] { "checkoutSubscriptionButton", "checkoutTrialButton", "changeSubscriptionButton" }
+                .Select(b => Find<Button>(view, b).gameObject.activeSelf));
+            Assert.All(Cells<UISubscriptionPackageCell>(view, "subscriptionList"), c => Assert.True(Find<Toggle>(c, "toggleButton").gameObject.activeSelf));
+
+            World.Store.SetSubscription(email, "plan-plus", provider: 1);
+            OpenPurchases(world);
+            Assert.True(world.Until(() => Find<Button>(view, "changeSubscriptionButton").gameObject.activeSelf && !world.Get<LoadingView>().IsVisible));
+            world.Run();
+            world.Tap(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1].CancelButtonTapped);
+            Assert.True(world.Get<ModalView>().IsVisible);
+            Assert.Equal("Cancel Subscription", world.Get<ModalView>().title.text);
+            Answer(world, "OK");
+            world.Run();
+            Assert.True(view.IsVisible && !world.Shows<SubscriptionCancelView>());
+            Assert.Equal("active", World.Store.FindUser(email).Sub.Status);
         }
 
         static void OpenPurchases(World world)
