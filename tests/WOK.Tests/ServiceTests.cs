@@ -139,6 +139,7 @@ namespace WOK.Tests
             string email = World.Account(), terms = World.Url + "terms-and-conditions", privacy = World.Url + "privacy-policy";
             World.Store.GrantPings(email, 1);
             Application.OpenedURLs.Clear();
+            Constant.TermsAndConditionsURL = Constant.PrivacyPolicyURL = null; // the splash reads them from settings/urls
             Assert.True(world.Until(() => world.Shows<GuideView>()));
             world.Tap(world.Get<GuideView>().ContinueButtonTapped);
             Assert.True(world.Until(() => world.Shows<LoginView>()));
