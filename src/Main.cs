@@ -71,10 +71,10 @@ namespace WOK
             ["ownedPingList"] = Status.OWNED, ["giftedPingList"] = Status.GIFTED, ["receivedPingList"] = Status.RECEIVED,
         };
 
-        /// <summary>The menus the side menu and the bottom menu offer, in their order.</summary>
+        /// <summary>The menus the side menu and the bottom menu offer, in their order (the side menu's sixth, payments, is hidden by UISideMenu.Init).</summary>
         private static readonly Menu.MenuType[] SideMenus =
         {
-            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING,
+            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING, Menu.MenuType.PURCHASE,
             Menu.MenuType.EVENTREMINDER, Menu.MenuType.NOTIFICATION, Menu.MenuType.SCAN, Menu.MenuType.AREXPERIANCE, Menu.MenuType.SETTINGS,
         };
 

@@ -333,7 +333,7 @@ namespace WOK.Tests
         static void Open(World world, Menu.MenuType menu) => world.Tap(() =>
         {
             SliderView.Instance.Show();
-            world.Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu).OnPointerClick(null);
+            world.Get<SliderView>().GetComponentsInChildren<UISideMenuButton>().First(b => b.bottomType == menu).OnPointerClick(null);
         });
 
         /// <summary>Chooses option index in the dropdown named name on a view.</summary>
