@@ -25,7 +25,8 @@ namespace WOK.Tests
             world.Type<AddReminderView>("noteInputField", "Buy flowers");
             world.Tap(add.OpenDateAndTimePicker);
             var picker = world.Get<DateTimePickerPopupView>();
-            world.Tap(() => { Pick(picker, "hourDropdown", 9); Pick(picker, "timeZonesDropdown", 2); picker.DoneButtonTapped(); });
+            var day = System.DateTime.Today.AddDays(3);
+            world.Tap(() => { Find<global::UI.Dates.DatePicker>(picker, "DatePicker").SelectedDate = day; Pick(picker, "hourDropdown", 9); Pick(picker, "minuteDropdown", 30); Pick(picker, "timeZonesDropdown", 2); picker.DoneButtonTapped(); });
             Assert.True(Find<Button>(add, "SetReminderButton").interactable);
             world.Tap(add.SetReminderButtonTapped);
             Assert.Equal(Constant.CHECK_LABEL_MIN_MAX_LENGTH, Find<TMP_Text>(add, "errorIndicatorText").text);
@@ -33,8 +34,8 @@ namespace WOK.Tests
             world.Tap(add.SetReminderButtonTapped);
             Assert.True(world.Until(() => world.Shows<ReminderAddedPopupView>()));
             var reminder = World.Store.Reminders.Single(r => r.UserId == user);
-            Assert.Equal(("Mum's birthday", "Buy flowers", "America/Denver", 9), (reminder.Label, reminder.Note, reminder.TimeZone,
-                System.DateTimeOffset.FromUnixTimeSeconds(reminder.NotifyAt).LocalDateTime.Hour));
+            Assert.Equal(("Mum's birthday", "Buy flowers", "America/Denver", day.AddHours(9.5)), (reminder.Label, reminder.Note, reminder.TimeZone,
+                System.DateTimeOffset.FromUnixTimeSeconds(reminder.NotifyAt).LocalDateTime));
 
             world.Tap(world.Get<ReminderAddedPopupView>().BackButtonTapped);
             Open(world, Menu.MenuType.EVENTREMINDER);
