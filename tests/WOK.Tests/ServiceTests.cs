@@ -169,8 +169,8 @@ namespace WOK.Tests
             var view = world.Get<PurchaseView>();
             var popup = world.Get<BusinessCodePopupView>();
             Assert.True(view.IsVisible);
-            Assert.True(world.Until(() => Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList").Length == 3));
-            Assert.Equal("Top Pick", Find<TMP_Text>(Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList")[1], "subtitleText").text);
+            Assert.True(world.Until(() => Packs(view).Length == 3));
+            Assert.Equal("Top Pick", Find<TMP_Text>(Packs(view)[1], "subtitleText").text);
             world.Tap(view.HaveBusinessButtonTapped);
             Assert.True(world.Until(() => popup.IsVisible));
             world.Type<BusinessCodePopupView>("codeInputField", "NOSUCHCODE");
@@ -185,7 +185,7 @@ namespace WOK.Tests
             world.Tap(popup.ApplyButtonTapped);
             Assert.True(world.Until(() => !popup.IsVisible && Find<TMP_Text>(view, "codeText").text == "SUNRISE10"));
             Assert.True(Find<Transform>(view, "addedBusinessCodePanel").gameObject.activeSelf);
-            Choose(world, Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList")[1]);
+            Choose(world, Packs(view)[1]);
             Assert.True(Find<Button>(view, "checkoutButton").interactable);
             Application.OpenedURLs.Clear();
             world.Tap(view.PayAsYouGoCheckoutButtonTapped);
@@ -204,9 +204,9 @@ namespace WOK.Tests
             var user = World.Store.FindUser(email);
             Assert.True(world.LogIn(email));
             var view = world.Get<PurchaseView>();
-            Assert.True(world.Until(() => Cells<UISubscriptionPackageCell>(view, "subscriptionList").Length == 3));
+            Assert.True(world.Until(() => Plans(view).Length == 3));
             Assert.True(Find<Button>(view, "checkoutTrialButton").gameObject.activeSelf);
-            Choose(world, Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1]);
+            Choose(world, Plans(view)[1]);
             Application.OpenedURLs.Clear();
             world.Tap(view.SubscriptionCheckoutButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>()));
@@ -219,8 +219,8 @@ namespace WOK.Tests
             OpenPurchases(world);
             Assert.True(world.Until(() => Find<Button>(view, "changeSubscriptionButton").gameObject.activeSelf && !world.Get<LoadingView>().IsVisible));
             world.Run();
-            Assert.True(Find<Button>(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1], "cancelButton").gameObject.activeSelf);
-            Choose(world, Cells<UISubscriptionPackageCell>(view, "subscriptionList")[2]);
+            Assert.True(Find<Button>(Plans(view)[1], "cancelButton").gameObject.activeSelf);
+            Choose(world, Plans(view)[2]);
             world.Tap(view.SubscriptionChangeButtonTapped);
             Assert.True(world.Until(() => world.Shows<SubscriptionActiveView>()));
             Assert.Equal("plan-pro", user.Sub.PlanId);
@@ -229,8 +229,8 @@ namespace WOK.Tests
 
             World.Store.SetSubscription(email, "plan-lite", "trial");
             OpenPurchases(world);
-            Assert.True(world.Until(() => Find<Button>(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[0], "activeButton").gameObject.activeSelf));
-            world.Tap(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[0].ActiveButtonTapped);
+            Assert.True(world.Until(() => Find<Button>(Plans(view)[0], "activeButton").gameObject.activeSelf));
+            world.Tap(Plans(view)[0].ActiveButtonTapped);
             Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
             Answer(world, "OK");
             Assert.True(world.Until(() => world.Shows<MainView>()));
@@ -245,8 +245,8 @@ namespace WOK.Tests
             World.Store.SetSubscription(email, "plan-plus");
             Assert.True(world.LogIn(email));
             var view = world.Get<PurchaseView>();
-            Assert.True(world.Until(() => Cells<UISubscriptionPackageCell>(view, "subscriptionList").Length == 3));
-            world.Tap(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1].CancelButtonTapped);
+            Assert.True(world.Until(() => Plans(view).Length == 3));
+            world.Tap(Plans(view)[1].CancelButtonTapped);
             Assert.True(world.Until(() => world.Shows<SubscriptionCancelView>()));
             world.Tap(world.Get<SubscriptionCancelView>().ContinueButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<SubscriptionCanceledView>()));
@@ -286,16 +286,16 @@ namespace WOK.Tests
             World.Store.SetSubscription(email, "plan-plus", "expired");
             Assert.True(world.LogIn(email));
             var view = world.Get<PurchaseView>();
-            Assert.True(world.Until(() => Cells<UISubscriptionPackageCell>(view, "subscriptionList").Length == 3));
+            Assert.True(world.Until(() => Plans(view).Length == 3));
             Assert.Equal(new[] { true, false, false }, new[] { "checkoutSubscriptionButton", "checkoutTrialButton", "changeSubscriptionButton" }
                 .Select(b => Find<Button>(view, b).gameObject.activeSelf));
-            Assert.All(Cells<UISubscriptionPackageCell>(view, "subscriptionList"), c => Assert.True(Find<Toggle>(c, "toggleButton").gameObject.activeSelf));
+            Assert.All(Plans(view), c => Assert.True(Find<Toggle>(c, "toggleButton").gameObject.activeSelf));
 
             World.Store.SetSubscription(email, "plan-plus", provider: 1);
             OpenPurchases(world);
             Assert.True(world.Until(() => Find<Button>(view, "changeSubscriptionButton").gameObject.activeSelf && !world.Get<LoadingView>().IsVisible));
             world.Run();
-            world.Tap(Cells<UISubscriptionPackageCell>(view, "subscriptionList")[1].CancelButtonTapped);
+            world.Tap(Plans(view)[1].CancelButtonTapped);
             Assert.True(world.Get<ModalView>().IsVisible);
             Assert.Equal("Cancel Subscription", world.Get<ModalView>().title.text);
             Answer(world, "OK");
@@ -324,6 +324,8 @@ namespace WOK.Tests
         static T[] Cells<T>(Component view, string list) where T : Component =>
             Find<UIList>(view, list).Cells.Where(c => c != null).Select(c => c.GetComponent<T>()).ToArray();
 
+        static UISubscriptionPackageCell[] Plans(PurchaseView view) => Cells<UISubscriptionPackageCell>(view, "subscriptionList");
+        static UIPayAsYouGoPackageCell[] Packs(PurchaseView view) => Cells<UIPayAsYouGoPackageCell>(view, "payAsYouGoList");
         static UIEventReminderCell[] Cells(EventReminderView view) => Cells<UIEventReminderCell>(view, "remindersList");
 
         /// <summary>The object named name on a view, of type T.</summary>
