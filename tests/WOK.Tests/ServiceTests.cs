@@ -226,6 +226,9 @@ namespace WOK.Tests
             Assert.Equal("plan-pro", user.Sub.PlanId);
             world.Tap(world.Get<SubscriptionActiveView>().DoneButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>()));
+            OpenPurchases(world);
+            Assert.True(world.Until(() => Find<Transform>(Plans(view)[2], "activeState").gameObject.activeSelf));
+            Assert.Equal(new[] { true, false, false }, Plans(view).Select(c => Find<Toggle>(c, "toggleButton").gameObject.activeSelf));
 
             World.Store.SetSubscription(email, "plan-lite", "trial");
             OpenPurchases(world);
