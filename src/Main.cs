@@ -77,10 +77,10 @@ namespace WOK
             ["ownedPingList"] = Status.OWNED, ["giftedPingList"] = Status.GIFTED, ["receivedPingList"] = Status.RECEIVED,
         };
 
-        /// <summary>The menus the side menu and the bottom menu offer, in their order.</summary>
+        /// <summary>The menus the side menu and the bottom menu offer, in their order (the side menu's sixth, payments, is hidden by UISideMenu.Init).</summary>
         private static readonly Menu.MenuType[] SideMenus =
         {
-            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING,
+            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING, Menu.MenuType.PURCHASE,
             Menu.MenuType.EVENTREMINDER, Menu.MenuType.NOTIFICATION, Menu.MenuType.SCAN, Menu.MenuType.AREXPERIANCE, Menu.MenuType.SETTINGS,
         };
 
@@ -237,6 +237,14 @@ namespace WOK
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
                     typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
                         .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+            }
+
+            // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
+            if (owner.GetType().GetField("purchaseToggle", BindingFlags.Instance | BindingFlags.NonPublic) is { } purchase
+                && owner.GetType().GetField("toggleButton", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(owner) is Toggle packageToggle)
+            {
+                UnityEngine.Object.Destroy(((Component)purchase.GetValue(owner)).gameObject);
+                purchase.SetValue(owner, packageToggle.gameObject.AddComponent<UIPurchaseToggleButton>());
             }
         }
 
