@@ -227,9 +227,10 @@ namespace WOK
                 Type concrete = type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type == typeof(Graphic) ? typeof(Image) : type;
                 if (concrete.IsAbstract || typeof(UIView).IsAssignableFrom(concrete))
                     return null;
+                // A UIInputField sits on the input field it wraps: views read GetComponent<TMP_InputField>() of it.
                 Component component = concrete == typeof(RectTransform) || concrete == typeof(Transform)
                     ? Child(owner, name)
-                    : Child(owner, name).gameObject.AddComponent(concrete);
+                    : (owner is UIInputField && concrete == typeof(TMP_InputField) ? owner.gameObject : Child(owner, name).gameObject).AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
                 int depth = 0;
