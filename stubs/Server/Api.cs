@@ -252,7 +252,7 @@ public static partial class Api
             cookie_policy_url = c.Abs("/cookie-policy"), accessibility_policy_url = c.Abs("/accessibility-policy"),
             app_version = new[] { "desktop", "android", "ios" }.Select(d => new
             {
-                id = "version-" + d, version = Catalogue.DesktopVersion, device_type = d,
+                id = "version-" + d, version = c.S.AppVersion, device_type = d,
                 normal_message = "A new version of the app is available.", force_message = "Please update the app to continue.",
                 force_update = false, store_url = c.Abs("/"),
             }),

@@ -64,6 +64,8 @@ public class Store
     public readonly object Sync = new();
     /// <summary>The server's clock; a test may replace it to move time (scheduled pings, reminders, trials).</summary>
     public Func<DateTimeOffset> Clock = () => DateTimeOffset.UtcNow;
+    /// <summary>The app version settings/urls announces: the setting WOK_APP_VERSION, else the app's own (above it, the app asks for an update).</summary>
+    public string AppVersion = Environment.GetEnvironmentVariable("WOK_APP_VERSION") is { Length: > 0 } v ? v : Catalogue.DesktopVersion;
     /// <summary>Where the mails go; the console by default.</summary>
     public Action<string> Print = Console.WriteLine;
     public readonly Dictionary<string, User> Users = new();
