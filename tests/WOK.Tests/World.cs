@@ -62,6 +62,29 @@ namespace WOK.Tests
             Player.Do(() => Assert.True(input.TypeText(text), "cannot type into " + field));
         }
 
+        /// <summary>Sets the toggle named field on a view, as a person taps it.</summary>
+        public void Toggle<T>(string field, bool on) where T : MonoBehaviour =>
+            Player.Do(() => Get<T>().GetComponentsInChildren<UnityEngine.UI.Toggle>(true).First(t => t.name == field).isOn = on);
+
+        /// <summary>What the text named field on a view shows.</summary>
+        public string Text<T>(string field) where T : MonoBehaviour =>
+            Get<T>().GetComponentsInChildren<Transform>(true).First(t => t.name == field).GetComponentInChildren<TMPro.TMP_Text>(true).text;
+
+        /// <summary>Taps the button so labelled on the alert that shows.</summary>
+        public void Answer(string label)
+        {
+            Assert.True(Until(() => Shows<ModalView>()), "no alert shows");
+            var button = Get<ModalView>().GetComponentsInChildren<UnityEngine.UI.Button>(false).First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == label);
+            Tap(() => Get<ModalView>().ButtonTapped(button));
+        }
+
+        /// <summary>Taps the side menu's entry for a menu.</summary>
+        public void Menu(WOK.Data.Menu.MenuType menu) =>
+            Tap(() => Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu).OnPointerClick(null));
+
+        /// <summary>Taps a button that performs a view's segue itself (the scene wires it so).</summary>
+        public void Segue<T>(string segue) where T : MonoBehaviour => Tap(() => Get<T>().transform.Find(segue).GetComponent<UISegue>().Perform());
+
         /// <summary>Taps: calls what a button calls, on the main thread as the engine does.</summary>
         public void Tap(Action handler) => Player.Do(handler);
 

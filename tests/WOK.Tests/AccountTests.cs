@@ -1,0 +1,334 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppleAuth;
+using Google;
+using UnityEngine;
+using WOK.Models;
+using WOK.Server;
+using WOK.UI;
+using Xunit;
+using MenuType = WOK.Data.Menu.MenuType;
+
+namespace WOK.Tests
+{
+    /// <summary>The account jobs from the start: sign-up, logins, auto-login, password reset, profile, password, delete, logout.</summary>
+    public class AccountTests
+    {
+        private const string Password = "Secret@123";
+
+        private static string NewEmail(string who = "new") => who + Guid.NewGuid().ToString("N")[..10] + "@example.com";
+
+        /// <summary>A picture on disk for the file panel to pick.</summary>
+        private static string Picture()
+        {
+            string path = Path.Combine(Directory.CreateTempSubdirectory("wok-pic-").FullName, "me.png");
+            File.WriteAllBytes(path, new Texture2D(8, 8).EncodeToPNG());
+            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { path };
+            return path;
+        }
+
+        private static void ToLogin(World world)
+        {
+            Assert.True(world.Until(() => world.Shows<GuideView>() || world.Shows<LoginView>()));
+            if (world.Shows<GuideView>()) world.Tap(world.Get<GuideView>().ContinueButtonTapped);
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+        }
+
+        /// <summary>Logs in with email and passes PurchaseView the first time: the app is then on MainView.</summary>
+        private static void ToMain(World world, string email, string password = Password)
+        {
+            Assert.True(world.LogIn(email, password));
+            if (world.Shows<PurchaseView>()) world.Tap(world.Get<PurchaseView>().SkipSubscriptionButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+        }
+
+        private static void TypeOtp<T>(World world, string email) where T : MonoBehaviour =>
+            world.Type<T>("hiddenOtpInputFiled", World.Store.LastOtp(email));
+
+        private static User ServerUser(string email) { lock (World.Store.Sync) return World.Store.FindUser(email); }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SignUpVerifiesTheCodeAndLogsInToPurchaseView(bool withPicture)
+        {
+            using var world = new World();
+            ToLogin(world);
+            world.Tap(world.Get<LoginView>().SignupButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SignupView>()));
+            if (withPicture)
+            {
+                Picture();
+                world.Tap(world.Get<SignupView>().ProfileButtonTapped);
+                world.Run(1);
+            }
+
+            string email = NewEmail();
+            world.Type<SignupView>("fullNameInputField", "New Person");
+            world.Type<SignupView>("phoneNumberInputField", "5551234567");
+            world.Type<SignupView>("emailInputField", email);
+            world.Type<SignupView>("passwordInputField", Password);
+            world.Type<SignupView>("confirmpasswordInputField", Password);
+            world.Toggle<SignupView>("agreeToggle", true);
+            world.Toggle<SignupView>("AgeVerificationToggle", true);
+            world.Tap(world.Get<SignupView>().SignupButtonTapped);
+            Assert.True(world.Until(() => world.Shows<VerifySignupOTPView>()));
+
+            TypeOtp<VerifySignupOTPView>(world, email);
+            world.Tap(world.Get<VerifySignupOTPView>().NextButtonTapped);
+            world.Answer("OK");
+            Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+            var user = ServerUser(email);
+            Assert.True(user.Verified);
+            Assert.Equal("New Person", user.FullName);
+            Assert.Equal(withPicture, user.ProfileUrl != null);
+        }
+
+        [Fact]
+        public void SignUpRefusesAnEmailWithoutADomainAndPasswordsThatDiffer()
+        {
+            using var world = new World();
+            ToLogin(world);
+            world.Tap(world.Get<LoginView>().SignupButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SignupView>()));
+            world.Type<SignupView>("fullNameInputField", "New Person");
+            world.Type<SignupView>("phoneNumberInputField", "5551234567");
+            world.Type<SignupView>("emailInputField", "new.person@example");
+            world.Type<SignupView>("passwordInputField", Password);
+            world.Type<SignupView>("confirmpasswordInputField", "Secret@124");
+
+            world.Tap(world.Get<SignupView>().SignupButtonTapped);
+            Assert.Equal(Constant.CHECK_INVALID_EMAIL_FORMAT, world.Text<SignupView>("errorIndicatorText"));
+            world.Type<SignupView>("emailInputField", NewEmail());
+            world.Tap(world.Get<SignupView>().SignupButtonTapped);
+            Assert.Equal(Constant.MATCH_PASSWORD, world.Text<SignupView>("errorIndicatorText"));
+            world.Run(1);
+            Assert.True(world.Shows<SignupView>());
+        }
+
+        [Fact]
+        public void EmailLoginGoesToPurchaseViewOnceThenToMainViewAndAWrongPasswordIsRefused()
+        {
+            string email = World.Account(Password);
+            using var world = new World();
+            ToLogin(world);
+            Assert.False(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
+            world.Type<LoginView>("emailInputField", email);
+            world.Type<LoginView>("passwordInputField", "Wrong@123");
+            world.Tap(world.Get<LoginView>().LoginButtonTapped);
+            Assert.True(world.Until(() => world.Text<LoginView>("errorIndicatorText") == "*The password you entered is incorrect."));
+            Assert.True(world.Shows<LoginView>());
+
+            world.Toggle<LoginView>("rememberMeToggle", true);
+            ToMain(world, email);
+            Assert.Equal(email, PlayerPrefs.GetString(Constant.Email));
+
+            world.Menu(MenuType.SETTINGS);
+            Assert.True(world.Until(() => world.Shows<SettingView>()));
+            world.Tap(world.Get<SettingView>().LogoutButtonTapped);
+            world.Answer("YES");
+            world.Answer("Ok");
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            Assert.False(PlayerPrefs.HasKey(Constant.LoginType));
+
+            Assert.True(world.LogIn(email, Password));
+            Assert.True(world.Shows<MainView>());
+        }
+
+        [Fact]
+        public void StartUpLogsInAgainFromPlayerPrefsStraightToMainView()
+        {
+            string email = World.Account(Password);
+            using var world = new World();
+            ToLogin(world);
+            ToMain(world, email);
+
+            using var again = world.Restart();
+            Assert.True(again.Until(() => again.Shows<MainView>()));
+            Assert.False(again.Shows<LoginView>());
+        }
+
+        [Fact]
+        public void StartUpAsksForAnUpdateWhenTheServerAnnouncesANewerVersion()
+        {
+            World.Store.AppVersion = "1.4";
+            try
+            {
+                using var world = new World();
+                Assert.True(world.Until(() => world.Shows<ModalView>()));
+                Assert.Equal("App Update", world.Text<ModalView>("title"));
+                world.Run(3);
+                Assert.False(world.Shows<GuideView>() || world.Shows<LoginView>());
+            }
+            finally { World.Store.AppVersion = "1.3"; }
+        }
+
+        [Fact]
+        public void GoogleLoginSignsInWithTheFirebaseTokenAndLogsInAgainAtStartUp()
+        {
+            string account = GoogleSignIn.Account = NewEmail("google.");
+            using var world = new World();
+            ToLogin(world);
+            world.Tap(world.Get<LoginView>().GoogleLoginButtonTapped);
+            Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+
+            var user = ServerUser(account);
+            Assert.True(user.Social.ContainsKey(1));
+            string token = world.Get<PushNotificationModel>().FirebaseToken;
+            Assert.False(string.IsNullOrEmpty(token));
+            lock (World.Store.Sync)
+                Assert.Equal(token, World.Store.Sessions.Values.Single(s => s.UserId == user.Id).FirebaseToken);
+
+            using var again = world.Restart();
+            Assert.True(again.Until(() => again.Shows<MainView>()));
+        }
+
+        [Fact]
+        public void AppleLoginShowsOnIPhoneSignsInAndLogsInAgainAtStartUp()
+        {
+            var platform = Application.platform;
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            try
+            {
+                string account = AppleAuthManager.Account = NewEmail("apple.");
+                using var world = new World();
+                ToLogin(world);
+                Assert.True(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
+                world.Tap(world.Get<LoginView>().AppleLoginButtonTapped);
+                Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+                Assert.True(ServerUser(account).Social.ContainsKey(2));
+
+                using var again = world.Restart();
+                Assert.True(again.Until(() => again.Shows<MainView>()));
+            }
+            finally { Application.platform = platform; }
+        }
+
+        [Fact]
+        public void ForgotPasswordSendsACodeAndTheNewPasswordLogsIn()
+        {
+            string email = World.Account(Password);
+            using var world = new World();
+            ToLogin(world);
+            world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
+            world.Type<ForgetPasswordView>("emailInputField", "nobody");
+            world.Tap(world.Get<ForgetPasswordView>().NextButtonTapped);
+            Assert.Equal(Constant.CHECK_INVALID_EMAIL_FORMAT, world.Text<ForgetPasswordView>("errorIndicatorText"));
+            world.Type<ForgetPasswordView>("emailInputField", email);
+            world.Tap(world.Get<ForgetPasswordView>().NextButtonTapped);
+            Assert.True(world.Until(() => world.Shows<VerifyForgetPasswordOTPView>()));
+
+            TypeOtp<VerifyForgetPasswordOTPView>(world, email);
+            world.Tap(world.Get<VerifyForgetPasswordOTPView>().NextButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ChangePasswordView>()));
+            world.Type<ChangePasswordView>("passwordInputField", "Newer@456");
+            world.Type<ChangePasswordView>("confirmPasswordInputField", "Newer@456");
+            world.Tap(world.Get<ChangePasswordView>().SubmitButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ChangePasswordSuccessView>()));
+            world.Tap(world.Get<ChangePasswordSuccessView>().DoneButtonTapped);
+
+            Assert.True(world.LogIn(email, "Newer@456"));
+        }
+
+        [Fact]
+        public void ProfileUpdatesNameAndPhoneThenTheEmailWithItsCodeAndThePicture()
+        {
+            string email = World.Account(Password);
+            using var world = new World();
+            ToLogin(world);
+            ToMain(world, email);
+            world.Menu(MenuType.MYPROFILE);
+            Assert.True(world.Until(() => world.Shows<MyProfileView>()));
+            var profile = world.Get<MyProfileView>();
+            UIInputField Field(string name) => profile.transform.Find(name).GetComponent<UIInputField>();
+
+            world.Tap(Field("fullNameInputField").EditInputFieldButtonTapped);
+            world.Type<MyProfileView>("fullNameInputField", "Renamed Person");
+            world.Tap(Field("phoneNumberInputField").EditInputFieldButtonTapped);
+            world.Type<MyProfileView>("phoneNumberInputField", "5550001111");
+            world.Tap(profile.SaveButtonTappaed);
+            world.Answer("Ok");
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.Equal("Renamed Person", ServerUser(email).FullName);
+            Assert.EndsWith("5550001111", ServerUser(email).Phone);
+
+            string newEmail = NewEmail("changed");
+            world.Menu(MenuType.MYPROFILE);
+            Assert.True(world.Until(() => world.Shows<MyProfileView>()));
+            world.Tap(Field("emailInputField").EditInputFieldButtonTapped);
+            world.Type<MyProfileView>("emailInputField", newEmail);
+            world.Tap(profile.SaveButtonTappaed);
+            Assert.True(world.Until(() => world.Shows<UpdateProfileOtpView>()));
+            TypeOtp<UpdateProfileOtpView>(world, newEmail);
+            world.Tap(world.Get<UpdateProfileOtpView>().ConfrimButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MyProfileView>()));
+            Assert.NotNull(ServerUser(newEmail));
+            Assert.Null(ServerUser(email));
+
+            Picture();
+            world.Tap(profile.ProfileButtonTapped);
+            world.Run(1);
+            world.Tap(profile.SaveButtonTappaed);
+            world.Answer("Ok");
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.NotNull(ServerUser(newEmail).ProfileUrl);
+        }
+
+        [Fact]
+        public void ChangePasswordFromTheProfilePopupThenLogInWithTheNewOne()
+        {
+            string email = World.Account(Password);
+            using var world = new World();
+            ToLogin(world);
+            ToMain(world, email);
+            world.Menu(MenuType.MYPROFILE);
+            Assert.True(world.Until(() => world.Shows<MyProfileView>()));
+            world.Segue<MyProfileView>("segueToChangePasswordPopupView");
+            Assert.True(world.Until(() => world.Shows<ChangePasswordPopupView>()));
+            Assert.True(world.Shows<MyProfileView>());
+
+            world.Type<ChangePasswordPopupView>("currentPasswordInputField", Password);
+            world.Type<ChangePasswordPopupView>("newPasswordInputField", "Newer@456");
+            world.Type<ChangePasswordPopupView>("confirmPasswordInputField", "Newer@456");
+            world.Tap(world.Get<ChangePasswordPopupView>().PasswordSaveButtonTapped);
+            Assert.True(world.Until(() => world.Shows<PasswordUpdatedPopupView>()));
+            world.Tap(world.Get<PasswordUpdatedPopupView>().DoneButtonTapped);
+            Assert.True(world.Until(() => !world.Shows<PasswordUpdatedPopupView>() && world.Shows<MyProfileView>()));
+
+            world.Tap(world.Get<MyProfileView>().LogoutButtonTapped);
+            world.Answer("YES");
+            world.Answer("Ok");
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            Assert.True(world.LogIn(email, "Newer@456"));
+        }
+
+        [Fact]
+        public void DeleteAccountWithItsCodeRemovesItAndClearsPlayerPrefs()
+        {
+            string email = World.Account(Password);
+            using var world = new World();
+            ToLogin(world);
+            ToMain(world, email);
+            world.Menu(MenuType.SETTINGS);
+            Assert.True(world.Until(() => world.Shows<SettingView>()));
+            world.Tap(world.Get<SettingView>().DeleteMyAccountButtonTapped);
+            Assert.True(world.Until(() => world.Shows<DeleteAccountView>()));
+            world.Tap(world.Get<DeleteAccountView>().ContinueButtonTapped);
+            Assert.True(world.Until(() => world.Shows<DeleteAccountOtpView>()));
+
+            world.Type<DeleteAccountOtpView>("hiddenOtpInputFiled", "000000");
+            world.Tap(world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
+            Assert.True(world.Until(() => world.Text<DeleteAccountOtpView>("errorIndicatorText").Length > 0));
+            TypeOtp<DeleteAccountOtpView>(world, email);
+            world.Tap(world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
+            Assert.True(world.Until(() => world.Shows<AccountDeletedView>()));
+            world.Tap(world.Get<AccountDeletedView>().ReturnToHomeButtonTapped);
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+
+            Assert.Null(ServerUser(email));
+            Assert.False(PlayerPrefs.HasKey(Constant.LoginType) || PlayerPrefs.HasKey(Constant.Email) || PlayerPrefs.HasKey(Constant.Password));
+        }
+    }
+}
