@@ -233,6 +233,9 @@ namespace WOK
                     : (owner is UIInputField && concrete == typeof(TMP_InputField) ? owner.gameObject : Child(owner, name).gameObject).AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
+                // The scene marks the fields the views check for emptiness (IsEmptied) as mandatory: all of them.
+                if (component is UIInputField input)
+                    input.isMandatory = true;
                 int depth = 0;
                 for (Transform parent = component.transform; parent != null; parent = parent.parent)
                     depth++;

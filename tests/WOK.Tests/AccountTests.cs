@@ -4,6 +4,7 @@ using System.Linq;
 using AppleAuth;
 using Google;
 using UnityEngine;
+using UnityEngine.UI;
 using WOK.Models;
 using WOK.Server;
 using WOK.UI;
@@ -46,6 +47,14 @@ namespace WOK.Tests
         private static void TypeOtp<T>(World world, string email) where T : MonoBehaviour =>
             world.Type<T>("hiddenOtpInputFiled", World.Store.LastOtp(email));
 
+        /// <summary>Taps a view's button, which a person can tap only while it is shown and enabled.</summary>
+        private static void Press<T>(World world, string button, Action handler) where T : MonoBehaviour
+        {
+            var shown = world.Get<T>().transform.Find(button).GetComponent<Button>();
+            Assert.True(shown.IsActive() && shown.IsInteractable(), button + " cannot be tapped");
+            world.Tap(handler);
+        }
+
         private static User ServerUser(string email) { lock (World.Store.Sync) return World.Store.FindUser(email); }
 
         [Theory]
@@ -72,11 +81,11 @@ namespace WOK.Tests
             world.Type<SignupView>("confirmpasswordInputField", Password);
             world.Toggle<SignupView>("agreeToggle", true);
             world.Toggle<SignupView>("AgeVerificationToggle", true);
-            world.Tap(world.Get<SignupView>().SignupButtonTapped);
+            Press<SignupView>(world, "signupButton", world.Get<SignupView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<VerifySignupOTPView>()));
 
             TypeOtp<VerifySignupOTPView>(world, email);
-            world.Tap(world.Get<VerifySignupOTPView>().NextButtonTapped);
+            Press<VerifySignupOTPView>(world, "nextButton", world.Get<VerifySignupOTPView>().NextButtonTapped);
             world.Answer("OK");
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
             var user = ServerUser(email);
@@ -116,7 +125,7 @@ namespace WOK.Tests
             Assert.False(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
             world.Type<LoginView>("emailInputField", email);
             world.Type<LoginView>("passwordInputField", "Wrong@123");
-            world.Tap(world.Get<LoginView>().LoginButtonTapped);
+            Press<LoginView>(world, "loginButton", world.Get<LoginView>().LoginButtonTapped);
             Assert.True(world.Until(() => world.Text<LoginView>("errorIndicatorText") == "*The password you entered is incorrect."));
             Assert.True(world.Shows<LoginView>());
 
@@ -213,19 +222,19 @@ namespace WOK.Tests
             ToLogin(world);
             world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
             Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
-            world.Type<ForgetPasswordView>("emailInputField", "nobody");
-            world.Tap(world.Get<ForgetPasswordView>().NextButtonTapped);
-            Assert.Equal(Constant.CHECK_INVALID_EMAIL_FORMAT, world.Text<ForgetPasswordView>("errorIndicatorText"));
+            world.Type<ForgetPasswordView>("emailInputField", NewEmail("nobody"));
+            Press<ForgetPasswordView>(world, "nextButton", world.Get<ForgetPasswordView>().NextButtonTapped);
+            Assert.True(world.Until(() => world.Text<ForgetPasswordView>("errorIndicatorText") == "*" + Constant.CHECK_EMAIL_NOT_FOUND));
             world.Type<ForgetPasswordView>("emailInputField", email);
-            world.Tap(world.Get<ForgetPasswordView>().NextButtonTapped);
+            Press<ForgetPasswordView>(world, "nextButton", world.Get<ForgetPasswordView>().NextButtonTapped);
             Assert.True(world.Until(() => world.Shows<VerifyForgetPasswordOTPView>()));
 
             TypeOtp<VerifyForgetPasswordOTPView>(world, email);
-            world.Tap(world.Get<VerifyForgetPasswordOTPView>().NextButtonTapped);
+            Press<VerifyForgetPasswordOTPView>(world, "nextButton", world.Get<VerifyForgetPasswordOTPView>().NextButtonTapped);
             Assert.True(world.Until(() => world.Shows<ChangePasswordView>()));
             world.Type<ChangePasswordView>("passwordInputField", "Newer@456");
             world.Type<ChangePasswordView>("confirmPasswordInputField", "Newer@456");
-            world.Tap(world.Get<ChangePasswordView>().SubmitButtonTapped);
+            Press<ChangePasswordView>(world, "submitButton", world.Get<ChangePasswordView>().SubmitButtonTapped);
             Assert.True(world.Until(() => world.Shows<ChangePasswordSuccessView>()));
             world.Tap(world.Get<ChangePasswordSuccessView>().DoneButtonTapped);
 
@@ -248,7 +257,7 @@ namespace WOK.Tests
             world.Type<MyProfileView>("fullNameInputField", "Renamed Person");
             world.Tap(Field("phoneNumberInputField").EditInputFieldButtonTapped);
             world.Type<MyProfileView>("phoneNumberInputField", "5550001111");
-            world.Tap(profile.SaveButtonTappaed);
+            Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
             world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.Equal("Renamed Person", ServerUser(email).FullName);
@@ -259,10 +268,10 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             world.Tap(Field("emailInputField").EditInputFieldButtonTapped);
             world.Type<MyProfileView>("emailInputField", newEmail);
-            world.Tap(profile.SaveButtonTappaed);
+            Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
             Assert.True(world.Until(() => world.Shows<UpdateProfileOtpView>()));
             TypeOtp<UpdateProfileOtpView>(world, newEmail);
-            world.Tap(world.Get<UpdateProfileOtpView>().ConfrimButtonTapped);
+            Press<UpdateProfileOtpView>(world, "confirmButton", world.Get<UpdateProfileOtpView>().ConfrimButtonTapped);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             Assert.NotNull(ServerUser(newEmail));
             Assert.Null(ServerUser(email));
@@ -270,7 +279,7 @@ namespace WOK.Tests
             Picture();
             world.Tap(profile.ProfileButtonTapped);
             world.Run(1);
-            world.Tap(profile.SaveButtonTappaed);
+            Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
             world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.NotNull(ServerUser(newEmail).ProfileUrl);
@@ -289,10 +298,20 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<ChangePasswordPopupView>()));
             Assert.True(world.Shows<MyProfileView>());
 
+            var popup = world.Get<ChangePasswordPopupView>();
+            world.Type<ChangePasswordPopupView>("currentPasswordInputField", "Wrong@123");
+            world.Type<ChangePasswordPopupView>("newPasswordInputField", Password);
+            world.Type<ChangePasswordPopupView>("confirmPasswordInputField", Password);
+            Assert.False(popup.transform.Find("SaveButton").GetComponent<Button>().interactable);
+            world.Tap(popup.PasswordSaveButtonTapped);
+            Assert.Equal(Constant.CHECK_INCORRECT_PASSWORD, world.Text<ChangePasswordPopupView>("errorIndicatorText"));
             world.Type<ChangePasswordPopupView>("currentPasswordInputField", Password);
+            world.Tap(popup.PasswordSaveButtonTapped);
+            Assert.Equal(Constant.CHECK_CURRENT_NEW_PASSWORD_SAME, world.Text<ChangePasswordPopupView>("errorIndicatorText"));
+
             world.Type<ChangePasswordPopupView>("newPasswordInputField", "Newer@456");
             world.Type<ChangePasswordPopupView>("confirmPasswordInputField", "Newer@456");
-            world.Tap(world.Get<ChangePasswordPopupView>().PasswordSaveButtonTapped);
+            Press<ChangePasswordPopupView>(world, "SaveButton", popup.PasswordSaveButtonTapped);
             Assert.True(world.Until(() => world.Shows<PasswordUpdatedPopupView>()));
             world.Tap(world.Get<PasswordUpdatedPopupView>().DoneButtonTapped);
             Assert.True(world.Until(() => !world.Shows<PasswordUpdatedPopupView>() && world.Shows<MyProfileView>()));
@@ -302,6 +321,98 @@ namespace WOK.Tests
             world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<LoginView>()));
             Assert.True(world.LogIn(email, "Newer@456"));
+        }
+
+        [Theory]
+        [InlineData("A", false)]
+        [InlineData("Al", true)]
+        [InlineData("Twenty characters ok", true)]
+        [InlineData("Twenty-one characters", false)]
+        public void NamesTakeTwoToTwentyCharacters(string name, bool valid) => Assert.Equal(valid, Utilities.IsValidUserName(name));
+
+        [Theory]
+        [InlineData("555123456", false)]
+        [InlineData("5551234567", true)]
+        [InlineData("555123456712345", true)]
+        [InlineData("5551234567123456", false)]
+        public void PhoneNumbersTakeTenToFifteenDigits(string phone, bool valid) => Assert.Equal(valid, Utilities.IsValidPhoneNumber(phone));
+
+        [Theory]
+        [InlineData("a@b.co", true)]
+        [InlineData("a@b", false)]
+        [InlineData("a b@c.de", false)]
+        [InlineData("ab.cd", false)]
+        public void EmailsNeedANameADomainAndASuffix(string email, bool valid) => Assert.Equal(valid, Utilities.IsValidEmail(email));
+
+        [Theory]
+        [InlineData("Secret@123", true)]
+        [InlineData("Secret#123", false)]
+        [InlineData("Sec@12", false)]
+        [InlineData("secret@123", false)]
+        [InlineData("SECRET@123", false)]
+        [InlineData("Secret@abc", false)]
+        [InlineData("Secret1234", false)]
+        public void PasswordsNeedEightCharactersWithUpperLowerDigitAndSymbol(string password, bool valid) =>
+            Assert.Equal(valid, Utilities.IsValidPassword(password));
+
+        [Fact]
+        public void TheAccountViewsNameEachMistake()
+        {
+            using var world = new World();
+            ToLogin(world);
+            var login = world.Get<LoginView>();
+            Button Button<T>(string name) where T : MonoBehaviour => world.Get<T>().transform.Find(name).GetComponent<Button>();
+
+            world.Type<LoginView>("emailInputField", "a");
+            world.Type<LoginView>("emailInputField", "");
+            Assert.Equal(Constant.CHECK_EMPTY_FIELD_EMAIL, world.Text<LoginView>("errorIndicatorText"));
+            world.Type<LoginView>("passwordInputField", "a");
+            world.Type<LoginView>("passwordInputField", "");
+            Assert.Equal(Constant.CHECK_EMPTY_FIELD_PASSWORD, world.Text<LoginView>("errorIndicatorText"));
+            Assert.False(Button<LoginView>("loginButton").interactable);
+            world.Type<LoginView>("emailInputField", "someone");
+            world.Type<LoginView>("passwordInputField", "a");
+            Assert.True(Button<LoginView>("loginButton").interactable);
+            world.Tap(login.LoginButtonTapped);
+            Assert.Equal(Constant.CHECK_INVALID_EMAIL_FORMAT, world.Text<LoginView>("errorIndicatorText"));
+
+            world.Tap(login.SignupButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SignupView>()));
+            var signup = world.Get<SignupView>();
+            void Mistake(string field, string text, string message)
+            {
+                if (text.Length == 0) world.Type<SignupView>(field, "1");
+                world.Type<SignupView>(field, text);
+                if (text.Length > 0) world.Tap(signup.SignupButtonTapped);
+                Assert.Equal(message, world.Text<SignupView>("errorIndicatorText"));
+            }
+            Mistake("fullNameInputField", "", Constant.CHECK_EMPTY_FIELD_FULLNAME);
+            Mistake("fullNameInputField", "N", Constant.CHECK_FULLNAME_MIN_MAX_LENGTH);
+            Mistake("fullNameInputField", "New Person", Constant.CHECK_INVALID_PHONE_NUMBER);
+            Mistake("phoneNumberInputField", "", Constant.CHECK_EMPTY_FIELD_PHONENUMBER);
+            world.Type<SignupView>("emailInputField", NewEmail());
+            Mistake("phoneNumberInputField", "5551234567", Constant.CHECK_INVALID_PASSWORD_FORMAT);
+            Assert.False(Button<SignupView>("signupButton").interactable);
+            world.Run(1);
+            Assert.True(world.Shows<SignupView>());
+        }
+
+        [Fact]
+        public void TheCodeScreensTakeTheCodeOnlyWithAllSixDigits()
+        {
+            using var world = new World();
+            ToLogin(world);
+            world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
+            world.Type<ForgetPasswordView>("emailInputField", World.Account(Password));
+            Press<ForgetPasswordView>(world, "nextButton", world.Get<ForgetPasswordView>().NextButtonTapped);
+            Assert.True(world.Until(() => world.Shows<VerifyForgetPasswordOTPView>()));
+
+            var next = world.Get<VerifyForgetPasswordOTPView>().transform.Find("nextButton").GetComponent<Button>();
+            world.Type<VerifyForgetPasswordOTPView>("hiddenOtpInputFiled", "12345");
+            Assert.False(next.interactable);
+            world.Type<VerifyForgetPasswordOTPView>("hiddenOtpInputFiled", "123456");
+            Assert.True(next.interactable);
         }
 
         [Fact]
@@ -319,10 +430,10 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<DeleteAccountOtpView>()));
 
             world.Type<DeleteAccountOtpView>("hiddenOtpInputFiled", "000000");
-            world.Tap(world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
+            Press<DeleteAccountOtpView>(world, "confirmButton", world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
             Assert.True(world.Until(() => world.Text<DeleteAccountOtpView>("errorIndicatorText").Length > 0));
             TypeOtp<DeleteAccountOtpView>(world, email);
-            world.Tap(world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
+            Press<DeleteAccountOtpView>(world, "confirmButton", world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
             Assert.True(world.Until(() => world.Shows<AccountDeletedView>()));
             world.Tap(world.Get<AccountDeletedView>().ReturnToHomeButtonTapped);
             Assert.True(world.Until(() => world.Shows<LoginView>()));
