@@ -41,6 +41,9 @@ namespace WOK
         /// <summary>Views shown over the view that opens them, which stays visible.</summary>
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
 
+        /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
+        private static readonly string[] Inactive = { "SendPingView.pingImage" };
+
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
         {
@@ -148,6 +151,7 @@ namespace WOK
                 {
                     var gift = new GameObject(type.Name);
                     gift.transform.SetParent(parent, false);
+                    new GameObject("Background_Mesh").transform.SetParent(gift.transform, false);
                     Fill(gift.AddComponent(type));
                     return gift;
                 });
@@ -170,6 +174,8 @@ namespace WOK
                         continue;
 
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
+                    if (Inactive.Contains(type.Name + "." + field.Name))
+                        ((Component)field.GetValue(owner)).gameObject.SetActive(false);
                 }
             }
 

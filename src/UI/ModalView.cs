@@ -78,7 +78,7 @@ namespace WOK.UI
                 // false keeps the prototype's local layout instead of world position under the
                 // shared parent.
                 button.transform.SetParent(buttonPrototype.transform.parent, false);
-                button.GetComponentInChildren<TMP_Text>().text = buttonNames[i];
+                button.GetComponentInChildren<TMP_Text>(true).text = buttonNames[i];
                 button.gameObject.SetActive(true);
                 buttons.Add(button);
             }

@@ -65,7 +65,7 @@ namespace WOK.UI
             {
                 Button button = Instantiate(buttonPrototype) as Button;
                 button.transform.SetParent(buttonPrototype.transform.parent, false);
-                button.GetComponentInChildren<TMP_Text>().text = buttonNames[i];
+                button.GetComponentInChildren<TMP_Text>(true).text = buttonNames[i];
                 button.gameObject.SetActive(true);
                 buttons.Add(button);
             }
