@@ -108,6 +108,8 @@ namespace WOK
             Constant.TermsAndConditionsURL = Constant.BaseUrl + "terms-and-conditions";
             Constant.PrivacyPolicyURL = Constant.BaseUrl + "privacy-policy";
             Constant.DeepLinkURL = Constant.BaseUrl + "open-app-v2";
+            Constant.PrivatePingImageURL = url + "images/private-ping.png";
+            Constant.ReportedPingImageURL = url + "images/reported-ping.png";
 
             Objects.Clear();
             Player.Load(BuildScene);
@@ -238,6 +240,8 @@ namespace WOK
                     : Child(owner, name).gameObject.AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
+                if (component is ScrollRect scroll)
+                    scroll.verticalScrollbar = Child(component, "Scrollbar").gameObject.AddComponent<Scrollbar>();
                 int depth = 0;
                 for (Transform parent = component.transform; parent != null; parent = parent.parent)
                     depth++;

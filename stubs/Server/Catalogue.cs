@@ -79,6 +79,7 @@ public static class Catalogue
     static readonly HashSet<string> imageNames = Categories
         .SelectMany(c => GalleryPaths(c).Append(IconPath(c)).Append(DefaultImagePath(c)))
         .Concat(Organisations.SelectMany(o => BespokePaths(o).Append(LogoPath(o))))
+        .Concat(new[] { "/images/private-ping.png", "/images/reported-ping.png" }) // the app's placeholders for hidden pings
         .Select(p => Path.GetFileNameWithoutExtension(p)).ToHashSet();
     static readonly Dictionary<string, byte[]> pngs = new();
 

@@ -23,9 +23,9 @@ namespace WOK.Tests
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
 
         /// <summary>An account granted pings on the store, logged in and on MainView.</summary>
-        static string SignIn(World world, int pings = 1)
+        static string SignIn(World world, int pings = 1, string email = null)
         {
-            string email = World.Account();
+            email ??= World.Account();
             if (pings > 0) World.Store.GrantPings(email, pings);
             Assert.True(world.LogIn(email));
             if (world.Shows<PurchaseView>()) world.Tap(world.Get<PurchaseView>().SkipSubscriptionButtonTapped);
@@ -78,6 +78,22 @@ namespace WOK.Tests
             }
         }
 
+        static WOK.Server.Brick Pinned(WOK.Server.Brick b)
+        {
+            lock (World.Store.Sync) (b.OnWall, b.WallAt) = (true, World.Store.Now);
+            return b;
+        }
+
+        /// <summary>Taps the wall's cell showing the ping with this code.</summary>
+        static void TapCell(World world, string code)
+        {
+            var cell = Field<UIGrid>(world.Get<MainView>(), "gridView").GetComponentsInChildren<UICell>().First(c => Field<BrickData>(c, "itemData")?.Code == code);
+            world.Tap(() => Field<Button>(cell, "button").OnPointerClick(null));
+        }
+
+        static UIBrickDetailsCell[] Details(World world) =>
+            Field<UIBrickDetailsGrid>(world.Get<PingDetailsView>(), "gridView").GetComponentsInChildren<UIBrickDetailsCell>();
+
         static string ImageFile()
         {
             string path = Path.Combine(Path.GetTempPath(), "wok-ping-" + Guid.NewGuid().ToString("N") + ".png");
@@ -86,7 +102,7 @@ namespace WOK.Tests
         }
 
         /// <summary>Fills SendPingView for a gift to email, with an image from the file panel.</summary>
-        static void FillGift(World world, string email, string message)
+        static void FillGift(World world, string email, string message, bool chooseImage = true)
         {
             var send = world.Get<SendPingView>();
             if (email != null)
@@ -97,11 +113,14 @@ namespace WOK.Tests
             }
             world.Type<SendPingView>("phoneNumberInputField", "5551234567");
             world.Type<SendPingView>("personalMessageInputField", message);
-            string image = ImageFile();
-            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { image };
-            world.Tap(send.ChoosePingImageButtonTapped);
-            Answer(world, "Photos");
-            Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
+            if (chooseImage)
+            {
+                string image = ImageFile();
+                SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { image };
+                world.Tap(send.ChoosePingImageButtonTapped);
+                Answer(world, "Photos");
+                Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
+            }
             Set(world, send, "SendPingConfirmationToggle", true);
         }
 
@@ -124,7 +143,7 @@ namespace WOK.Tests
             FillGift(world, friend, "Happy birthday!");
             Choose(world, world.Get<SendPingView>(), "animationDropdown", "Birthday");
             world.Tap(world.Get<SendPingView>().PreviewButtonTapped);
-            Assert.True(world.Until(() => world.Shows<BrickAnimationView>()), Text(world.Get<SendPingView>(), "errorIndicatorText") + Alert(world) + string.Join("\n", Player.Exceptions));
+            Assert.True(world.Until(() => world.Shows<BrickAnimationView>()));
             Answer(world, "YES");
             Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
             Assert.Contains("has been sent to Ann Lee", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
@@ -173,6 +192,113 @@ namespace WOK.Tests
             Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
             Assert.True(gift.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
+        }
+    
+        [Fact]
+        public void ScheduleAGiftWithAnImageFromTheGallerysSubCategory()
+        {
+            using var world = new World();
+            SignIn(world);
+            string friend = World.Account();
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            var send = world.Get<SendPingView>();
+            world.Tap(send.ChoosePingImageButtonTapped);
+            Answer(world, "Gallery");
+            var categories = Field<UIList>(world.Get<GalleryView>(), "mainCategoryList");
+            Assert.True(world.Until(() => world.Shows<GalleryView>() && categories.Cells.Count == 8));
+            world.Tap(categories.Cells[0].GetComponent<UiCategoryItemCell>().OnCategoryTapped);
+            var subCategories = Field<UIList>(world.Get<GalleryCategoryView>(), "subCategoryList");
+            Assert.True(world.Until(() => world.Shows<GalleryCategoryView>() && subCategories.Cells.Count == 2));
+            Assert.Equal(3, Field<UIList>(world.Get<GalleryCategoryView>(), "galleryImageList").Cells.Count);
+            world.Tap(subCategories.Cells[1].GetComponent<UISubCategoryImageCell>().SelectSubCategoryTapped);
+            var images = Field<UIList>(world.Get<GallerySubCategoryView>(), "galleryImageList");
+            Assert.True(world.Until(() => world.Shows<GallerySubCategoryView>() && images.Cells.Count == 2));
+            var image = images.Cells[1].GetComponent<UiCategoryImageCell>();
+            Assert.True(world.Until(() => !Field<GameObject>(image, "placeholder").activeSelf));
+            world.Tap(image.SelectImageTapped);
+            Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf && !world.Shows<GallerySubCategoryView>()));
+            Assert.True(world.Shows<SendPingView>());
+
+            Set(world, send, "scheduleToggle", true);
+            world.Tap(send.ScheduleToggleTapped);
+            world.Tap(send.OpenDateAndTimePicker);
+            var picker = world.Get<DateTimePickerPopupView>();
+            Assert.True(world.Until(() => world.Shows<DateTimePickerPopupView>()));
+            var day = DateTime.Today.AddDays(2);
+            world.Tap(() => Field<global::UI.Dates.DatePicker>(picker, "DatePicker").SelectedDate = day);
+            world.Tap(picker.DoneButtonTapped);
+            FillGift(world, friend, "See you soon", chooseImage: false);
+            world.Tap(send.PreviewButtonTapped);
+            Answer(world, "YES");
+            Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
+            Assert.Contains("It will be delivered on", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
+            var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
+            Assert.False(brick.Delivered);
+            Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
+        }
+    
+        [Fact]
+        public void TheWallPagesToItsEndAndHiddenPingsAlertWhenTapped()
+        {
+            string sender = World.Account(), owner = World.Account();
+            var reported = Pinned(Gift(sender, owner));
+            var hidden = Pinned(Gift(sender, owner));
+            lock (World.Store.Sync) { reported.ReportedBy.Add(sender); hidden.IsPrivate = true; }
+            for (int i = 0; i < 100; i++) Pinned(Gift(sender, owner));
+            int total = World.Store.Bricks.Values.Count(b => b.OnWall && b.OrganizationId == null);
+
+            using var world = new World();
+            SignIn(world, 0);
+            Assert.True(world.Until(() => Wall(world).Count == 100));
+            Assert.Equal("Total Pings : " + total, Text(world.Get<MainView>().UIBrickSlider, "counterValueText"));
+            var scroller = Field<Scroller>(world.Get<MainView>(), "scrollRect");
+            world.Tap(() => scroller.Scrollbar.value = 1);
+            Assert.True(world.Until(() => Wall(world).Count == total && !world.Shows<LoadingView>()));
+            world.Tap(() => scroller.Scrollbar.value = 0.5f);
+            world.Tap(() => scroller.Scrollbar.value = 1);
+            world.Run(2);
+            Assert.Equal(total, Wall(world).Count);
+            Assert.False(world.Shows<LoadingView>());
+
+            TapCell(world, reported.Code);
+            Assert.Equal("Ping: This is a reported Ping", Alert(world));
+            Answer(world, "OK");
+            TapCell(world, hidden.Code);
+            Assert.Equal("Ping: This is a private Ping", Alert(world));
+            Assert.True(world.Until(() => world.Get<ModalView>().image.gameObject.activeSelf));
+        }
+    
+        [Fact]
+        public void PingDetailsShowTheOwnersOtherPingsTakeReactionsAndTheOwnersVisibility()
+        {
+            string sender = World.Account(), owner = World.Account();
+            var older = Pinned(Gift(sender, owner, message: "First"));
+            var ping = Pinned(Gift(sender, owner, message: "Second"));
+            using var world = new World();
+            SignIn(world, 0, owner);
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
+            TapCell(world, ping.Code);
+            Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
+            Answer(world, "OK"); // swipe to explore
+            Assert.True(world.Until(() => Details(world).Length == 2));
+            var cells = Details(world);
+            Assert.Equal(new[] { ping.Code, older.Code }, cells.Select(c => Field<BrickData>(c, "itemData").Code));
+            Assert.Contains("Second", Text(cells[0], "messageText"));
+
+            foreach (var (button, reaction) in new[] { ("likeEmojiButton", 1), ("loveEmojiButton", 2), ("cheerEmojiButton", 3) })
+            {
+                world.Tap(() => Field<Button>(cells[0], button).OnPointerClick(null));
+                Assert.True(world.Until(() => ping.Reactions.Values.SingleOrDefault() == reaction && !world.Shows<LoadingView>()));
+            }
+            Assert.True(world.Until(() => Text(cells[0], "smileyCountText") == "1" && Text(cells[0], "likeCountText") == "0"));
+
+            var toggle = Field<Toggle>(cells[0], "isApprovedToggle");
+            Assert.True(toggle.gameObject.activeSelf);
+            world.Tap(() => toggle.isOn = true);
+            world.Tap(cells[0].OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => Alert(world) == "Update Ping: Your Ping is now private."));
+            Assert.True(ping.IsPrivate);
         }
     }
 }
