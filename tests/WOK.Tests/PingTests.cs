@@ -300,5 +300,166 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Alert(world) == "Update Ping: Your Ping is now private."));
             Assert.True(ping.IsPrivate);
         }
+    
+        [Fact]
+        public void ReportAPingFromItsDetails()
+        {
+            var ping = Pinned(Gift(World.Account(), World.Account()));
+            using var world = new World();
+            string me = SignIn(world, 0);
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
+            TapCell(world, ping.Code);
+            Answer(world, "OK"); // swipe to explore
+            Assert.True(world.Until(() => Details(world).Length > 0));
+            world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
+            Assert.True(world.Until(() => world.Shows<PingReportView>()));
+            Assert.Equal("#" + ping.Code, Text(world.Get<PingReportView>(), "BrickIdText"));
+            world.Tap(world.Get<PingReportView>().ProceedButtonTapped);
+            Assert.True(world.Until(() => world.Shows<PingReportSuccessView>()));
+            Assert.Contains(World.Store.FindUser(me).Id, ping.ReportedBy);
+            world.Tap(world.Get<PingReportSuccessView>().DoneButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportSuccessView>() && !world.Shows<PingReportView>() && !world.Shows<PingDetailsView>()));
+        }
+    
+        [Fact]
+        public void FindPingsByCodeEmailAndOccasionThenCancelTheFilter()
+        {
+            string sender = World.Account(), owner = World.Account();
+            var ping = Pinned(Gift(sender, owner));
+            lock (World.Store.Sync) ping.CategoryId = "thank-you";
+            using var world = new World();
+            SignIn(world, 0);
+            var find = world.Get<FindBrickView>();
+            void Search(Action search, string filter)
+            {
+                Menu<MainView>(world, MenuType.FINDPING);
+                Assert.True(world.Until(() => world.Shows<FindBrickView>()));
+                search();
+                Assert.True(world.Until(() => world.Shows<MainView>() && Filter(world) == filter), Filter(world));
+                Assert.True(Wall(world).First(b => b.IsHighlighted).Code == ping.Code);
+            }
+            Search(() => { world.Type<FindBrickView>("brickIdInputField", ping.Code.ToLower()); world.Tap(find.SearchByPingCodeButtonTapped); }, "ID: #" + ping.Code.ToLower());
+            Search(() =>
+            {
+                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 1);
+                world.Type<FindBrickView>("emailInputField", owner);
+                world.Tap(find.SearchByEmailButtonTapped);
+            }, "Email: " + owner);
+            Search(() =>
+            {
+                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 2);
+                Choose(world, find, "occasionDropdown", "Thank You");
+                world.Tap(find.SearchByCaetgoryButtonTapped);
+            }, "Occasion : Thank You");
+
+            world.Tap(Field<UIFilterPanel>(world.Get<MainView>(), "filterPanel").ButtonCancelTapped);
+            Assert.True(world.Until(() => Filter(world) == null && !Wall(world).Any(b => b.IsHighlighted) && !world.Shows<LoadingView>()));
+
+            Menu<MainView>(world, MenuType.FINDPING);
+            Assert.True(world.Until(() => world.Shows<FindBrickView>()));
+            world.Type<FindBrickView>("brickIdInputField", "NOSUCH99");
+            world.Tap(find.SearchByPingCodeButtonTapped);
+            Assert.True(world.Until(() => Alert(world) == "Find Ping: No Ping found with the code NOSUCH99."));
+            Assert.True(world.Shows<FindBrickView>());
+        }
+    
+        [Fact]
+        public void ShareCopiesTheDeepLinkWhichFiltersTheWallOnOpening()
+        {
+            string owner = World.Account();
+            var ping = Pinned(Gift(World.Account(), owner));
+            string link;
+            using (var world = new World())
+            {
+                SignIn(world, 0, owner);
+                Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
+                TapCell(world, ping.Code);
+                Answer(world, "OK"); // swipe to explore
+                Assert.True(world.Until(() => Details(world).Length > 0));
+                world.Tap(() => Field<Button>(Details(world)[0], "shareButton").OnPointerClick(null));
+                Assert.Equal("URL copied: The sharing URL is now copied in your clipboard", Alert(world));
+                link = GUIUtility.systemCopyBuffer;
+                Assert.Equal(World.Url + "open-app-v2?pingcode=" + ping.Code, link);
+            }
+            using (var again = new World(start: false))
+            {
+                Application.absoluteURL = link;
+                WOK.App.Start();
+                again.Run(0.1f);
+                Application.absoluteURL = "";
+                SignIn(again, 0);
+                Assert.True(again.Until(() => Filter(again) == "ID: #" + ping.Code));
+                Assert.Equal(ping.Code, Wall(again).First(b => b.IsHighlighted).Code);
+            }
+        }
+    
+        [Fact]
+        public void MyPingsCountAndListOwnedReceivedAndGiftedPings()
+        {
+            using var world = new World();
+            string me = SignIn(world, 2), friend = World.Account();
+            Gift(friend, me);
+            var gifted = Gift(me, friend);
+            Menu<MainView>(world, MenuType.MYPINGS);
+            var view = world.Get<MyPingsView>();
+            Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(view, "ownPingsCountText") == "2 Pings"));
+            Assert.Equal("1 Pings", Text(view, "giftedPingsCountText"));
+            Assert.Equal("1 Pings", Text(view, "receivedPingsCountText"));
+
+            world.Tap(() => view.PingsButtonTapped(1));
+            var details = world.Get<MyPingDetailsView>();
+            Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && Field<UIList>(details, "ownedPingList").Cells.Count == 2));
+            Assert.Equal("Gifted - 1 Pings", Field<TMP_Dropdown>(details, "pingsDropdown").captionText.text);
+            Assert.True(Field<List<ScrollRect>>(details, "pingsScrollViews")[1].gameObject.activeSelf);
+            var giftedCell = Field<UIList>(details, "giftedPingList").Cells.Single();
+            Assert.Equal("#" + gifted.Code, Text(giftedCell.GetComponent<UIPingCell>(), "pingNumberText"));
+            Assert.Equal("Test User", Text(Field<UIList>(details, "receivedPingList").Cells.Single().GetComponent<UIPingCell>(), "pingCodeText"));
+
+            world.Tap(Field<UIList>(details, "ownedPingList").Cells[1].GetComponent<UIPingCell>().SendPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+        }
+    
+        // ---- the rules the jobs rest on ----
+
+        [Fact]
+        public void WithoutPingsSendingOffersPurchaseInTheWordsOfTheSubscription()
+        {
+            using var world = new World();
+            string me = World.Account();
+            World.Store.SetSubscription(me, "plan-plus", status: "trial");
+            SignIn(world, 0, me);
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => Alert(world) != null));
+            Assert.StartsWith("No Pings: You've on a trial", Alert(world));
+            Assert.False(world.Shows<SendPingView>());
+            Answer(world, "YES");
+            Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+        }
+
+        [Fact]
+        public void SendRefusesOnesOwnEmailAnEmptyMessageAndAnImproperOne()
+        {
+            using var world = new World();
+            string me = SignIn(world);
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            var send = world.Get<SendPingView>();
+            FillGift(world, me, "Hi");
+            world.Tap(send.PreviewButtonTapped);
+            Assert.Equal(Constant.CHECK_USEREMAIL_AS_SENDEREMAIL_FORMAT, Text(send, "errorIndicatorText"));
+
+            world.Type<SendPingView>("emailInputField", World.Account());
+            world.Type<SendPingView>("personalMessageInputField", "");
+            world.Tap(send.PreviewButtonTapped);
+            Assert.Equal(Constant.CHECK_EMPTY_FIELD_SEND_MESSAGE, Text(send, "errorIndicatorText"));
+
+            world.Type<SendPingView>("personalMessageInputField", "You bastard");
+            world.Tap(send.PreviewButtonTapped);
+            Assert.True(world.Until(() => Alert(world) != null));
+            Assert.StartsWith("Error: Personal message contains inappropriate language", Alert(world));
+            Assert.Equal(Constant.CHECK_SEND_PING_DESCRIPTION, Text(send, "errorIndicatorText"));
+            Assert.True(world.Shows<SendPingView>());
+            Assert.DoesNotContain(World.Store.Bricks.Values, b => b.SenderEmail == me);
+        }
     }
 }
