@@ -121,7 +121,7 @@ namespace WOK.Tests
                 Answer(world, "Photos");
                 Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
             }
-            Set(world, send, "SendPingConfirmationToggle", true);
+            if (email != null) Set(world, send, "SendPingConfirmationToggle", true);
         }
 
         static void Choose(World world, object view, string dropdown, string option) => world.Tap(() =>
@@ -142,6 +142,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<SendPingView>()));
             FillGift(world, friend, "Happy birthday!");
             Choose(world, world.Get<SendPingView>(), "animationDropdown", "Birthday");
+            Assert.True(Field<Button>(world.Get<SendPingView>(), "previewButton").interactable);
             world.Tap(world.Get<SendPingView>().PreviewButtonTapped);
             Assert.True(world.Until(() => world.Shows<BrickAnimationView>()));
             Answer(world, "YES");
@@ -150,6 +151,9 @@ namespace WOK.Tests
             var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
             Assert.True(brick.Delivered);
             Assert.Equal("Happy birthday!", brick.Message);
+            world.Tap(world.Get<GiftSendConfirmationPopupView>().CloseButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.False(world.Shows<SendPingView>() || world.Shows<BrickAnimationView>() || world.Shows<GiftSendConfirmationPopupView>() || world.Shows<AnimationView>());
         }
     
         [Fact]
@@ -163,6 +167,7 @@ namespace WOK.Tests
             Set(world, send, "sendToMySelfToggle", true);
             world.Tap(send.SendToMySelfToggleTapped);
             FillGift(world, null, "For me");
+            Assert.True(Field<Button>(send, "sendButton").interactable);
             world.Tap(send.SendPingButtonTapped);
             Answer(world, "Ping to Wall");
             var brick = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
