@@ -250,7 +250,7 @@ namespace WOK.Tests
             var reported = Pinned(Gift(sender, owner));
             var hidden = Pinned(Gift(sender, owner));
             lock (World.Store.Sync) { reported.ReportedBy.Add(sender); hidden.IsPrivate = true; }
-            for (int i = 0; i < 100; i++) Pinned(Gift(sender, owner));
+            var filler = Enumerable.Range(0, 100).Select(_ => Pinned(Gift(sender, owner))).ToList();
             int total = World.Store.Bricks.Values.Count(b => b.OnWall && b.OrganizationId == null);
 
             using var world = new World();
@@ -272,6 +272,7 @@ namespace WOK.Tests
             TapCell(world, hidden.Code);
             Assert.Equal("Ping: This is a private Ping", Alert(world));
             Assert.True(world.Until(() => world.Get<ModalView>().image.gameObject.activeSelf));
+            lock (World.Store.Sync) filler.ForEach(b => b.OnWall = false); // a lighter wall for the tests after
         }
     
         [Fact]
@@ -338,9 +339,10 @@ namespace WOK.Tests
             void Search(Action search, string filter)
             {
                 Menu<MainView>(world, MenuType.FINDPING);
-                Assert.True(world.Until(() => world.Shows<FindBrickView>()));
+                Assert.True(world.Until(() => world.Shows<FindBrickView>() && !Player.Busy)); // the wall MainView reloads as it goes
+                world.Run(0.1f);
                 search();
-                Assert.True(world.Until(() => world.Shows<MainView>() && Filter(world) == filter), Filter(world));
+                Assert.True(world.Until(() => world.Shows<MainView>() && Filter(world) == filter));
                 Assert.True(Wall(world).First(b => b.IsHighlighted).Code == ping.Code);
             }
             Search(() => { world.Type<FindBrickView>("brickIdInputField", ping.Code.ToLower()); world.Tap(find.SearchByPingCodeButtonTapped); }, "ID: #" + ping.Code.ToLower());
