@@ -8,7 +8,9 @@ using TMPro;
 using UIToolkit.UI;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.XR.ARFoundation;
 using WOK.Animation;
 using WOK.Data;
 using WOK.Models;
@@ -33,6 +35,10 @@ namespace WOK
             ["segueToPreviousView"] = nameof(OrganizationMainView),
             ["segueToBackView"] = nameof(MainView),
             ["FilterPopupView.segueToBackView"] = nameof(NearbyBusinessesView),
+            ["OrganizationMainView.segueToPingDetailsView"] = nameof(OrganizationPingDetailsView),
+            ["OrganizationPingDetailsView.segueToPingReportView"] = nameof(OrganizationPingReportView),
+            ["OrganizationPingReportView.segueToPingDetailsView"] = nameof(OrganizationPingDetailsView),
+            ["OrganizationPingReportView.segueToPingReportSuccessView"] = nameof(OrganizationPingReportSuccessView),
             ["segueToManageNotificationsView"] = nameof(ManagePushNotificationsView),
             ["segueToSettingsView"] = nameof(SettingView),
             ["segueToDismissView"] = null,
@@ -81,10 +87,10 @@ namespace WOK
             ["ownedPingList"] = Status.OWNED, ["giftedPingList"] = Status.GIFTED, ["receivedPingList"] = Status.RECEIVED,
         };
 
-        /// <summary>The menus the side menu and the bottom menu offer, in their order.</summary>
+        /// <summary>The menus the side menu and the bottom menu offer, in their order (the side menu's sixth, payments, is hidden by UISideMenu.Init).</summary>
         private static readonly Menu.MenuType[] SideMenus =
         {
-            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING,
+            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING, Menu.MenuType.PURCHASE,
             Menu.MenuType.EVENTREMINDER, Menu.MenuType.NOTIFICATION, Menu.MenuType.SCAN, Menu.MenuType.AREXPERIANCE, Menu.MenuType.SETTINGS,
         };
 
@@ -119,6 +125,8 @@ namespace WOK
             Constant.ReportedPingImageURL = url + "images/reported-ping.png";
 
             Objects.Clear();
+            SceneManager.Register("AR", () => BuildARScene(typeof(ARView), typeof(ARPingDetailsView), false));
+            SceneManager.Register("BusinessAR", () => BuildARScene(typeof(BusinessARView), typeof(BusinessARPingDetailsView), true));
             Player.Load(BuildScene);
             Player.RunInitializeOnLoadMethods(typeof(App).Assembly);
 
@@ -139,16 +147,26 @@ namespace WOK
             var sceneTypes = types.Where(t => (t.Namespace == "WOK.Models" || t.Namespace == "WOK.Controllers" || typeof(UIView).IsAssignableFrom(t))
                                               && !types.Any(s => s.BaseType == t)).ToList();
 
+            // The views sit in the storyboard, which ManageARModel turns off while AR shows.
+            var storyBoard = new GameObject("StoryBoard");
             foreach (Type type in sceneTypes)
             {
                 var root = typeof(UIView).IsAssignableFrom(type)
                     ? new GameObject(type.Name, typeof(RectTransform), typeof(Camera), typeof(Canvas))
                     : new GameObject(type.Name);
+                if (typeof(UIView).IsAssignableFrom(type))
+                    root.transform.SetParent(storyBoard.transform, false);
                 Objects[type] = (MonoBehaviour)root.AddComponent(type);
             }
+            ((ManageARModel)Objects[typeof(ManageARModel)]).storyBoard = storyBoard;
 
             foreach (MonoBehaviour behaviour in Objects.Values.ToList())
                 Fill(behaviour);
+
+            // The filter popup's two toggles are one choice: the scene puts them in a toggle group.
+            var filterGroup = Objects[typeof(FilterPopupView)].gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle toggle in Objects[typeof(FilterPopupView)].GetComponentsInChildren<Toggle>(true))
+                toggle.group = filterGroup;
 
             ((ModelsInitializer)Objects[typeof(ModelsInitializer)]).Models =
                 Objects.Values.Where(o => o is IModel).Select(o => o.gameObject).ToList();
@@ -165,6 +183,39 @@ namespace WOK
                     return gift;
                 });
             }
+        }
+
+        /// <summary>
+        /// What an AR scene holds: the AR session, the session origin placing on planes, the placement
+        /// indicator, and over them the wall, its ping details (each turning on the other) and the back
+        /// button; linked to one another and to the app's models and controllers.
+        /// </summary>
+        private static IEnumerable<GameObject> BuildARScene(Type wallType, Type detailsType, bool businessAR)
+        {
+            var origin = new GameObject("AR Session Origin", typeof(ARRaycastManager), typeof(ARPlaneManager));
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var parts = new List<MonoBehaviour>
+            {
+                new GameObject("AR Session").AddComponent<ARSession>(), origin.GetComponent<ARRaycastManager>(), origin.GetComponent<ARPlaneManager>(),
+                origin.AddComponent<PlaceOnPlane>(), origin.AddComponent<ARPlaceCube>(), new GameObject("PlacementIndicator").AddComponent<PlacementIndicator>(),
+            };
+            foreach (Type type in new[] { wallType, detailsType, typeof(ARSceneView) })
+            {
+                var view = new GameObject(type.Name, typeof(RectTransform));
+                view.transform.SetParent(canvas.transform, false);
+                parts.Add((MonoBehaviour)view.AddComponent(type));
+            }
+            MonoBehaviour wall = parts[^3], details = parts[^2];
+            wallType.GetField("ARPingDetailsObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wall, details.gameObject);
+            detailsType.GetField("ARViewObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(details, wall.gameObject);
+            ((ARSceneView)parts[^1]).isBusinessAR = businessAR;
+            foreach (MonoBehaviour part in parts)
+                Objects[part.GetType()] = part;
+            foreach (MonoBehaviour part in parts)
+                Fill(part);
+            foreach (MonoBehaviour part in parts)
+                Objects.Remove(part.GetType());
+            return new[] { parts[0].gameObject, origin, parts[5].gameObject, canvas };
         }
 
         /// <summary>Fills the serialized fields that a scene would fill, then those of what it made.</summary>
@@ -190,7 +241,10 @@ namespace WOK
                 }
             }
 
-            // Password fields hide what is typed, and each eye toggle shows the field it is named for.
+            // Every input field is one a person must fill (IsEmptied counts an optional one as empty);
+            // password fields hide what is typed, and each eye toggle shows the field it is named for.
+            foreach (var input in owner.GetComponentsInChildren<UIInputField>(true))
+                input.isMandatory = true;
             foreach (var input in owner.GetComponentsInChildren<UIInputField>(true).Where(i => i.name.Contains("assword")))
                 input.GetComponentInChildren<TMP_InputField>(true).contentType = TMP_InputField.ContentType.Password;
             foreach (FieldInfo field in owner.GetType().GetFields().Where(f => f.FieldType == typeof(PasswordVisibilityToggle)))
@@ -200,6 +254,14 @@ namespace WOK
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
                     typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
                         .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+            }
+
+            // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
+            if (owner.GetType().GetField("purchaseToggle", BindingFlags.Instance | BindingFlags.NonPublic) is { } purchase
+                && owner.GetType().GetField("toggleButton", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(owner) is Toggle packageToggle)
+            {
+                UnityEngine.Object.Destroy(((Component)purchase.GetValue(owner)).gameObject);
+                purchase.SetValue(owner, packageToggle.gameObject.AddComponent<UIPurchaseToggleButton>());
             }
         }
 
@@ -250,7 +312,7 @@ namespace WOK
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
                 if (component is ScrollRect scroll)
-                    scroll.verticalScrollbar = Child(component, "Scrollbar").gameObject.AddComponent<Scrollbar>();
+                    scroll.verticalScrollbar = Child(component, "Scrollbar Vertical").gameObject.AddComponent<Scrollbar>();
                 int depth = 0;
                 for (Transform parent = component.transform; parent != null; parent = parent.parent)
                     depth++;

@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using WOK.Data;
+using WOK.Models;
+using WOK.UI;
+using Xunit;
+
+namespace WOK.Tests
+{
+    public class BusinessTests
+    {
+        /// <summary>Opens the side menu and taps its button for menu.</summary>
+        private static void Menu(World world, Menu.MenuType menu)
+        {
+            world.Tap(world.Get<MainView>().MenuButtonTapped);
+            var button = world.Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu);
+            world.Tap(() => button.OnPointerClick(null));
+        }
+
+        private static void Tag(World world, string first, string last, string email)
+        {
+            world.Type<SendPingBusinessView>("firstNameInputField", first);
+            world.Type<SendPingBusinessView>("lastNameInputField", last);
+            world.Type<SendPingBusinessView>("emailInputField", email);
+        }
+
+        /// <summary>Taps the button so labelled on the alert shown.</summary>
+        private static void Alert(World world, string label)
+        {
+            Assert.True(world.Until(() => world.Shows<ModalView>()));
+            var button = world.Get<ModalView>().GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == label);
+            world.Tap(() => world.Get<ModalView>().ButtonTapped(button));
+        }
+
+        /// <summary>Logs in and opens the business send form from the menu's SCAN, through the guide.</summary>
+        private static void OpenSendForm(World world, string email)
+        {
+            Assert.True(world.LogIn(email));
+            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationScanGuideView>()));
+            world.Tap(world.Get<OrganizationScanGuideView>().NextButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingBusinessView>()));
+        }
+
+        [Fact]
+        public void ScanATagAndBulkSend()
+        {
+            using var world = new World();
+            string me = World.Account(), friend = World.Account();
+            OpenSendForm(world, me);
+            Tag(world, "Ann", "Lee", friend);
+            world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
+            Tag(world, "Bob", "Ray", "bob@example.com");
+            world.Type<SendPingBusinessView>("personalMessageInputField", "Thanks for coming");
+            world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
+            Alert(world, "Gallery");
+            UIBusinessGalleryImageCell cell = null;
+            Assert.True(world.Until(() => (cell = world.Get<BusinessGalleryView>().GetComponentInChildren<UIBusinessGalleryImageCell>()) != null && !cell.transform.Find("placeholder").gameObject.activeSelf));
+            world.Tap(cell.SelectImageTapped);
+            Assert.True(world.Until(() => !world.Shows<BusinessGalleryView>()));
+            world.Run(1);
+            world.Tap(world.Get<SendPingBusinessView>().SendPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            var sent = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
+            Assert.Equal(new[] { friend, "bob@example.com" }, sent.Bulk.Select(r => r.Email));
+            Assert.Contains(World.Store.Notifications, n => n.UserId == World.Store.FindUser(friend).Id);
+            Assert.Empty(Player.Exceptions);
+        }
+    
+        [Fact]
+        public void AnUnknownQRCodeAndATwiceTaggedEmailAreRefusedAndAPhotoComesFromTheFilePanel()
+        {
+            using var world = new World();
+            string friend = World.Account();
+            OpenSendForm(world, World.Account());
+            Tag(world, "Ann", "Lee", friend);
+            world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
+            Tag(world, "Ann", "Lee", friend);
+            world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
+            Assert.True(world.Until(() => world.Get<ModalView>().message.text == "You can not use same email address"));
+            Alert(world, "OK");
+
+            string png = System.IO.Path.Combine(world.DataPath, "photo.png");
+            System.IO.File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
+            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { png };
+            world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
+            Alert(world, "Photos");
+            Assert.True(world.Until(() => world.Get<SendPingBusinessView>().transform.Find("pingImage").GetComponent<UnityEngine.UI.Image>().sprite?.texture.width == 8));
+
+            var scan = world.Get<QRScanView>();
+            world.Tap(scan.ScanningStart);
+            Assert.Equal(1, QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label"));
+            Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            Assert.Empty(Player.Exceptions);
+        }
+    
+        /// <summary>The wall cells inside root showing a ping (not the cell template).</summary>
+        private static UICell[] Cells(Component root) => root == null ? new UICell[0] : root.GetComponentsInChildren<UICell>().Where(c => c.Index >= 0).ToArray();
+
+        /// <summary>Taps the button so named inside root, as a person does.</summary>
+        private static void Press(World world, Component root, string name) =>
+            world.Tap(() => root.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == name).onClick.Invoke());
+
+        /// <summary>Logs in and opens the nearby businesses from the menu's SCAN, through the guide.</summary>
+        private static NearbyBusinessesView OpenNearby(World world, string email)
+        {
+            Assert.True(world.LogIn(email));
+            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().NearbyBusinessButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationNearbyBusinessGuideView>()));
+            world.Tap(world.Get<OrganizationNearbyBusinessGuideView>().NextButtonTapped);
+            var nearby = world.Get<NearbyBusinessesView>();
+            Assert.True(world.Until(() => world.Shows<NearbyBusinessesView>() && nearby.GetComponentsInChildren<UIBusinessDetailsCell>().Length == 4));
+            return nearby;
+        }
+
+        [Fact]
+        public void ANearbyBusinessWallShowsInARAndItsPingGetsAReactionAndAReport()
+        {
+            Server.Brick ping;
+            lock (World.Store.Sync)
+            {
+                ping = World.Store.Mint(null, "ORGANIZATION");
+                ping.Sent = ping.Delivered = ping.OnWall = true;
+                ping.WallAt = ping.SentAt = World.Store.Now;
+                (ping.OrganizationId, ping.LabelId, ping.SenderName, ping.Message) = ("org-peak-fitness", "lbl-peak-fitness", "Coach", "Well done");
+            }
+            using var world = new World();
+            string me = World.Account();
+            var nearby = OpenNearby(world, me);
+            var cell = nearby.GetComponentsInChildren<UIBusinessDetailsCell>().First(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Peak Fitness"));
+            world.Tap(cell.BusinessButtonTapped);
+            var wall = world.Get<OrganizationMainView>();
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
+            Assert.Equal("Peak Fitness", wall.transform.Find("businessNameText").GetComponent<TMPro.TMP_Text>().text);
+            world.Tap(wall.ViewInARButtonTapped);
+            Assert.True(world.Until(() => Cells(Object.FindFirstObjectByType<BusinessARView>()).Length > 0));
+            world.Tap(Object.FindFirstObjectByType<ARSceneView>().BackButtonTapped);
+            Assert.True(world.Until(() => Object.FindFirstObjectByType<BusinessARView>() == null && wall.gameObject.activeInHierarchy));
+            Press(world, Cells(wall)[0], "button");
+            Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
+            Alert(world, "OK");
+            var details = world.Get<OrganizationPingDetailsView>();
+            Assert.True(world.Until(() => details.GetComponentsInChildren<UIBusinessBrickDetailsCell>().Any(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.EndsWith("Well done")))));
+            Press(world, details, "likeEmojiButton");
+            var user = World.Store.FindUser(me);
+            Assert.True(world.Until(() => ping.Reactions.GetValueOrDefault(user.Id) == 1));
+            Press(world, details, "reportButton");
+            Assert.True(world.Until(() => world.Shows<OrganizationPingReportView>()));
+            world.Tap(world.Get<OrganizationPingReportView>().ProceedButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationPingReportSuccessView>()));
+            Assert.Contains(user.Id, ping.ReportedBy);
+            Assert.Empty(Player.Exceptions);
+        }
+    
+        [Fact]
+        public void TheFilterByDistanceLeavesOutFarBusinesses()
+        {
+            using var world = new World();
+            var nearby = OpenNearby(world, World.Account());
+            world.Tap(nearby.FilterButtonTapped);
+            var filter = world.Get<FilterPopupView>();
+            Assert.True(world.Until(() => world.Shows<FilterPopupView>()));
+            world.Tap(() => filter.transform.Find("byDistanceToggle").GetComponent<UnityEngine.UI.Toggle>().OnPointerClick(null));
+            world.Tap(filter.FilterButtonTapped);
+            Assert.True(world.Until(() => !world.Shows<FilterPopupView>() && nearby.GetComponentsInChildren<UIBusinessDetailsCell>().Length == 3));
+            Assert.True(world.Shows<NearbyBusinessesView>());
+            Assert.DoesNotContain(nearby.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Old Town Bakery");
+        }
+    
+        /// <summary>A ping on a wall, newest of all (its wall time ahead by seconds).</summary>
+        private static Server.Brick WallPing(string recipientId, string orgId, string message, int seconds = 60)
+        {
+            lock (World.Store.Sync)
+            {
+                var ping = World.Store.Mint(null, orgId == null ? "PURCHASED" : "ORGANIZATION");
+                ping.Sent = ping.Delivered = ping.OnWall = true;
+                ping.SentAt = World.Store.Now;
+                ping.WallAt = World.Store.Now + seconds;
+                (ping.RecipientId, ping.OrganizationId, ping.SenderName, ping.Message) = (recipientId, orgId, "Coach", message);
+                return ping;
+            }
+        }
+
+        [Fact]
+        public void TheARWallShowsAPingsDetailsWithReactionsAndVisibilityAndHoldsAlertsBack()
+        {
+            using var world = new World();
+            string me = World.Account();
+            var user = World.Store.FindUser(me);
+            var ping = WallPing(user.Id, null, "Seen in AR");
+            WallPing(null, null, "Reported", 59).ReportedBy.Add("someone");
+            Assert.True(world.LogIn(me));
+            Menu(world, WOK.Data.Menu.MenuType.AREXPERIANCE);
+            ARView wall = null;
+            Assert.True(world.Until(() => Cells(wall = Object.FindFirstObjectByType<ARView>()).Length > 1));
+            Assert.True(ManageARModel.isARActive);
+            Assert.False(world.Get<MainView>().gameObject.activeInHierarchy);
+            Press(world, Cells(wall)[1], "button");
+            world.Run(1);
+            Assert.False(world.Shows<ModalView>());
+            Press(world, Cells(wall)[0], "button");
+            ARPingDetailsView details = null;
+            Assert.True(world.Until(() => (details = Object.FindFirstObjectByType<ARPingDetailsView>()) != null
+                && details.transform.Find("messageText").GetComponent<TMPro.TMP_Text>().text.EndsWith("Seen in AR")));
+            Assert.False(wall.gameObject.activeSelf);
+            world.Tap(details.OnLikeButtonClick);
+            Assert.True(world.Until(() => ping.Reactions.GetValueOrDefault(user.Id) == 1));
+            world.Tap(() => details.transform.Find("isApprovedToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true);
+            world.Tap(details.OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => ping.IsPrivate));
+            world.Run(1);
+
+            var back = Object.FindFirstObjectByType<ARSceneView>();
+            world.Tap(back.BackButtonTapped);
+            Assert.True(wall.gameObject.activeSelf && !details.gameObject.activeSelf);
+            world.Tap(back.BackButtonTapped);
+            Assert.True(world.Until(() => Object.FindFirstObjectByType<ARView>() == null));
+            Assert.False(ManageARModel.isARActive);
+            Assert.True(world.Get<MainView>().gameObject.activeInHierarchy);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+}
