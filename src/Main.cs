@@ -47,6 +47,16 @@ namespace WOK
         /// <summary>Views shown over the view that opens them, which stays visible.</summary>
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
 
+        /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
+        private static readonly string[] Inactive = { "SendPingView.pingImage" };
+
+        /// <summary>Input fields the scene marks as required (UIInputField.isMandatory).</summary>
+        private static readonly string[] Mandatory =
+        {
+            "SendPingView.firstNameInputField", "SendPingView.lastNameInputField", "SendPingView.phoneNumberInputField",
+            "SendPingView.emailInputField", "SendPingView.personalMessageInputField",
+        };
+
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
         {
@@ -111,6 +121,8 @@ namespace WOK
             Constant.TermsAndConditionsURL = Constant.BaseUrl + "terms-and-conditions";
             Constant.PrivacyPolicyURL = Constant.BaseUrl + "privacy-policy";
             Constant.DeepLinkURL = Constant.BaseUrl + "open-app-v2";
+            Constant.PrivatePingImageURL = url + "images/private-ping.png";
+            Constant.ReportedPingImageURL = url + "images/reported-ping.png";
 
             Objects.Clear();
             SceneManager.Register("AR", () => BuildARScene(typeof(ARView), typeof(ARPingDetailsView), false));
@@ -166,6 +178,7 @@ namespace WOK
                 {
                     var gift = new GameObject(type.Name);
                     gift.transform.SetParent(parent, false);
+                    new GameObject("Background_Mesh").transform.SetParent(gift.transform, false);
                     Fill(gift.AddComponent(type));
                     return gift;
                 });
@@ -221,6 +234,10 @@ namespace WOK
                         continue;
 
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
+                    if (Inactive.Contains(type.Name + "." + field.Name))
+                        ((Component)field.GetValue(owner)).gameObject.SetActive(false);
+                    if (Mandatory.Contains(type.Name + "." + field.Name))
+                        ((UIInputField)field.GetValue(owner)).isMandatory = true;
                 }
             }
 

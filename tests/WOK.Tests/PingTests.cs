@@ -1,0 +1,472 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UIToolkit.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using WOK.Data;
+using WOK.UI;
+using Xunit;
+using static WOK.Data.Menu;
+
+namespace WOK.Tests
+{
+    public class PingTests
+    {
+        // ---- helpers ----
+
+        static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+
+        /// <summary>An account granted pings on the store, logged in and on MainView.</summary>
+        static string SignIn(World world, int pings = 1, string email = null)
+        {
+            email ??= World.Account();
+            if (pings > 0) World.Store.GrantPings(email, pings);
+            Assert.True(world.LogIn(email));
+            if (world.Shows<PurchaseView>()) world.Tap(world.Get<PurchaseView>().SkipSubscriptionButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            return email;
+        }
+
+        /// <summary>Taps a bottom menu item on a view.</summary>
+        static void Menu<T>(World world, MenuType menu) where T : BaseView =>
+            world.Tap(() => world.Get<T>().GetComponentInChildren<UIBottomMenu>(true).BottomMenuButtons.First(b => b.bottomType == menu).OnPointerClick(null));
+
+        /// <summary>Taps the button so labelled on the alert shown.</summary>
+        static void Answer(World world, string label)
+        {
+            Assert.True(world.Until(() => world.Shows<ModalView>() || world.Shows<OpenPingModalView>()), "no alert");
+            UIView modal = world.Shows<ModalView>() ? world.Get<ModalView>() : world.Get<OpenPingModalView>();
+            var button = modal.GetComponentsInChildren<Button>().First(b => b.GetComponentInChildren<TMP_Text>()?.text == label);
+            world.Tap(() => (modal as ModalView)?.ButtonTapped(button));
+            world.Tap(() => (modal as OpenPingModalView)?.ButtonTapped(button));
+        }
+
+        static string Alert(World world) => world.Shows<ModalView>() ? world.Get<ModalView>().title.text + ": " + world.Get<ModalView>().message.text : null;
+
+        static void Set(World world, object view, string toggle, bool on) => world.Tap(() => Field<Toggle>(view, toggle).isOn = on);
+
+        static string Text(object view, string field) => Field<TMP_Text>(view, field).text;
+
+        static string Filter(World world)
+        {
+            var panel = Field<UIFilterPanel>(world.Get<MainView>(), "filterPanel");
+            return panel.gameObject.activeSelf ? Text(panel, "filterText") : null;
+        }
+
+        /// <summary>The pings on MainView's wall, in order.</summary>
+        static IList<BrickData> Wall(World world) => (IList<BrickData>)typeof(FancyGridView<BrickData, Context>)
+            .GetProperty("ItemsSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field<UIGrid>(world.Get<MainView>(), "gridView"));
+
+        /// <summary>A ping from one account to another, delivered (the store's send, made directly).</summary>
+        static WOK.Server.Brick Gift(string from, string to, string animation = "anim-none", string message = "Hello")
+        {
+            lock (World.Store.Sync)
+            {
+                var b = World.Store.GrantPings(from, 1)[0];
+                var (s, r) = (World.Store.FindUser(from), World.Store.FindUser(to));
+                (b.Sent, b.Delivered, b.SentAt, b.ReceivedAt, b.SendAt) = (true, true, World.Store.Now, World.Store.Now, World.Store.Now);
+                (b.SenderId, b.SenderName, b.SenderEmail, b.RecipientId, b.RecipientEmail) = (s.Id, s.FullName, s.Email, r.Id, r.Email);
+                (b.RecipientFirst, b.Message, b.AnimationId, b.CategoryId, b.Img) = ("Test", message, animation, "birthday", "/images/default-birthday.png");
+                b.Thumb = b.Img;
+                return b;
+            }
+        }
+
+        static WOK.Server.Brick Pinned(WOK.Server.Brick b)
+        {
+            lock (World.Store.Sync) (b.OnWall, b.WallAt) = (true, World.Store.Now);
+            return b;
+        }
+
+        /// <summary>Taps the wall's cell showing the ping with this code.</summary>
+        static void TapCell(World world, string code)
+        {
+            var cell = Field<UIGrid>(world.Get<MainView>(), "gridView").GetComponentsInChildren<UICell>().First(c => Field<BrickData>(c, "itemData")?.Code == code);
+            world.Tap(() => Field<Button>(cell, "button").OnPointerClick(null));
+        }
+
+        static UIBrickDetailsCell[] Details(World world) =>
+            Field<UIBrickDetailsGrid>(world.Get<PingDetailsView>(), "gridView").GetComponentsInChildren<UIBrickDetailsCell>();
+
+        static string ImageFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "wok-ping-" + Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllBytes(path, new Texture2D(8, 4).EncodeToPNG());
+            return path;
+        }
+
+        /// <summary>Fills SendPingView for a gift to email, with an image from the file panel.</summary>
+        static void FillGift(World world, string email, string message, bool chooseImage = true)
+        {
+            var send = world.Get<SendPingView>();
+            if (email != null)
+            {
+                world.Type<SendPingView>("firstNameInputField", "Ann");
+                world.Type<SendPingView>("lastNameInputField", "Lee");
+                world.Type<SendPingView>("emailInputField", email);
+            }
+            world.Type<SendPingView>("phoneNumberInputField", "5551234567");
+            world.Type<SendPingView>("personalMessageInputField", message);
+            if (chooseImage)
+            {
+                string image = ImageFile();
+                SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { image };
+                world.Tap(send.ChoosePingImageButtonTapped);
+                Answer(world, "Photos");
+                Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
+            }
+            if (email != null) Set(world, send, "SendPingConfirmationToggle", true);
+        }
+
+        static void Choose(World world, object view, string dropdown, string option) => world.Tap(() =>
+        {
+            var list = Field<TMP_Dropdown>(view, dropdown);
+            list.value = list.options.FindIndex(o => o.text == option);
+        });
+
+        // ---- jobs ----
+
+        [Fact]
+        public void SendAGiftNowPlaysItsAnimationAndConfirms()
+        {
+            using var world = new World();
+            SignIn(world, 2);
+            string friend = World.Account();
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            FillGift(world, friend, "Happy birthday!");
+            Choose(world, world.Get<SendPingView>(), "animationDropdown", "Birthday");
+            Assert.True(Field<Button>(world.Get<SendPingView>(), "previewButton").interactable);
+            world.Tap(world.Get<SendPingView>().PreviewButtonTapped);
+            Assert.True(world.Until(() => world.Shows<BrickAnimationView>()));
+            Answer(world, "YES");
+            Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
+            Assert.Contains("has been sent to Ann Lee", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
+            var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
+            Assert.True(brick.Delivered);
+            Assert.Equal("Happy birthday!", brick.Message);
+            world.Tap(world.Get<GiftSendConfirmationPopupView>().CloseButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.False(world.Shows<SendPingView>() || world.Shows<BrickAnimationView>() || world.Shows<GiftSendConfirmationPopupView>() || world.Shows<AnimationView>());
+        }
+    
+        [Fact]
+        public void SendAPingToOneselfOpensItOnTheWall()
+        {
+            using var world = new World();
+            string me = SignIn(world);
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            var send = world.Get<SendPingView>();
+            Set(world, send, "sendToMySelfToggle", true);
+            world.Tap(send.SendToMySelfToggleTapped);
+            FillGift(world, null, "For me");
+            Assert.True(Field<Button>(send, "sendButton").interactable);
+            world.Tap(send.SendPingButtonTapped);
+            Answer(world, "Ping to Wall");
+            var brick = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
+            Assert.True(world.Until(() => brick.OnWall && world.Shows<MainView>() && !world.Shows<OpenPingModalView>()));
+            Assert.Equal(me, brick.RecipientEmail);
+            Assert.False(brick.IsPrivate);
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == brick.Code)));
+        }
+    
+        [Fact]
+        public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately()
+        {
+            using var world = new World();
+            string me = SignIn(world, 0);
+            var gift = Gift(World.Account(), me, "anim-balloon");
+            Menu<MainView>(world, MenuType.MYPINGS);
+            Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(world.Get<MyPingsView>(), "receivedPingsCountText") == "1 Pings"));
+            world.Tap(() => world.Get<MyPingsView>().PingsButtonTapped(2));
+            var list = Field<UIList>(world.Get<MyPingDetailsView>(), "receivedPingList");
+            Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && list.Cells.Count == 1));
+            world.Tap(list.Cells[0].GetComponent<UIPingCell>().OpenPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<AnimationView>()));
+            Assert.True(world.Until(() => world.Shows<OpenPingModalView>(), 60));
+            Set(world, world.Get<OpenPingModalView>(), "privateToggle", true);
+            Set(world, world.Get<OpenPingModalView>(), "publicToggle", false);
+            Answer(world, "Ping to Wall");
+            Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
+            Assert.True(gift.IsPrivate);
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
+        }
+    
+        [Fact]
+        public void ScheduleAGiftWithAnImageFromTheGallerysSubCategory()
+        {
+            using var world = new World();
+            SignIn(world);
+            string friend = World.Account();
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            var send = world.Get<SendPingView>();
+            world.Tap(send.ChoosePingImageButtonTapped);
+            Answer(world, "Gallery");
+            var categories = Field<UIList>(world.Get<GalleryView>(), "mainCategoryList");
+            Assert.True(world.Until(() => world.Shows<GalleryView>() && categories.Cells.Count == 8));
+            world.Tap(categories.Cells[0].GetComponent<UiCategoryItemCell>().OnCategoryTapped);
+            var subCategories = Field<UIList>(world.Get<GalleryCategoryView>(), "subCategoryList");
+            Assert.True(world.Until(() => world.Shows<GalleryCategoryView>() && subCategories.Cells.Count == 2));
+            Assert.Equal(3, Field<UIList>(world.Get<GalleryCategoryView>(), "galleryImageList").Cells.Count);
+            world.Tap(subCategories.Cells[1].GetComponent<UISubCategoryImageCell>().SelectSubCategoryTapped);
+            var images = Field<UIList>(world.Get<GallerySubCategoryView>(), "galleryImageList");
+            Assert.True(world.Until(() => world.Shows<GallerySubCategoryView>() && images.Cells.Count == 2));
+            var image = images.Cells[1].GetComponent<UiCategoryImageCell>();
+            Assert.True(world.Until(() => !Field<GameObject>(image, "placeholder").activeSelf));
+            world.Tap(image.SelectImageTapped);
+            Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf && !world.Shows<GallerySubCategoryView>()));
+            Assert.True(world.Shows<SendPingView>());
+
+            Set(world, send, "scheduleToggle", true);
+            world.Tap(send.ScheduleToggleTapped);
+            world.Tap(send.OpenDateAndTimePicker);
+            var picker = world.Get<DateTimePickerPopupView>();
+            Assert.True(world.Until(() => world.Shows<DateTimePickerPopupView>()));
+            var day = DateTime.Today.AddDays(2);
+            world.Tap(() => Field<global::UI.Dates.DatePicker>(picker, "DatePicker").SelectedDate = day);
+            world.Tap(picker.DoneButtonTapped);
+            FillGift(world, friend, "See you soon", chooseImage: false);
+            world.Tap(send.PreviewButtonTapped);
+            Answer(world, "YES");
+            Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
+            Assert.Contains("It will be delivered on", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
+            var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
+            Assert.False(brick.Delivered);
+            Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
+        }
+    
+        [Fact]
+        public void TheWallPagesToItsEndAndHiddenPingsAlertWhenTapped()
+        {
+            string sender = World.Account(), owner = World.Account();
+            var reported = Pinned(Gift(sender, owner));
+            var hidden = Pinned(Gift(sender, owner));
+            lock (World.Store.Sync) { reported.ReportedBy.Add(sender); hidden.IsPrivate = true; }
+            var filler = Enumerable.Range(0, 100).Select(_ => Pinned(Gift(sender, owner))).ToList();
+            int total = World.Store.Bricks.Values.Count(b => b.OnWall && b.OrganizationId == null);
+
+            using var world = new World();
+            SignIn(world, 0);
+            Assert.True(world.Until(() => Wall(world).Count == 100));
+            Assert.Equal("Total Pings : " + total, Text(world.Get<MainView>().UIBrickSlider, "counterValueText"));
+            var scroller = Field<Scroller>(world.Get<MainView>(), "scrollRect");
+            world.Tap(() => scroller.Scrollbar.value = 1);
+            Assert.True(world.Until(() => Wall(world).Count == total && !world.Shows<LoadingView>()));
+            world.Tap(() => scroller.Scrollbar.value = 0.5f);
+            world.Tap(() => scroller.Scrollbar.value = 1);
+            world.Run(2);
+            Assert.Equal(total, Wall(world).Count);
+            Assert.False(world.Shows<LoadingView>());
+
+            TapCell(world, reported.Code);
+            Assert.Equal("Ping: This is a reported Ping", Alert(world));
+            Answer(world, "OK");
+            TapCell(world, hidden.Code);
+            Assert.Equal("Ping: This is a private Ping", Alert(world));
+            Assert.True(world.Until(() => world.Get<ModalView>().image.gameObject.activeSelf));
+            lock (World.Store.Sync) filler.ForEach(b => b.OnWall = false); // a lighter wall for the tests after
+        }
+    
+        [Fact]
+        public void PingDetailsShowTheOwnersOtherPingsTakeReactionsAndTheOwnersVisibility()
+        {
+            string sender = World.Account(), owner = World.Account();
+            var older = Pinned(Gift(sender, owner, message: "First"));
+            var ping = Pinned(Gift(sender, owner, message: "Second"));
+            using var world = new World();
+            SignIn(world, 0, owner);
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
+            TapCell(world, ping.Code);
+            Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
+            Answer(world, "OK"); // swipe to explore
+            Assert.True(world.Until(() => Details(world).Length == 2));
+            var cells = Details(world);
+            Assert.Equal(new[] { ping.Code, older.Code }, cells.Select(c => Field<BrickData>(c, "itemData").Code));
+            Assert.Contains("Second", Text(cells[0], "messageText"));
+
+            foreach (var (button, reaction) in new[] { ("likeEmojiButton", 1), ("loveEmojiButton", 2), ("cheerEmojiButton", 3) })
+            {
+                world.Tap(() => Field<Button>(cells[0], button).OnPointerClick(null));
+                Assert.True(world.Until(() => ping.Reactions.Values.SingleOrDefault() == reaction && !world.Shows<LoadingView>()));
+            }
+            Assert.True(world.Until(() => Text(cells[0], "smileyCountText") == "1" && Text(cells[0], "likeCountText") == "0"));
+
+            var toggle = Field<Toggle>(cells[0], "isApprovedToggle");
+            Assert.True(toggle.gameObject.activeSelf);
+            world.Tap(() => toggle.isOn = true);
+            world.Tap(cells[0].OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => Alert(world) == "Update Ping: Your Ping is now private."));
+            Assert.True(ping.IsPrivate);
+        }
+    
+        [Fact]
+        public void ReportAPingFromItsDetails()
+        {
+            var ping = Pinned(Gift(World.Account(), World.Account()));
+            using var world = new World();
+            string me = SignIn(world, 0);
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
+            TapCell(world, ping.Code);
+            Answer(world, "OK"); // swipe to explore
+            Assert.True(world.Until(() => Details(world).Length > 0));
+            world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
+            Assert.True(world.Until(() => world.Shows<PingReportView>()));
+            Assert.Equal("#" + ping.Code, Text(world.Get<PingReportView>(), "BrickIdText"));
+            world.Tap(world.Get<PingReportView>().ProceedButtonTapped);
+            Assert.True(world.Until(() => world.Shows<PingReportSuccessView>()));
+            Assert.Contains(World.Store.FindUser(me).Id, ping.ReportedBy);
+            world.Tap(world.Get<PingReportSuccessView>().DoneButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportSuccessView>() && !world.Shows<PingReportView>() && !world.Shows<PingDetailsView>()));
+        }
+    
+        [Fact]
+        public void FindPingsByCodeEmailAndOccasionThenCancelTheFilter()
+        {
+            string sender = World.Account(), owner = World.Account();
+            var ping = Pinned(Gift(sender, owner));
+            lock (World.Store.Sync) ping.CategoryId = "thank-you";
+            using var world = new World();
+            SignIn(world, 0);
+            var find = world.Get<FindBrickView>();
+            void Search(Action search, string filter)
+            {
+                Menu<MainView>(world, MenuType.FINDPING);
+                Assert.True(world.Until(() => world.Shows<FindBrickView>() && !Player.Busy)); // the wall MainView reloads as it goes
+                world.Run(0.1f);
+                search();
+                Assert.True(world.Until(() => world.Shows<MainView>() && Filter(world) == filter));
+                Assert.True(Wall(world).First(b => b.IsHighlighted).Code == ping.Code);
+            }
+            Search(() => { world.Type<FindBrickView>("brickIdInputField", ping.Code.ToLower()); world.Tap(find.SearchByPingCodeButtonTapped); }, "ID: #" + ping.Code.ToLower());
+            Search(() =>
+            {
+                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 1);
+                world.Type<FindBrickView>("emailInputField", owner);
+                world.Tap(find.SearchByEmailButtonTapped);
+            }, "Email: " + owner);
+            Search(() =>
+            {
+                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 2);
+                Choose(world, find, "occasionDropdown", "Thank You");
+                world.Tap(find.SearchByCaetgoryButtonTapped);
+            }, "Occasion : Thank You");
+
+            world.Tap(Field<UIFilterPanel>(world.Get<MainView>(), "filterPanel").ButtonCancelTapped);
+            Assert.True(world.Until(() => Filter(world) == null && !Wall(world).Any(b => b.IsHighlighted) && !world.Shows<LoadingView>()));
+
+            Menu<MainView>(world, MenuType.FINDPING);
+            Assert.True(world.Until(() => world.Shows<FindBrickView>()));
+            world.Type<FindBrickView>("brickIdInputField", "NOSUCH99");
+            world.Tap(find.SearchByPingCodeButtonTapped);
+            Assert.True(world.Until(() => Alert(world) == "Find Ping: No Ping found with the code NOSUCH99."));
+            Assert.True(world.Shows<FindBrickView>());
+        }
+    
+        [Fact]
+        public void ShareCopiesTheDeepLinkWhichFiltersTheWallOnOpening()
+        {
+            string owner = World.Account();
+            var ping = Pinned(Gift(World.Account(), owner));
+            string link;
+            using (var world = new World())
+            {
+                SignIn(world, 0, owner);
+                Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
+                TapCell(world, ping.Code);
+                Answer(world, "OK"); // swipe to explore
+                Assert.True(world.Until(() => Details(world).Length > 0));
+                world.Tap(() => Field<Button>(Details(world)[0], "shareButton").OnPointerClick(null));
+                Assert.Equal("URL copied: The sharing URL is now copied in your clipboard", Alert(world));
+                link = GUIUtility.systemCopyBuffer;
+                Assert.Equal(World.Url + "open-app-v2?pingcode=" + ping.Code, link);
+            }
+            using (var again = new World(start: false))
+            {
+                Application.absoluteURL = link;
+                WOK.App.Start();
+                again.Run(0.1f);
+                Application.absoluteURL = "";
+                SignIn(again, 0);
+                Assert.True(again.Until(() => Filter(again) == "ID: #" + ping.Code));
+                Assert.Equal(ping.Code, Wall(again).First(b => b.IsHighlighted).Code);
+            }
+        }
+    
+        [Fact]
+        public void MyPingsCountAndListOwnedReceivedAndGiftedPings()
+        {
+            using var world = new World();
+            string me = SignIn(world, 2), friend = World.Account();
+            Gift(friend, me);
+            var gifted = Gift(me, friend);
+            Menu<MainView>(world, MenuType.MYPINGS);
+            var view = world.Get<MyPingsView>();
+            Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(view, "ownPingsCountText") == "2 Pings"));
+            Assert.Equal("1 Pings", Text(view, "giftedPingsCountText"));
+            Assert.Equal("1 Pings", Text(view, "receivedPingsCountText"));
+
+            world.Tap(() => view.PingsButtonTapped(1));
+            var details = world.Get<MyPingDetailsView>();
+            Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && Field<UIList>(details, "ownedPingList").Cells.Count == 2));
+            Assert.Equal("Gifted - 1 Pings", Field<TMP_Dropdown>(details, "pingsDropdown").captionText.text);
+            Assert.True(Field<List<ScrollRect>>(details, "pingsScrollViews")[1].gameObject.activeSelf);
+            var giftedCell = Field<UIList>(details, "giftedPingList").Cells.Single();
+            Assert.Equal("#" + gifted.Code, Text(giftedCell.GetComponent<UIPingCell>(), "pingNumberText"));
+            Assert.Equal("Test User", Text(Field<UIList>(details, "receivedPingList").Cells.Single().GetComponent<UIPingCell>(), "pingCodeText"));
+
+            world.Tap(Field<UIList>(details, "ownedPingList").Cells[1].GetComponent<UIPingCell>().SendPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+        }
+    
+        // ---- the rules the jobs rest on ----
+
+        [Fact]
+        public void WithoutPingsSendingOffersPurchaseInTheWordsOfTheSubscription()
+        {
+            using var world = new World();
+            string me = World.Account();
+            World.Store.SetSubscription(me, "plan-plus", status: "trial");
+            SignIn(world, 0, me);
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => Alert(world) != null));
+            Assert.StartsWith("No Pings: You've on a trial", Alert(world));
+            Assert.False(world.Shows<SendPingView>());
+            Answer(world, "YES");
+            Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+        }
+
+        [Fact]
+        public void SendRefusesOnesOwnEmailAnEmptyMessageAndAnImproperOne()
+        {
+            using var world = new World();
+            string me = SignIn(world);
+            Menu<MainView>(world, MenuType.SENDGIFT);
+            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            var send = world.Get<SendPingView>();
+            FillGift(world, me, "Hi");
+            world.Tap(send.PreviewButtonTapped);
+            Assert.Equal(Constant.CHECK_USEREMAIL_AS_SENDEREMAIL_FORMAT, Text(send, "errorIndicatorText"));
+
+            world.Type<SendPingView>("emailInputField", World.Account());
+            world.Type<SendPingView>("personalMessageInputField", "");
+            world.Tap(send.PreviewButtonTapped);
+            Assert.Equal(Constant.CHECK_EMPTY_FIELD_SEND_MESSAGE, Text(send, "errorIndicatorText"));
+
+            world.Type<SendPingView>("personalMessageInputField", "You bastard");
+            world.Tap(send.PreviewButtonTapped);
+            Assert.True(world.Until(() => Alert(world) != null));
+            Assert.StartsWith("Error: Personal message contains inappropriate language", Alert(world));
+            Assert.Equal(Constant.CHECK_SEND_PING_DESCRIPTION, Text(send, "errorIndicatorText"));
+            Assert.True(world.Shows<SendPingView>());
+            Assert.DoesNotContain(World.Store.Bricks.Values, b => b.SenderEmail == me);
+        }
+    }
+}
