@@ -61,7 +61,9 @@ namespace WOK.Models
 
         public void StopGiftAnimation()
         {
-            GiftAnimations.StopAnimation();
+            // MainView hides the animation each time it disappears, also when none has played.
+            if (GiftAnimations != null)
+                GiftAnimations.StopAnimation();
         }
 
         public void UpdateSoundState(bool isActive)
