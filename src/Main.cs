@@ -259,6 +259,15 @@ namespace WOK
                 }
             }
 
+            // Each edit button (xEditButton) unlocks its field (xInputField); MyProfileView's password field has one
+            // that opens the change-password popup. The scene wires these buttons, as no handler of the view does.
+            foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("EditButton")))
+                if (owner.transform.Find(field.Name.Replace("EditButton", "InputField"))?.GetComponent<UIInputField>() is { } edited)
+                    ((Button)field.GetValue(owner)).onClick.AddListener(edited.EditInputFieldButtonTapped);
+            if (owner is MyProfileView)
+                ((Button)Make(owner.transform.Find("passwordInputField"), "passwordEditButton", typeof(Button))).onClick
+                    .AddListener(owner.transform.Find("segueToChangePasswordPopupView").GetComponent<UISegue>().Perform);
+
             // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
             if (owner.GetType().GetField("purchaseToggle", BindingFlags.Instance | BindingFlags.NonPublic) is { } purchase
                 && owner.GetType().GetField("toggleButton", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(owner) is Toggle packageToggle)

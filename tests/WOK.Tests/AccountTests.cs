@@ -47,12 +47,13 @@ namespace WOK.Tests
         private static void TypeOtp<T>(World world, string email) where T : MonoBehaviour =>
             world.Type<T>("hiddenOtpInputFiled", World.Store.LastOtp(email));
 
-        /// <summary>Taps a view's button, which a person can tap only while it is shown and enabled.</summary>
-        private static void Press<T>(World world, string button, Action handler) where T : MonoBehaviour
+        /// <summary>Taps a view's button, which a person can tap only while it is shown and enabled: calls its handler,
+        /// or, with none, what the scene wires to the button.</summary>
+        private static void Press<T>(World world, string button, Action handler = null) where T : MonoBehaviour
         {
-            var shown = world.Get<T>().transform.Find(button).GetComponent<Button>();
+            var shown = world.Get<T>().GetComponentsInChildren<Button>(true).First(b => b.name == button);
             Assert.True(shown.IsActive() && shown.IsInteractable(), button + " cannot be tapped");
-            world.Tap(handler);
+            world.Tap(handler ?? (() => shown.OnPointerClick(null)));
         }
 
         private static User ServerUser(string email) { lock (World.Store.Sync) return World.Store.FindUser(email); }
@@ -252,11 +253,10 @@ namespace WOK.Tests
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             var profile = world.Get<MyProfileView>();
-            UIInputField Field(string name) => profile.transform.Find(name).GetComponent<UIInputField>();
 
-            world.Tap(Field("fullNameInputField").EditInputFieldButtonTapped);
+            Press<MyProfileView>(world, "fullNameEditButton");
             world.Type<MyProfileView>("fullNameInputField", "Renamed Person");
-            world.Tap(Field("phoneNumberInputField").EditInputFieldButtonTapped);
+            Press<MyProfileView>(world, "phoneNumberEditButton");
             world.Type<MyProfileView>("phoneNumberInputField", "5550001111");
             Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
             world.Answer("Ok");
@@ -267,7 +267,7 @@ namespace WOK.Tests
             string newEmail = NewEmail("changed");
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
-            world.Tap(Field("emailInputField").EditInputFieldButtonTapped);
+            Press<MyProfileView>(world, "emailEditButton");
             world.Type<MyProfileView>("emailInputField", newEmail);
             Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
             Assert.True(world.Until(() => world.Shows<UpdateProfileOtpView>()));
@@ -296,7 +296,7 @@ namespace WOK.Tests
             ToMain(world, email);
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
-            world.Segue<MyProfileView>("segueToChangePasswordPopupView");
+            Press<MyProfileView>(world, "passwordEditButton");
             Assert.True(world.Until(() => world.Shows<ChangePasswordPopupView>()));
             Assert.True(world.Shows<MyProfileView>());
 

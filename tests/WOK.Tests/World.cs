@@ -82,9 +82,6 @@ namespace WOK.Tests
         public void Menu(WOK.Data.Menu.MenuType menu) =>
             Tap(() => Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu).OnPointerClick(null));
 
-        /// <summary>Taps a button that performs a view's segue itself (the scene wires it so).</summary>
-        public void Segue<T>(string segue) where T : MonoBehaviour => Tap(() => Get<T>().transform.Find(segue).GetComponent<UISegue>().Perform());
-
         /// <summary>Taps: calls what a button calls, on the main thread as the engine does.</summary>
         public void Tap(Action handler) => Player.Do(handler);
 
