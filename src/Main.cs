@@ -268,6 +268,12 @@ namespace WOK
                 ((Button)Make(owner.transform.Find("passwordInputField"), "passwordEditButton", typeof(Button))).onClick
                     .AddListener(owner.transform.Find("segueToChangePasswordPopupView").GetComponent<UISegue>().Perform);
 
+            // A code screen's buttons start locked, as its Reset leaves them: the timer unlocks Resend, six digits Next/Confirm.
+            if (owner.GetType().GetField("OTPTimer", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                foreach (string locked in new[] { "resendButton", "nextButton", "confirmButton" })
+                    if (owner.transform.Find(locked)?.GetComponent<Button>() is { } button)
+                        button.interactable = false;
+
             // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
             if (owner.GetType().GetField("purchaseToggle", BindingFlags.Instance | BindingFlags.NonPublic) is { } purchase
                 && owner.GetType().GetField("toggleButton", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(owner) is Toggle packageToggle)

@@ -412,6 +412,8 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<VerifyForgetPasswordOTPView>()));
 
             var next = world.Get<VerifyForgetPasswordOTPView>().transform.Find("nextButton").GetComponent<Button>();
+            Assert.False(next.interactable);
+            Assert.False(world.Get<VerifyForgetPasswordOTPView>().transform.Find("resendButton").GetComponent<Button>().interactable);
             world.Type<VerifyForgetPasswordOTPView>("hiddenOtpInputFiled", "12345");
             Assert.False(next.interactable);
             world.Type<VerifyForgetPasswordOTPView>("hiddenOtpInputFiled", "123456");
