@@ -57,6 +57,12 @@ namespace WOK
             "SendPingView.emailInputField", "SendPingView.personalMessageInputField",
         };
 
+        /// <summary>The options the scene gives dropdowns that the code never fills.</summary>
+        private static readonly Dictionary<string, string[]> DropdownOptions = new()
+        {
+            ["FindBrickView.findBrickDropdown"] = new[] { "Ping ID", "Email", "Occasion" },
+        };
+
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
         {
@@ -238,6 +244,8 @@ namespace WOK
                         ((Component)field.GetValue(owner)).gameObject.SetActive(false);
                     if (Mandatory.Contains(type.Name + "." + field.Name))
                         ((UIInputField)field.GetValue(owner)).isMandatory = true;
+                    if (DropdownOptions.TryGetValue(type.Name + "." + field.Name, out string[] options))
+                        ((TMP_Dropdown)field.GetValue(owner)).AddOptions(options.ToList());
                 }
             }
 

@@ -128,6 +128,7 @@ namespace WOK.Tests
         {
             var list = Field<TMP_Dropdown>(view, dropdown);
             list.value = list.options.FindIndex(o => o.text == option);
+            Assert.Equal(option, list.captionText.text);
         });
 
         // ---- jobs ----
@@ -348,13 +349,14 @@ namespace WOK.Tests
             Search(() => { world.Type<FindBrickView>("brickIdInputField", ping.Code.ToLower()); world.Tap(find.SearchByPingCodeButtonTapped); }, "ID: #" + ping.Code.ToLower());
             Search(() =>
             {
-                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 1);
+                Choose(world, find, "findBrickDropdown", "Email");
+                Assert.True(Field<List<GameObject>>(find, "findBrickPanels")[1].activeSelf);
                 world.Type<FindBrickView>("emailInputField", owner);
                 world.Tap(find.SearchByEmailButtonTapped);
             }, "Email: " + owner);
             Search(() =>
             {
-                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 2);
+                Choose(world, find, "findBrickDropdown", "Occasion");
                 Choose(world, find, "occasionDropdown", "Thank You");
                 world.Tap(find.SearchByCaetgoryButtonTapped);
             }, "Occasion : Thank You");
