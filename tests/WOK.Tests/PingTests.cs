@@ -91,6 +91,16 @@ namespace WOK.Tests
             world.Tap(() => Field<Button>(cell, "button").OnPointerClick(null));
         }
 
+        /// <summary>Taps the ping's cell on the wall and passes the swipe hint: PingDetailsView shows it.</summary>
+        static void OpenDetails(World world, string code)
+        {
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == code)));
+            TapCell(world, code);
+            Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
+            Answer(world, "OK"); // swipe to explore
+            Assert.True(world.Until(() => Details(world).Length > 0));
+        }
+
         static UIBrickDetailsCell[] Details(World world) =>
             Field<UIBrickDetailsGrid>(world.Get<PingDetailsView>(), "gridView").GetComponentsInChildren<UIBrickDetailsCell>();
 
@@ -242,6 +252,7 @@ namespace WOK.Tests
             var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
             Assert.False(brick.Delivered);
             Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
+            Assert.False(string.IsNullOrEmpty(brick.Timezone));
         }
     
         [Fact]
@@ -284,10 +295,7 @@ namespace WOK.Tests
             var ping = Pinned(Gift(sender, owner, message: "Second"));
             using var world = new World();
             SignIn(world, 0, owner);
-            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
-            TapCell(world, ping.Code);
-            Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
-            Answer(world, "OK"); // swipe to explore
+            OpenDetails(world, ping.Code);
             Assert.True(world.Until(() => Details(world).Length == 2));
             var cells = Details(world);
             Assert.Equal(new[] { ping.Code, older.Code }, cells.Select(c => Field<BrickData>(c, "itemData").Code));
@@ -314,10 +322,7 @@ namespace WOK.Tests
             var ping = Pinned(Gift(World.Account(), World.Account()));
             using var world = new World();
             string me = SignIn(world, 0);
-            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
-            TapCell(world, ping.Code);
-            Answer(world, "OK"); // swipe to explore
-            Assert.True(world.Until(() => Details(world).Length > 0));
+            OpenDetails(world, ping.Code);
             world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
             Assert.True(world.Until(() => world.Shows<PingReportView>()));
             Assert.Equal("#" + ping.Code, Text(world.Get<PingReportView>(), "BrickIdText"));
@@ -381,10 +386,7 @@ namespace WOK.Tests
             using (var world = new World())
             {
                 SignIn(world, 0, owner);
-                Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
-                TapCell(world, ping.Code);
-                Answer(world, "OK"); // swipe to explore
-                Assert.True(world.Until(() => Details(world).Length > 0));
+                OpenDetails(world, ping.Code);
                 world.Tap(() => Field<Button>(Details(world)[0], "shareButton").OnPointerClick(null));
                 Assert.Equal("URL copied: The sharing URL is now copied in your clipboard", Alert(world));
                 link = GUIUtility.systemCopyBuffer;
@@ -469,6 +471,23 @@ namespace WOK.Tests
             Assert.Equal(Constant.CHECK_SEND_PING_DESCRIPTION, Text(send, "errorIndicatorText"));
             Assert.True(world.Shows<SendPingView>());
             Assert.DoesNotContain(World.Store.Bricks.Values, b => b.SenderEmail == me);
+        }
+    
+        [Fact]
+        public void ReportingOnesOwnPingIsRefusedAndLeadsBackToTheWall()
+        {
+            string owner = World.Account();
+            var ping = Pinned(Gift(World.Account(), owner));
+            using var world = new World();
+            SignIn(world, 0, owner);
+            OpenDetails(world, ping.Code);
+            world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
+            Assert.True(world.Until(() => world.Shows<PingReportView>()));
+            world.Tap(world.Get<PingReportView>().ProceedButtonTapped);
+            Assert.True(world.Until(() => Alert(world) == "Report Ping: You can't report your own Ping."));
+            Answer(world, "OK");
+            Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportView>()));
+            Assert.Empty(ping.ReportedBy);
         }
     }
 }
