@@ -50,13 +50,6 @@ namespace WOK
         /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
         private static readonly string[] Inactive = { "SendPingView.pingImage" };
 
-        /// <summary>Input fields the scene marks as required (UIInputField.isMandatory).</summary>
-        private static readonly string[] Mandatory =
-        {
-            "SendPingView.firstNameInputField", "SendPingView.lastNameInputField", "SendPingView.phoneNumberInputField",
-            "SendPingView.emailInputField", "SendPingView.personalMessageInputField",
-        };
-
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
         {
@@ -236,8 +229,6 @@ namespace WOK
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
                     if (Inactive.Contains(type.Name + "." + field.Name))
                         ((Component)field.GetValue(owner)).gameObject.SetActive(false);
-                    if (Mandatory.Contains(type.Name + "." + field.Name))
-                        ((UIInputField)field.GetValue(owner)).isMandatory = true;
                 }
             }
 
