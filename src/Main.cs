@@ -242,9 +242,12 @@ namespace WOK
             {
                 string prefix = field.Name.Replace("PasswordVisibilityToggle", "").Replace("PasswordToggle", "").Replace("Toggle", "");
                 var input = owner.transform.Find((prefix.Length > 0 ? char.ToLower(prefix[0]) + prefix[1..] + "PasswordInputField" : "passwordInputField"));
+                FieldInfo toggled = typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
-                    typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                {
+                    UnityEngine.Object.DestroyImmediate(((Component)toggled.GetValue(toggle)).gameObject);
+                    toggled.SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                }
             }
 
             // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
