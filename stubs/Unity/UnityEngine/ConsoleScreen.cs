@@ -287,8 +287,9 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
             }
             foreach (var view in Visible())
             {
-                var target = Objects(view).Where(g => Named(g.transform, label)).SelectMany(g => g.GetComponents<IPointerClickHandler>()).FirstOrDefault();
-                if (target != null) { Player.Do(() => target.OnPointerClick(new PointerEventData(EventSystem.current))); return "\n"; }
+                // The event system hands the tap to every click handler on the object (a package cell's toggle and its purchase button).
+                var target = Objects(view).FirstOrDefault(g => Named(g.transform, label) && g.GetComponents<IPointerClickHandler>().Length > 0);
+                if (target != null) { Player.Do(() => { foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData(EventSystem.current)); }); return "\n"; }
             }
             return $"nothing labelled or named \"{label}\" can be tapped on the screen";
         }
