@@ -8,7 +8,9 @@ using TMPro;
 using UIToolkit.UI;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.XR.ARFoundation;
 using WOK.Animation;
 using WOK.Data;
 using WOK.Models;
@@ -33,6 +35,10 @@ namespace WOK
             ["segueToPreviousView"] = nameof(OrganizationMainView),
             ["segueToBackView"] = nameof(MainView),
             ["FilterPopupView.segueToBackView"] = nameof(NearbyBusinessesView),
+            ["OrganizationMainView.segueToPingDetailsView"] = nameof(OrganizationPingDetailsView),
+            ["OrganizationPingDetailsView.segueToPingReportView"] = nameof(OrganizationPingReportView),
+            ["OrganizationPingReportView.segueToPingDetailsView"] = nameof(OrganizationPingDetailsView),
+            ["OrganizationPingReportView.segueToPingReportSuccessView"] = nameof(OrganizationPingReportSuccessView),
             ["segueToManageNotificationsView"] = nameof(ManagePushNotificationsView),
             ["segueToSettingsView"] = nameof(SettingView),
             ["segueToDismissView"] = null,
@@ -40,6 +46,9 @@ namespace WOK
 
         /// <summary>Views shown over the view that opens them, which stays visible.</summary>
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
+
+        /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
+        private static readonly string[] Inactive = { "SendPingView.pingImage" };
 
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
@@ -105,8 +114,12 @@ namespace WOK
             Constant.TermsAndConditionsURL = Constant.BaseUrl + "terms-and-conditions";
             Constant.PrivacyPolicyURL = Constant.BaseUrl + "privacy-policy";
             Constant.DeepLinkURL = Constant.BaseUrl + "open-app-v2";
+            Constant.PrivatePingImageURL = url + "images/private-ping.png";
+            Constant.ReportedPingImageURL = url + "images/reported-ping.png";
 
             Objects.Clear();
+            SceneManager.Register("AR", () => BuildARScene(typeof(ARView), typeof(ARPingDetailsView), false));
+            SceneManager.Register("BusinessAR", () => BuildARScene(typeof(BusinessARView), typeof(BusinessARPingDetailsView), true));
             Player.Load(BuildScene);
             Player.RunInitializeOnLoadMethods(typeof(App).Assembly);
 
@@ -127,16 +140,26 @@ namespace WOK
             var sceneTypes = types.Where(t => (t.Namespace == "WOK.Models" || t.Namespace == "WOK.Controllers" || typeof(UIView).IsAssignableFrom(t))
                                               && !types.Any(s => s.BaseType == t)).ToList();
 
+            // The views sit in the storyboard, which ManageARModel turns off while AR shows.
+            var storyBoard = new GameObject("StoryBoard");
             foreach (Type type in sceneTypes)
             {
                 var root = typeof(UIView).IsAssignableFrom(type)
                     ? new GameObject(type.Name, typeof(RectTransform), typeof(Camera), typeof(Canvas))
                     : new GameObject(type.Name);
+                if (typeof(UIView).IsAssignableFrom(type))
+                    root.transform.SetParent(storyBoard.transform, false);
                 Objects[type] = (MonoBehaviour)root.AddComponent(type);
             }
+            ((ManageARModel)Objects[typeof(ManageARModel)]).storyBoard = storyBoard;
 
             foreach (MonoBehaviour behaviour in Objects.Values.ToList())
                 Fill(behaviour);
+
+            // The filter popup's two toggles are one choice: the scene puts them in a toggle group.
+            var filterGroup = Objects[typeof(FilterPopupView)].gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle toggle in Objects[typeof(FilterPopupView)].GetComponentsInChildren<Toggle>(true))
+                toggle.group = filterGroup;
 
             ((ModelsInitializer)Objects[typeof(ModelsInitializer)]).Models =
                 Objects.Values.Where(o => o is IModel).Select(o => o.gameObject).ToList();
@@ -148,10 +171,44 @@ namespace WOK
                 {
                     var gift = new GameObject(type.Name);
                     gift.transform.SetParent(parent, false);
+                    new GameObject("Background_Mesh").transform.SetParent(gift.transform, false);
                     Fill(gift.AddComponent(type));
                     return gift;
                 });
             }
+        }
+
+        /// <summary>
+        /// What an AR scene holds: the AR session, the session origin placing on planes, the placement
+        /// indicator, and over them the wall, its ping details (each turning on the other) and the back
+        /// button; linked to one another and to the app's models and controllers.
+        /// </summary>
+        private static IEnumerable<GameObject> BuildARScene(Type wallType, Type detailsType, bool businessAR)
+        {
+            var origin = new GameObject("AR Session Origin", typeof(ARRaycastManager), typeof(ARPlaneManager));
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var parts = new List<MonoBehaviour>
+            {
+                new GameObject("AR Session").AddComponent<ARSession>(), origin.GetComponent<ARRaycastManager>(), origin.GetComponent<ARPlaneManager>(),
+                origin.AddComponent<PlaceOnPlane>(), origin.AddComponent<ARPlaceCube>(), new GameObject("PlacementIndicator").AddComponent<PlacementIndicator>(),
+            };
+            foreach (Type type in new[] { wallType, detailsType, typeof(ARSceneView) })
+            {
+                var view = new GameObject(type.Name, typeof(RectTransform));
+                view.transform.SetParent(canvas.transform, false);
+                parts.Add((MonoBehaviour)view.AddComponent(type));
+            }
+            MonoBehaviour wall = parts[^3], details = parts[^2];
+            wallType.GetField("ARPingDetailsObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(wall, details.gameObject);
+            detailsType.GetField("ARViewObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(details, wall.gameObject);
+            ((ARSceneView)parts[^1]).isBusinessAR = businessAR;
+            foreach (MonoBehaviour part in parts)
+                Objects[part.GetType()] = part;
+            foreach (MonoBehaviour part in parts)
+                Fill(part);
+            foreach (MonoBehaviour part in parts)
+                Objects.Remove(part.GetType());
+            return new[] { parts[0].gameObject, origin, parts[5].gameObject, canvas };
         }
 
         /// <summary>Fills the serialized fields that a scene would fill, then those of what it made.</summary>
@@ -170,6 +227,8 @@ namespace WOK
                         continue;
 
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
+                    if (Inactive.Contains(type.Name + "." + field.Name))
+                        ((Component)field.GetValue(owner)).gameObject.SetActive(false);
                 }
             }
 
@@ -238,11 +297,14 @@ namespace WOK
                 Type concrete = type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type == typeof(Graphic) ? typeof(Image) : type;
                 if (concrete.IsAbstract || typeof(UIView).IsAssignableFrom(concrete))
                     return null;
+                // A UIInputField sits on the input field it wraps: views read GetComponent<TMP_InputField>() of it.
                 Component component = concrete == typeof(RectTransform) || concrete == typeof(Transform)
                     ? Child(owner, name)
-                    : Child(owner, name).gameObject.AddComponent(concrete);
+                    : (owner is UIInputField && concrete == typeof(TMP_InputField) ? owner.gameObject : Child(owner, name).gameObject).AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
+                if (component is ScrollRect scroll)
+                    scroll.verticalScrollbar = Child(component, "Scrollbar Vertical").gameObject.AddComponent<Scrollbar>();
                 int depth = 0;
                 for (Transform parent = component.transform; parent != null; parent = parent.parent)
                     depth++;
