@@ -50,13 +50,6 @@ namespace WOK
         /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
         private static readonly string[] Inactive = { "SendPingView.pingImage" };
 
-        /// <summary>Input fields the scene marks as required (UIInputField.isMandatory).</summary>
-        private static readonly string[] Mandatory =
-        {
-            "SendPingView.firstNameInputField", "SendPingView.lastNameInputField", "SendPingView.phoneNumberInputField",
-            "SendPingView.emailInputField", "SendPingView.personalMessageInputField",
-        };
-
         /// <summary>The options the scene gives dropdowns that the code never fills.</summary>
         private static readonly Dictionary<string, string[]> DropdownOptions = new()
         {
@@ -242,8 +235,6 @@ namespace WOK
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
                     if (Inactive.Contains(type.Name + "." + field.Name))
                         ((Component)field.GetValue(owner)).gameObject.SetActive(false);
-                    if (Mandatory.Contains(type.Name + "." + field.Name))
-                        ((UIInputField)field.GetValue(owner)).isMandatory = true;
                     if (DropdownOptions.TryGetValue(type.Name + "." + field.Name, out string[] options))
                         ((TMP_Dropdown)field.GetValue(owner)).AddOptions(options.ToList());
                 }
@@ -259,9 +250,12 @@ namespace WOK
             {
                 string prefix = field.Name.Replace("PasswordVisibilityToggle", "").Replace("PasswordToggle", "").Replace("Toggle", "");
                 var input = owner.transform.Find((prefix.Length > 0 ? char.ToLower(prefix[0]) + prefix[1..] + "PasswordInputField" : "passwordInputField"));
+                FieldInfo toggled = typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
-                    typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                {
+                    UnityEngine.Object.DestroyImmediate(((Component)toggled.GetValue(toggle)).gameObject);
+                    toggled.SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                }
             }
 
             // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
@@ -314,9 +308,10 @@ namespace WOK
                 Type concrete = type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type == typeof(Graphic) ? typeof(Image) : type;
                 if (concrete.IsAbstract || typeof(UIView).IsAssignableFrom(concrete))
                     return null;
+                // A UIInputField sits on the input field it wraps: views read GetComponent<TMP_InputField>() of it.
                 Component component = concrete == typeof(RectTransform) || concrete == typeof(Transform)
                     ? Child(owner, name)
-                    : Child(owner, name).gameObject.AddComponent(concrete);
+                    : (owner is UIInputField && concrete == typeof(TMP_InputField) ? owner.gameObject : Child(owner, name).gameObject).AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
                 if (component is ScrollRect scroll)
