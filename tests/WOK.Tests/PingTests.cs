@@ -43,8 +43,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<ModalView>() || world.Shows<OpenPingModalView>()), "no alert");
             UIView modal = world.Shows<ModalView>() ? world.Get<ModalView>() : world.Get<OpenPingModalView>();
             var button = modal.GetComponentsInChildren<Button>().First(b => b.GetComponentInChildren<TMP_Text>()?.text == label);
-            world.Tap(() => (modal as ModalView)?.ButtonTapped(button));
-            world.Tap(() => (modal as OpenPingModalView)?.ButtonTapped(button));
+            world.Tap(() => { if (modal is ModalView alert) alert.ButtonTapped(button); else ((OpenPingModalView)modal).ButtonTapped(button); });
         }
 
         static string Alert(World world) => world.Shows<ModalView>() ? world.Get<ModalView>().title.text + ": " + world.Get<ModalView>().message.text : null;
@@ -166,7 +165,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.False(world.Shows<SendPingView>() || world.Shows<BrickAnimationView>() || world.Shows<GiftSendConfirmationPopupView>() || world.Shows<AnimationView>());
         }
-    
+
         [Fact]
         public void SendAPingToOneselfOpensItOnTheWall()
         {
@@ -187,7 +186,7 @@ namespace WOK.Tests
             Assert.False(brick.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == brick.Code)));
         }
-    
+
         [Fact]
         public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately()
         {
@@ -209,7 +208,7 @@ namespace WOK.Tests
             Assert.True(gift.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
         }
-    
+
         [Fact]
         public void ScheduleAGiftWithAnImageFromTheGallerysSubCategory()
         {
@@ -235,6 +234,7 @@ namespace WOK.Tests
             world.Tap(image.SelectImageTapped);
             Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf && !world.Shows<GallerySubCategoryView>()));
             Assert.True(world.Shows<SendPingView>());
+            Assert.Equal(256, Field<Image>(send, "pingImage").sprite.texture.width); // the gallery's picture
 
             Set(world, send, "scheduleToggle", true);
             world.Tap(send.ScheduleToggleTapped);
@@ -254,7 +254,7 @@ namespace WOK.Tests
             Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
             Assert.False(string.IsNullOrEmpty(brick.Timezone));
         }
-    
+
         [Fact]
         public void TheWallPagesToItsEndAndHiddenPingsAlertWhenTapped()
         {
@@ -286,7 +286,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Get<ModalView>().image.gameObject.activeSelf));
             lock (World.Store.Sync) filler.ForEach(b => b.OnWall = false); // a lighter wall for the tests after
         }
-    
+
         [Fact]
         public void PingDetailsShowTheOwnersOtherPingsTakeReactionsAndTheOwnersVisibility()
         {
@@ -315,7 +315,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Alert(world) == "Update Ping: Your Ping is now private."));
             Assert.True(ping.IsPrivate);
         }
-    
+
         [Fact]
         public void ReportAPingFromItsDetails()
         {
@@ -332,7 +332,7 @@ namespace WOK.Tests
             world.Tap(world.Get<PingReportSuccessView>().DoneButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportSuccessView>() && !world.Shows<PingReportView>() && !world.Shows<PingDetailsView>()));
         }
-    
+
         [Fact]
         public void FindPingsByCodeEmailAndOccasionThenCancelTheFilter()
         {
@@ -376,7 +376,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Alert(world) == "Find Ping: No Ping found with the code NOSUCH99."));
             Assert.True(world.Shows<FindBrickView>());
         }
-    
+
         [Fact]
         public void ShareCopiesTheDeepLinkWhichFiltersTheWallOnOpening()
         {
@@ -403,7 +403,7 @@ namespace WOK.Tests
                 Assert.Equal(ping.Code, Wall(again).First(b => b.IsHighlighted).Code);
             }
         }
-    
+
         [Fact]
         public void MyPingsCountAndListOwnedReceivedAndGiftedPings()
         {
@@ -429,7 +429,7 @@ namespace WOK.Tests
             world.Tap(Field<UIList>(details, "ownedPingList").Cells[1].GetComponent<UIPingCell>().SendPingButtonTapped);
             Assert.True(world.Until(() => world.Shows<SendPingView>()));
         }
-    
+
         // ---- the rules the jobs rest on ----
 
         [Fact]
@@ -472,7 +472,7 @@ namespace WOK.Tests
             Assert.True(world.Shows<SendPingView>());
             Assert.DoesNotContain(World.Store.Bricks.Values, b => b.SenderEmail == me);
         }
-    
+
         [Fact]
         public void ReportingOnesOwnPingIsRefusedAndLeadsBackToTheWall()
         {
