@@ -39,6 +39,7 @@ namespace WOK.Tests
             if (Environment.GetEnvironmentVariable("WOK_LOG") != "console") Debug.Sink = null;
             Player.Reset();
             ResetStatics();
+            SFB.StandaloneFileBrowser.Chooser = (title, extensions) => new string[0];
             if (start)
                 App.Start();
         }
