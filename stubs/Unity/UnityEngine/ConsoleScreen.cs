@@ -117,14 +117,17 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
             if (seenObjects != GameObject.all.Count || views.Any(v => v.destroyed))
             {
                 views = GameObject.all.Where(g => !g.destroyed).SelectMany(g => g.components.OfType<MonoBehaviour>())
-                    .Where(c => !c.destroyed && ViewShape(c.GetType()).visible != null).ToList();
+                    .Where(c => !c.destroyed && (ViewShape(c.GetType()).visible != null || IsScenePanel(c))).ToList();
                 seenObjects = GameObject.all.Count;
             }
             return views;
         }
 
-        static bool IsShown(MonoBehaviour v) => !v.destroyed && v.gameObject.activeInHierarchy && (bool)ViewShape(v.GetType()).visible.GetValue(v);
-        static float Depth(MonoBehaviour v) => (ViewShape(v.GetType()).camera.GetValue(v) as Camera)?.depth ?? 0f;
+        /// <summary>A panel of a scene loaded later (the AR scenes): an app script on a child of a root canvas that holds no view.</summary>
+        static bool IsScenePanel(MonoBehaviour c) => IsAppType(c.GetType()) && c.transform.parent is { parent: null } root && root.gameObject.GetComponent<Canvas>() != null
+            && !root.gameObject.components.Any(m => m is MonoBehaviour && ViewShape(m.GetType()).visible != null);
+        static bool IsShown(MonoBehaviour v) => !v.destroyed && v.gameObject.activeInHierarchy && (ViewShape(v.GetType()).visible?.GetValue(v) as bool? ?? true);
+        static float Depth(MonoBehaviour v) => (ViewShape(v.GetType()).camera?.GetValue(v) as Camera)?.depth ?? 0f;
 
         static void Track()
         {
@@ -355,7 +358,7 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
 
         /// <summary>A view's handlers, without the view steps and engine messages every view has.</summary>
         static IEnumerable<MethodInfo> ViewHandlers(MonoBehaviour view) =>
-            Handlers(view.GetType()).Where(m => m.GetBaseDefinition().DeclaringType != ViewShape(view.GetType()).visible.DeclaringType && !messages.Contains(m.Name));
+            Handlers(view.GetType()).Where(m => m.GetBaseDefinition().DeclaringType != ViewShape(view.GetType()).visible?.DeclaringType && !messages.Contains(m.Name));
         static string Usage(MethodInfo m) => m.Name + string.Concat(m.GetParameters().Select(p => " <" + p.Name + ">"));
 
         /// <summary>The handlers of the visible views, and the Tapped/Changed handlers of the cells and parts inside them.</summary>
