@@ -33,12 +33,18 @@ namespace WOK.Tests
             world.Tap(() => world.Get<ModalView>().ButtonTapped(button));
         }
 
-        /// <summary>Logs in and opens the business send form from the menu's SCAN, through the guide.</summary>
-        private static void OpenSendForm(World world, string email)
+        /// <summary>Logs in and opens the menu's SCAN.</summary>
+        private static void Gateway(World world, string email)
         {
             Assert.True(world.LogIn(email));
             Menu(world, WOK.Data.Menu.MenuType.SCAN);
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+        }
+
+        /// <summary>Logs in and opens the business send form from the menu's SCAN, through the guide.</summary>
+        private static void OpenSendForm(World world, string email)
+        {
+            Gateway(world, email);
             world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
             Assert.True(world.Until(() => world.Shows<OrganizationScanGuideView>()));
             world.Tap(world.Get<OrganizationScanGuideView>().NextButtonTapped);
@@ -110,9 +116,7 @@ namespace WOK.Tests
         /// <summary>Logs in and opens the nearby businesses from the menu's SCAN, through the guide.</summary>
         private static NearbyBusinessesView OpenNearby(World world, string email)
         {
-            Assert.True(world.LogIn(email));
-            Menu(world, WOK.Data.Menu.MenuType.SCAN);
-            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            Gateway(world, email);
             world.Tap(world.Get<ScanGatewayView>().NearbyBusinessButtonTapped);
             Assert.True(world.Until(() => world.Shows<OrganizationNearbyBusinessGuideView>()));
             world.Tap(world.Get<OrganizationNearbyBusinessGuideView>().NextButtonTapped);
@@ -124,14 +128,7 @@ namespace WOK.Tests
         [Fact]
         public void ANearbyBusinessWallShowsInARAndItsPingGetsAReactionAndAReport()
         {
-            Server.Brick ping;
-            lock (World.Store.Sync)
-            {
-                ping = World.Store.Mint(null, "ORGANIZATION");
-                ping.Sent = ping.Delivered = ping.OnWall = true;
-                ping.WallAt = ping.SentAt = World.Store.Now;
-                (ping.OrganizationId, ping.LabelId, ping.SenderName, ping.Message) = ("org-peak-fitness", "lbl-peak-fitness", "Coach", "Well done");
-            }
+            var ping = WallPing(null, "Well done", 0, "org-peak-fitness");
             using var world = new World();
             string me = World.Account();
             var nearby = OpenNearby(world, me);
@@ -175,8 +172,8 @@ namespace WOK.Tests
             Assert.DoesNotContain(nearby.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Old Town Bakery");
         }
     
-        /// <summary>A ping on a wall, newest of all (its wall time ahead by seconds).</summary>
-        private static Server.Brick WallPing(string recipientId, string orgId, string message, int seconds = 60)
+        /// <summary>A ping on the main wall (or the organisation's), newest of all (its wall time ahead by seconds).</summary>
+        private static Server.Brick WallPing(string recipientId, string message, int seconds, string orgId = null)
         {
             lock (World.Store.Sync)
             {
@@ -185,6 +182,7 @@ namespace WOK.Tests
                 ping.SentAt = World.Store.Now;
                 ping.WallAt = World.Store.Now + seconds;
                 (ping.RecipientId, ping.OrganizationId, ping.SenderName, ping.Message) = (recipientId, orgId, "Coach", message);
+                ping.LabelId = Server.Catalogue.OrgOf(orgId)?.LabelId;
                 return ping;
             }
         }
@@ -195,8 +193,9 @@ namespace WOK.Tests
             using var world = new World();
             string me = World.Account();
             var user = World.Store.FindUser(me);
-            var ping = WallPing(user.Id, null, "Seen in AR");
-            WallPing(null, null, "Reported", 59).ReportedBy.Add("someone");
+            var ping = WallPing(user.Id, "Seen in AR", 60);
+            var reported = WallPing(null, "Reported", 59);
+            reported.ReportedBy.Add("someone");
             Assert.True(world.LogIn(me));
             Menu(world, WOK.Data.Menu.MenuType.AREXPERIANCE);
             ARView wall = null;
@@ -226,6 +225,7 @@ namespace WOK.Tests
             Assert.False(ManageARModel.isARActive);
             Assert.True(world.Get<MainView>().gameObject.activeInHierarchy);
             Assert.Empty(Player.Exceptions);
+            ping.WallAt = reported.WallAt = World.Store.Now; // no longer ahead of others' pings
         }
     }
 }
