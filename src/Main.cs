@@ -286,6 +286,8 @@ namespace WOK
                     : Child(owner, name).gameObject.AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
+                if (name == "pingImage") // the chosen picture, shown once one is chosen
+                    component.gameObject.SetActive(false);
                 if (component is ScrollRect scroll)
                     scroll.verticalScrollbar = Child(component, "Scrollbar Vertical").gameObject.AddComponent<Scrollbar>();
                 int depth = 0;

@@ -79,7 +79,7 @@ namespace WOK.Tests
         }
     
         [Fact]
-        public void AnUnknownQRCodeAndATwiceTaggedEmailAreRefusedAndAPhotoComesFromTheFilePanel()
+        public void AnUnknownQRCodeATwiceTaggedEmailAndAMissingPictureAreRefusedAndAPhotoComesFromTheFilePanel()
         {
             using var world = new World();
             string friend = World.Account();
@@ -90,6 +90,9 @@ namespace WOK.Tests
             world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
             Assert.True(world.Until(() => world.Get<ModalView>().message.text == "You can not use same email address"));
             Alert(world, "OK");
+            world.Type<SendPingBusinessView>("personalMessageInputField", "Hello");
+            world.Tap(world.Get<SendPingBusinessView>().SendPingButtonTapped);
+            Assert.Equal(Constant.CHECK_EMPTY_FIELD_PING_IMAGE, world.Get<SendPingBusinessView>().transform.Find("errorIndicatorText").GetComponent<TMPro.TMP_Text>().text);
 
             string png = System.IO.Path.Combine(world.DataPath, "photo.png");
             System.IO.File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
