@@ -47,6 +47,9 @@ namespace WOK
         /// <summary>Views shown over the view that opens them, which stays visible.</summary>
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
 
+        /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
+        private static readonly string[] Inactive = { "SendPingView.pingImage" };
+
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
         {
@@ -77,10 +80,10 @@ namespace WOK
             ["ownedPingList"] = Status.OWNED, ["giftedPingList"] = Status.GIFTED, ["receivedPingList"] = Status.RECEIVED,
         };
 
-        /// <summary>The menus the side menu and the bottom menu offer, in their order.</summary>
+        /// <summary>The menus the side menu and the bottom menu offer, in their order (the side menu's sixth, payments, is hidden by UISideMenu.Init).</summary>
         private static readonly Menu.MenuType[] SideMenus =
         {
-            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING,
+            Menu.MenuType.WOK, Menu.MenuType.MYPROFILE, Menu.MenuType.SENDGIFT, Menu.MenuType.MYPINGS, Menu.MenuType.FINDPING, Menu.MenuType.PURCHASE,
             Menu.MenuType.EVENTREMINDER, Menu.MenuType.NOTIFICATION, Menu.MenuType.SCAN, Menu.MenuType.AREXPERIANCE, Menu.MenuType.SETTINGS,
         };
 
@@ -111,6 +114,8 @@ namespace WOK
             Constant.TermsAndConditionsURL = Constant.BaseUrl + "terms-and-conditions";
             Constant.PrivacyPolicyURL = Constant.BaseUrl + "privacy-policy";
             Constant.DeepLinkURL = Constant.BaseUrl + "open-app-v2";
+            Constant.PrivatePingImageURL = url + "images/private-ping.png";
+            Constant.ReportedPingImageURL = url + "images/reported-ping.png";
 
             Objects.Clear();
             SceneManager.Register("AR", () => BuildARScene(typeof(ARView), typeof(ARPingDetailsView), false));
@@ -166,6 +171,7 @@ namespace WOK
                 {
                     var gift = new GameObject(type.Name);
                     gift.transform.SetParent(parent, false);
+                    new GameObject("Background_Mesh").transform.SetParent(gift.transform, false);
                     Fill(gift.AddComponent(type));
                     return gift;
                 });
@@ -221,6 +227,8 @@ namespace WOK
                         continue;
 
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
+                    if (Inactive.Contains(type.Name + "." + field.Name))
+                        ((Component)field.GetValue(owner)).gameObject.SetActive(false);
                 }
             }
 
@@ -234,9 +242,20 @@ namespace WOK
             {
                 string prefix = field.Name.Replace("PasswordVisibilityToggle", "").Replace("PasswordToggle", "").Replace("Toggle", "");
                 var input = owner.transform.Find((prefix.Length > 0 ? char.ToLower(prefix[0]) + prefix[1..] + "PasswordInputField" : "passwordInputField"));
+                FieldInfo toggled = typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
-                    typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                {
+                    UnityEngine.Object.DestroyImmediate(((Component)toggled.GetValue(toggle)).gameObject);
+                    toggled.SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                }
+            }
+
+            // A package cell's purchase toggle button sits on its toggle: one tap flips the toggle, then reports it.
+            if (owner.GetType().GetField("purchaseToggle", BindingFlags.Instance | BindingFlags.NonPublic) is { } purchase
+                && owner.GetType().GetField("toggleButton", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(owner) is Toggle packageToggle)
+            {
+                UnityEngine.Object.Destroy(((Component)purchase.GetValue(owner)).gameObject);
+                purchase.SetValue(owner, packageToggle.gameObject.AddComponent<UIPurchaseToggleButton>());
             }
         }
 
@@ -281,9 +300,10 @@ namespace WOK
                 Type concrete = type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type == typeof(Graphic) ? typeof(Image) : type;
                 if (concrete.IsAbstract || typeof(UIView).IsAssignableFrom(concrete))
                     return null;
+                // A UIInputField sits on the input field it wraps: views read GetComponent<TMP_InputField>() of it.
                 Component component = concrete == typeof(RectTransform) || concrete == typeof(Transform)
                     ? Child(owner, name)
-                    : Child(owner, name).gameObject.AddComponent(concrete);
+                    : (owner is UIInputField && concrete == typeof(TMP_InputField) ? owner.gameObject : Child(owner, name).gameObject).AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
                 if (name == "pingImage") // the chosen picture, shown once one is chosen
