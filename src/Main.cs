@@ -48,7 +48,7 @@ namespace WOK
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
 
         /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
-        private static readonly string[] Inactive = { "SendPingView.pingImage" };
+        private static readonly string[] Inactive = { "SendPingView.pingImage", "SendPingBusinessView.pingImage" };
 
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
@@ -306,8 +306,6 @@ namespace WOK
                     : (owner is UIInputField && concrete == typeof(TMP_InputField) ? owner.gameObject : Child(owner, name).gameObject).AddComponent(concrete);
                 if (component is Button)
                     Child(component, "Label").gameObject.AddComponent<TextMeshProUGUI>().text = name;
-                if (name == "pingImage") // the chosen picture, shown once one is chosen
-                    component.gameObject.SetActive(false);
                 if (component is ScrollRect scroll)
                     scroll.verticalScrollbar = Child(component, "Scrollbar Vertical").gameObject.AddComponent<Scrollbar>();
                 int depth = 0;
