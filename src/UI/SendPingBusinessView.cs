@@ -58,7 +58,7 @@ namespace WOK.UI
             base.ViewWillAppear(sourceView);
 
             // Only when arriving from OrganizationMainView does back return there; any other
-            // source replaces the segue with the main-view one. A null sourceView throws at this
+            // source points it at the main view. A null sourceView throws at this
             // check.
             if (sourceView.name == "OrganizationMainView")
             {
@@ -66,7 +66,7 @@ namespace WOK.UI
             }
             else
             {
-                segueToPreviousView = segueToMainView;
+                segueToPreviousView.targetView = segueToMainView.targetView;
             }
 
             // Subscribe to events            

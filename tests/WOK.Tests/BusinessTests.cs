@@ -120,6 +120,11 @@ namespace WOK.Tests
         private static NearbyBusinessesView OpenNearby(World world, string email)
         {
             Gateway(world, email);
+            return Nearby(world);
+        }
+
+        private static NearbyBusinessesView Nearby(World world)
+        {
             world.Tap(world.Get<ScanGatewayView>().NearbyBusinessButtonTapped);
             Assert.True(world.Until(() => world.Shows<OrganizationNearbyBusinessGuideView>()));
             world.Tap(world.Get<OrganizationNearbyBusinessGuideView>().NextButtonTapped);
@@ -229,6 +234,33 @@ namespace WOK.Tests
             Assert.True(world.Get<MainView>().gameObject.activeInHierarchy);
             Assert.Empty(Player.Exceptions);
             ping.WallAt = reported.WallAt = World.Store.Now; // no longer ahead of others' pings
+        }
+    
+        [Fact]
+        public void TheBusinessFormGoesBackWhereItWasOpenedFrom()
+        {
+            using var world = new World();
+            OpenSendForm(world, World.Account());
+            var form = world.Get<SendPingBusinessView>();
+            world.Tap(form.BackButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(Nearby(world).GetComponentInChildren<UIBusinessDetailsCell>().BusinessButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>()));
+            world.Tap(world.Get<OrganizationMainView>().SendPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingBusinessView>()));
+            world.Tap(form.BackButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>()));
+            world.Tap(world.Get<OrganizationMainView>().BackButtonTapped);
+            Assert.True(world.Until(() => world.Shows<NearbyBusinessesView>()));
+            world.Tap(world.Get<NearbyBusinessesView>().BackButtonTapped);
+            Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingBusinessView>()));
+            world.Tap(form.BackButtonTapped);
+            Assert.True(world.Until(() => !world.Shows<SendPingBusinessView>()));
+            Assert.True(world.Shows<MainView>());
         }
     }
 }
