@@ -48,7 +48,7 @@ namespace WOK
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
 
         /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
-        private static readonly string[] Inactive = { "SendPingView.pingImage" };
+        private static readonly string[] Inactive = { "SendPingView.pingImage", "SendPingBusinessView.pingImage" };
 
         /// <summary>The options the scene gives dropdowns that the code never fills.</summary>
         private static readonly Dictionary<string, string[]> DropdownOptions = new()
