@@ -48,7 +48,13 @@ namespace WOK
         private static readonly string[] Popups = { nameof(PingReportSuccessView), nameof(OrganizationPingReportSuccessView) };
 
         /// <summary>Objects the scene keeps inactive until the app shows them.</summary>
-        private static readonly string[] Inactive = { "SendPingView.pingImage" };
+        private static readonly string[] Inactive = { "SendPingView.pingImage", "SendPingBusinessView.pingImage" };
+
+        /// <summary>The options the scene gives dropdowns that the code never fills.</summary>
+        private static readonly Dictionary<string, string[]> DropdownOptions = new()
+        {
+            ["FindBrickView.findBrickDropdown"] = new[] { "Ping ID", "Email", "Occasion" },
+        };
 
         /// <summary>How many objects the scene puts in a list field.</summary>
         private static readonly Dictionary<string, int> ListCounts = new()
@@ -229,6 +235,8 @@ namespace WOK
                     field.SetValue(owner, Make(owner, field.Name, field.FieldType));
                     if (Inactive.Contains(type.Name + "." + field.Name))
                         ((Component)field.GetValue(owner)).gameObject.SetActive(false);
+                    if (DropdownOptions.TryGetValue(type.Name + "." + field.Name, out string[] options))
+                        ((TMP_Dropdown)field.GetValue(owner)).AddOptions(options.ToList());
                 }
             }
 
@@ -242,11 +250,11 @@ namespace WOK
             {
                 string prefix = field.Name.Replace("PasswordVisibilityToggle", "").Replace("PasswordToggle", "").Replace("Toggle", "");
                 var input = owner.transform.Find((prefix.Length > 0 ? char.ToLower(prefix[0]) + prefix[1..] + "PasswordInputField" : "passwordInputField"));
-                var eye = typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic);
+                FieldInfo toggled = typeof(PasswordVisibilityToggle).GetField("passwordInputField", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (input != null && field.GetValue(owner) is PasswordVisibilityToggle toggle)
                 {
-                    UnityEngine.Object.Destroy(((Component)eye.GetValue(toggle)).gameObject); // the blank field made for the toggle itself
-                    eye.SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
+                    UnityEngine.Object.DestroyImmediate(((Component)toggled.GetValue(toggle)).gameObject);
+                    toggled.SetValue(toggle, input.GetComponentInChildren<TMP_InputField>(true));
                 }
             }
 

@@ -43,8 +43,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<ModalView>() || world.Shows<OpenPingModalView>()), "no alert");
             UIView modal = world.Shows<ModalView>() ? world.Get<ModalView>() : world.Get<OpenPingModalView>();
             var button = modal.GetComponentsInChildren<Button>().First(b => b.GetComponentInChildren<TMP_Text>()?.text == label);
-            world.Tap(() => (modal as ModalView)?.ButtonTapped(button));
-            world.Tap(() => (modal as OpenPingModalView)?.ButtonTapped(button));
+            world.Tap(() => { if (modal is ModalView alert) alert.ButtonTapped(button); else ((OpenPingModalView)modal).ButtonTapped(button); });
         }
 
         static string Alert(World world) => world.Shows<ModalView>() ? world.Get<ModalView>().title.text + ": " + world.Get<ModalView>().message.text : null;
@@ -91,6 +90,16 @@ namespace WOK.Tests
             world.Tap(() => Field<Button>(cell, "button").OnPointerClick(null));
         }
 
+        /// <summary>Taps the ping's cell on the wall and passes the swipe hint: PingDetailsView shows it.</summary>
+        static void OpenDetails(World world, string code)
+        {
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == code)));
+            TapCell(world, code);
+            Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
+            Answer(world, "OK"); // swipe to explore
+            Assert.True(world.Until(() => Details(world).Length > 0));
+        }
+
         static UIBrickDetailsCell[] Details(World world) =>
             Field<UIBrickDetailsGrid>(world.Get<PingDetailsView>(), "gridView").GetComponentsInChildren<UIBrickDetailsCell>();
 
@@ -128,6 +137,7 @@ namespace WOK.Tests
         {
             var list = Field<TMP_Dropdown>(view, dropdown);
             list.value = list.options.FindIndex(o => o.text == option);
+            Assert.Equal(option, list.captionText.text);
         });
 
         // ---- jobs ----
@@ -155,7 +165,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.False(world.Shows<SendPingView>() || world.Shows<BrickAnimationView>() || world.Shows<GiftSendConfirmationPopupView>() || world.Shows<AnimationView>());
         }
-    
+
         [Fact]
         public void SendAPingToOneselfOpensItOnTheWall()
         {
@@ -176,7 +186,7 @@ namespace WOK.Tests
             Assert.False(brick.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == brick.Code)));
         }
-    
+
         [Fact]
         public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately()
         {
@@ -198,7 +208,7 @@ namespace WOK.Tests
             Assert.True(gift.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
         }
-    
+
         [Fact]
         public void ScheduleAGiftWithAnImageFromTheGallerysSubCategory()
         {
@@ -224,6 +234,7 @@ namespace WOK.Tests
             world.Tap(image.SelectImageTapped);
             Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf && !world.Shows<GallerySubCategoryView>()));
             Assert.True(world.Shows<SendPingView>());
+            Assert.Equal(256, Field<Image>(send, "pingImage").sprite.texture.width); // the gallery's picture
 
             Set(world, send, "scheduleToggle", true);
             world.Tap(send.ScheduleToggleTapped);
@@ -241,8 +252,9 @@ namespace WOK.Tests
             var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
             Assert.False(brick.Delivered);
             Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
+            Assert.False(string.IsNullOrEmpty(brick.Timezone));
         }
-    
+
         [Fact]
         public void TheWallPagesToItsEndAndHiddenPingsAlertWhenTapped()
         {
@@ -274,7 +286,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Get<ModalView>().image.gameObject.activeSelf));
             lock (World.Store.Sync) filler.ForEach(b => b.OnWall = false); // a lighter wall for the tests after
         }
-    
+
         [Fact]
         public void PingDetailsShowTheOwnersOtherPingsTakeReactionsAndTheOwnersVisibility()
         {
@@ -283,10 +295,7 @@ namespace WOK.Tests
             var ping = Pinned(Gift(sender, owner, message: "Second"));
             using var world = new World();
             SignIn(world, 0, owner);
-            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
-            TapCell(world, ping.Code);
-            Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
-            Answer(world, "OK"); // swipe to explore
+            OpenDetails(world, ping.Code);
             Assert.True(world.Until(() => Details(world).Length == 2));
             var cells = Details(world);
             Assert.Equal(new[] { ping.Code, older.Code }, cells.Select(c => Field<BrickData>(c, "itemData").Code));
@@ -306,17 +315,14 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Alert(world) == "Update Ping: Your Ping is now private."));
             Assert.True(ping.IsPrivate);
         }
-    
+
         [Fact]
         public void ReportAPingFromItsDetails()
         {
             var ping = Pinned(Gift(World.Account(), World.Account()));
             using var world = new World();
             string me = SignIn(world, 0);
-            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
-            TapCell(world, ping.Code);
-            Answer(world, "OK"); // swipe to explore
-            Assert.True(world.Until(() => Details(world).Length > 0));
+            OpenDetails(world, ping.Code);
             world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
             Assert.True(world.Until(() => world.Shows<PingReportView>()));
             Assert.Equal("#" + ping.Code, Text(world.Get<PingReportView>(), "BrickIdText"));
@@ -326,7 +332,7 @@ namespace WOK.Tests
             world.Tap(world.Get<PingReportSuccessView>().DoneButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportSuccessView>() && !world.Shows<PingReportView>() && !world.Shows<PingDetailsView>()));
         }
-    
+
         [Fact]
         public void FindPingsByCodeEmailAndOccasionThenCancelTheFilter()
         {
@@ -348,13 +354,14 @@ namespace WOK.Tests
             Search(() => { world.Type<FindBrickView>("brickIdInputField", ping.Code.ToLower()); world.Tap(find.SearchByPingCodeButtonTapped); }, "ID: #" + ping.Code.ToLower());
             Search(() =>
             {
-                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 1);
+                Choose(world, find, "findBrickDropdown", "Email");
+                Assert.True(Field<List<GameObject>>(find, "findBrickPanels")[1].activeSelf);
                 world.Type<FindBrickView>("emailInputField", owner);
                 world.Tap(find.SearchByEmailButtonTapped);
             }, "Email: " + owner);
             Search(() =>
             {
-                world.Tap(() => Field<TMP_Dropdown>(find, "findBrickDropdown").value = 2);
+                Choose(world, find, "findBrickDropdown", "Occasion");
                 Choose(world, find, "occasionDropdown", "Thank You");
                 world.Tap(find.SearchByCaetgoryButtonTapped);
             }, "Occasion : Thank You");
@@ -369,7 +376,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Alert(world) == "Find Ping: No Ping found with the code NOSUCH99."));
             Assert.True(world.Shows<FindBrickView>());
         }
-    
+
         [Fact]
         public void ShareCopiesTheDeepLinkWhichFiltersTheWallOnOpening()
         {
@@ -379,10 +386,7 @@ namespace WOK.Tests
             using (var world = new World())
             {
                 SignIn(world, 0, owner);
-                Assert.True(world.Until(() => Wall(world).Any(b => b.Code == ping.Code)));
-                TapCell(world, ping.Code);
-                Answer(world, "OK"); // swipe to explore
-                Assert.True(world.Until(() => Details(world).Length > 0));
+                OpenDetails(world, ping.Code);
                 world.Tap(() => Field<Button>(Details(world)[0], "shareButton").OnPointerClick(null));
                 Assert.Equal("URL copied: The sharing URL is now copied in your clipboard", Alert(world));
                 link = GUIUtility.systemCopyBuffer;
@@ -399,7 +403,7 @@ namespace WOK.Tests
                 Assert.Equal(ping.Code, Wall(again).First(b => b.IsHighlighted).Code);
             }
         }
-    
+
         [Fact]
         public void MyPingsCountAndListOwnedReceivedAndGiftedPings()
         {
@@ -425,7 +429,7 @@ namespace WOK.Tests
             world.Tap(Field<UIList>(details, "ownedPingList").Cells[1].GetComponent<UIPingCell>().SendPingButtonTapped);
             Assert.True(world.Until(() => world.Shows<SendPingView>()));
         }
-    
+
         // ---- the rules the jobs rest on ----
 
         [Fact]
@@ -467,6 +471,23 @@ namespace WOK.Tests
             Assert.Equal(Constant.CHECK_SEND_PING_DESCRIPTION, Text(send, "errorIndicatorText"));
             Assert.True(world.Shows<SendPingView>());
             Assert.DoesNotContain(World.Store.Bricks.Values, b => b.SenderEmail == me);
+        }
+
+        [Fact]
+        public void ReportingOnesOwnPingIsRefusedAndLeadsBackToTheWall()
+        {
+            string owner = World.Account();
+            var ping = Pinned(Gift(World.Account(), owner));
+            using var world = new World();
+            SignIn(world, 0, owner);
+            OpenDetails(world, ping.Code);
+            world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
+            Assert.True(world.Until(() => world.Shows<PingReportView>()));
+            world.Tap(world.Get<PingReportView>().ProceedButtonTapped);
+            Assert.True(world.Until(() => Alert(world) == "Report Ping: You can't report your own Ping."));
+            Answer(world, "OK");
+            Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportView>()));
+            Assert.Empty(ping.ReportedBy);
         }
     }
 }
