@@ -61,9 +61,7 @@ namespace WOK.Models
 
         public void StopGiftAnimation()
         {
-            // MainView hides the animation each time it disappears, also when none has played.
-            if (GiftAnimations != null)
-                GiftAnimations.StopAnimation();
+            GiftAnimations.StopAnimation();
         }
 
         public void UpdateSoundState(bool isActive)

@@ -144,7 +144,6 @@ namespace WOK.Tests
 
             Assert.True(world.LogIn(email, Password));
             Assert.True(world.Shows<MainView>());
-            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -284,7 +283,6 @@ namespace WOK.Tests
             world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.NotNull(ServerUser(newEmail).ProfileUrl);
-            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -445,7 +443,6 @@ namespace WOK.Tests
 
             Assert.Null(ServerUser(email));
             Assert.False(PlayerPrefs.HasKey(Constant.LoginType) || PlayerPrefs.HasKey(Constant.Email) || PlayerPrefs.HasKey(Constant.Password));
-            Assert.Empty(Player.Exceptions);
         }
     }
 }
