@@ -11,13 +11,6 @@ namespace WOK.Tests
     public class BusinessTests
     {
         /// <summary>Opens the side menu and taps its button for menu.</summary>
-        private static void Menu(World world, Menu.MenuType menu)
-        {
-            world.Tap(world.Get<MainView>().MenuButtonTapped);
-            var button = world.Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu);
-            world.Tap(() => button.OnPointerClick(null));
-        }
-
         private static void Tag(World world, string first, string last, string email)
         {
             world.Type<SendPingBusinessView>("firstNameInputField", first);
@@ -25,19 +18,11 @@ namespace WOK.Tests
             world.Type<SendPingBusinessView>("emailInputField", email);
         }
 
-        /// <summary>Taps the button so labelled on the alert shown.</summary>
-        private static void Alert(World world, string label)
-        {
-            Assert.True(world.Until(() => world.Shows<ModalView>()));
-            var button = world.Get<ModalView>().GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == label);
-            world.Tap(() => world.Get<ModalView>().ButtonTapped(button));
-        }
-
         /// <summary>Logs in and opens the menu's SCAN.</summary>
         private static void Gateway(World world, string email)
         {
             Assert.True(world.LogIn(email));
-            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            world.Menu(WOK.Data.Menu.MenuType.SCAN);
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
         }
 
@@ -64,7 +49,7 @@ namespace WOK.Tests
             Tag(world, "Bob", "Ray", "bob@example.com");
             world.Type<SendPingBusinessView>("personalMessageInputField", "Thanks for coming");
             world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
-            Alert(world, "Gallery");
+            world.Answer("Gallery");
             UIBusinessGalleryImageCell cell = null;
             Assert.True(world.Until(() => (cell = world.Get<BusinessGalleryView>().GetComponentInChildren<UIBusinessGalleryImageCell>()) != null && !cell.transform.Find("placeholder").gameObject.activeSelf));
             world.Tap(cell.SelectImageTapped);
@@ -89,7 +74,7 @@ namespace WOK.Tests
             Tag(world, "Ann", "Lee", friend);
             world.Tap(world.Get<SendPingBusinessView>().TagSomeoneButtonTapped);
             Assert.True(world.Until(() => world.Get<ModalView>().message.text == "You can not use same email address"));
-            Alert(world, "OK");
+            world.Answer("OK");
             world.Type<SendPingBusinessView>("personalMessageInputField", "Hello");
             world.Tap(world.Get<SendPingBusinessView>().SendPingButtonTapped);
             Assert.Equal(Constant.CHECK_EMPTY_FIELD_PING_IMAGE, world.Get<SendPingBusinessView>().transform.Find("errorIndicatorText").GetComponent<TMPro.TMP_Text>().text);
@@ -98,7 +83,7 @@ namespace WOK.Tests
             System.IO.File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
             SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { png };
             world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
-            Alert(world, "Photos");
+            world.Answer("Photos");
             Assert.True(world.Until(() => world.Get<SendPingBusinessView>().transform.Find("pingImage").GetComponent<UnityEngine.UI.Image>().sprite?.texture.width == 8));
 
             var scan = world.Get<QRScanView>();
@@ -151,7 +136,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Object.FindFirstObjectByType<BusinessARView>() == null && wall.gameObject.activeInHierarchy));
             Press(world, Cells(wall)[0], "button");
             Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
-            Alert(world, "OK");
+            world.Answer("OK");
             var details = world.Get<OrganizationPingDetailsView>();
             Assert.True(world.Until(() => details.GetComponentsInChildren<UIBusinessBrickDetailsCell>().Any(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.EndsWith("Well done")))));
             Press(world, details, "likeEmojiButton");
@@ -205,7 +190,7 @@ namespace WOK.Tests
             var reported = WallPing(null, "Reported", 59);
             reported.ReportedBy.Add("someone");
             Assert.True(world.LogIn(me));
-            Menu(world, WOK.Data.Menu.MenuType.AREXPERIANCE);
+            world.Menu(WOK.Data.Menu.MenuType.AREXPERIANCE);
             ARView wall = null;
             Assert.True(world.Until(() => Cells(wall = Object.FindFirstObjectByType<ARView>()).Length > 1));
             Assert.True(ManageARModel.isARActive);
@@ -244,7 +229,7 @@ namespace WOK.Tests
             var form = world.Get<SendPingBusinessView>();
             world.Tap(form.BackButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>()));
-            Menu(world, WOK.Data.Menu.MenuType.SCAN);
+            world.Menu(WOK.Data.Menu.MenuType.SCAN);
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
             world.Tap(Nearby(world).GetComponentInChildren<UIBusinessDetailsCell>().BusinessButtonTapped);
             Assert.True(world.Until(() => world.Shows<OrganizationMainView>()));

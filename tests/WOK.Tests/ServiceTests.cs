@@ -17,7 +17,7 @@ namespace WOK.Tests
             using var world = new World();
             string email = World.Account(), user = World.Store.FindUser(email).Id;
             Assert.True(world.LogIn(email));
-            Open(world, Menu.MenuType.EVENTREMINDER);
+            world.Menu(Menu.MenuType.EVENTREMINDER);
             var add = world.Get<AddReminderView>();
             world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
             Assert.True(world.Until(() => add.IsVisible));
@@ -38,7 +38,7 @@ namespace WOK.Tests
                 System.DateTimeOffset.FromUnixTimeSeconds(reminder.NotifyAt).LocalDateTime));
 
             world.Tap(world.Get<ReminderAddedPopupView>().BackButtonTapped);
-            Open(world, Menu.MenuType.EVENTREMINDER);
+            world.Menu(Menu.MenuType.EVENTREMINDER);
             var list = world.Get<EventReminderView>();
             Assert.True(world.Until(() => list.IsVisible && Cells(list).Length == 1));
             world.Tap(Cells(list)[0].EditButtonTapped);
@@ -49,10 +49,10 @@ namespace WOK.Tests
             Assert.Equal("Buy flowers", reminder.Note);
 
             world.Tap(world.Get<ReminderAddedPopupView>().BackButtonTapped);
-            Open(world, Menu.MenuType.EVENTREMINDER);
+            world.Menu(Menu.MenuType.EVENTREMINDER);
             Assert.True(world.Until(() => list.IsVisible && Cells(list).Length == 1 && Find<TMP_Text>(Cells(list)[0], "titleText").text == "Dad's birthday"));
             world.Tap(Cells(list)[0].DeleteButtonTapped);
-            Answer(world, "YES");
+            world.Answer("YES");
             Assert.True(world.Until(() => Cells(list).Length == 0 && !World.Store.Reminders.Any(r => r.UserId == user)));
             Assert.True(Find<TMP_Text>(list, "remindersText").gameObject.activeSelf);
         }
@@ -65,7 +65,7 @@ namespace WOK.Tests
             var user = World.Store.FindUser(email);
             Receive(user, 3);
             Assert.True(world.LogIn(email));
-            Open(world, Menu.MenuType.NOTIFICATION);
+            world.Menu(Menu.MenuType.NOTIFICATION);
             var view = world.Get<NotificationsView>();
             var mine = World.Store.Notifications.Where(n => n.UserId == user.Id);
             UINotificationCell[] cells() => Cells<UINotificationCell>(view, "notificationList");
@@ -92,7 +92,7 @@ namespace WOK.Tests
             using var world = new World();
             string email = World.Account();
             Assert.True(world.LogIn(email));
-            Open(world, Menu.MenuType.SETTINGS);
+            world.Menu(Menu.MenuType.SETTINGS);
             var setting = world.Get<SettingView>();
             var toggle = Find<UINotificationToggle>(world.Get<ManagePushNotificationsView>(), "notificationToggle");
             world.Tap(setting.PushNotificationsButtonTapped);
@@ -119,17 +119,17 @@ namespace WOK.Tests
                 (setting.DeleteMyAccountButtonTapped, () => world.Shows<DeleteAccountView>()),
             })
             {
-                Open(world, Menu.MenuType.SETTINGS);
+                world.Menu(Menu.MenuType.SETTINGS);
                 Assert.True(world.Until(() => setting.IsVisible));
                 world.Tap(tap);
                 Assert.True(world.Until(() => shows() && !setting.IsVisible));
             }
-            Open(world, Menu.MenuType.SETTINGS);
+            world.Menu(Menu.MenuType.SETTINGS);
             Assert.True(world.Until(() => setting.IsVisible));
             world.Tap(setting.LogoutButtonTapped);
-            Answer(world, "YES");
+            world.Answer("YES");
             Assert.True(world.Until(() => world.Get<ModalView>().IsVisible && world.Get<ModalView>().message.text.Length > 0));
-            Answer(world, "Ok");
+            world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<LoginView>() && !setting.IsVisible));
         }
 
@@ -150,11 +150,11 @@ namespace WOK.Tests
             world.Tap(world.Get<SignupView>().PrivacyPolicyButtonTapped);
             world.Tap(world.Get<SignupView>().MemberLoginButtonTapped);
             Assert.True(world.LogIn(email));
-            Open(world, Menu.MenuType.SETTINGS);
+            world.Menu(Menu.MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().TermsAndConditionsButtonTapped);
             world.Tap(world.Get<SettingView>().PrivacyPolicyButtonTapped);
-            Open(world, Menu.MenuType.SENDGIFT);
+            world.Menu(Menu.MenuType.SENDGIFT);
             Assert.True(world.Until(() => world.Shows<SendPingView>()));
             world.Tap(world.Get<SendPingView>().TermsAndConditionsButtonTapped);
             Assert.Equal(new[] { terms, privacy, terms, privacy, terms }, Application.OpenedURLs);
@@ -177,7 +177,7 @@ namespace WOK.Tests
             world.Tap(popup.ApplyButtonTapped);
             Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
             Assert.Equal("This business code isn't valid.", world.Get<ModalView>().message.text);
-            Answer(world, "OK");
+            world.Answer("OK");
             Assert.True(world.Until(() => !popup.IsVisible) && view.IsVisible);
             world.Tap(view.HaveBusinessButtonTapped);
             world.Type<BusinessCodePopupView>("codeInputField", "SUNRISE10");
@@ -235,7 +235,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Find<Button>(Plans(view)[0], "activeButton").gameObject.activeSelf));
             world.Tap(Plans(view)[0].ActiveButtonTapped);
             Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
-            Answer(world, "OK");
+            world.Answer("OK");
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.Equal("trial", user.Sub.Status);
         }
@@ -262,7 +262,7 @@ namespace WOK.Tests
             using var world = new World();
             string email = World.Account();
             Assert.True(world.LogIn(email));
-            Open(world, Menu.MenuType.EVENTREMINDER);
+            world.Menu(Menu.MenuType.EVENTREMINDER);
             var add = world.Get<AddReminderView>();
             world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
             Assert.True(world.Until(() => add.IsVisible));
@@ -301,7 +301,7 @@ namespace WOK.Tests
             world.Tap(Plans(view)[1].CancelButtonTapped);
             Assert.True(world.Get<ModalView>().IsVisible);
             Assert.Equal("Cancel Subscription", world.Get<ModalView>().title.text);
-            Answer(world, "OK");
+            world.Answer("OK");
             world.Run();
             Assert.True(view.IsVisible && !world.Shows<SubscriptionCancelView>());
             Assert.Equal("active", World.Store.FindUser(email).Sub.Status);
@@ -309,7 +309,7 @@ namespace WOK.Tests
 
         static void OpenPurchases(World world)
         {
-            Open(world, Menu.MenuType.SETTINGS);
+            world.Menu(Menu.MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().PurchasesButtonTapped);
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
@@ -336,12 +336,6 @@ namespace WOK.Tests
             view.GetComponentsInChildren<T>(true).First(c => c.name == name);
 
         /// <summary>Taps a menu entry in the side menu.</summary>
-        static void Open(World world, Menu.MenuType menu) => world.Tap(() =>
-        {
-            SliderView.Instance.Show();
-            world.Get<SliderView>().GetComponentsInChildren<UISideMenuButton>().First(b => b.bottomType == menu).OnPointerClick(null);
-        });
-
         /// <summary>Chooses option index in the dropdown named name on a view.</summary>
         static void Pick(Component view, string name, int index) => Find<TMP_Dropdown>(view, name).value = index;
 
@@ -351,10 +345,5 @@ namespace WOK.Tests
             foreach (var handler in Find<Toggle>(cell, "toggleButton").GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
                 handler.OnPointerClick(null);
         });
-
-        /// <summary>Taps the alert's button labelled label.</summary>
-        static void Answer(World world, string label) => world.Tap(() =>
-            world.Get<ModalView>().ButtonTapped(world.Get<ModalView>().GetComponentsInChildren<Button>(true)
-                .First(b => b.gameObject.activeSelf && b.GetComponentInChildren<TMP_Text>().text == label)));
     }
 }

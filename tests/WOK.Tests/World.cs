@@ -80,8 +80,11 @@ namespace WOK.Tests
         }
 
         /// <summary>Taps the side menu's entry for a menu.</summary>
-        public void Menu(WOK.Data.Menu.MenuType menu) =>
-            Tap(() => Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu).OnPointerClick(null));
+        public void Menu(WOK.Data.Menu.MenuType menu) => Tap(() =>
+        {
+            SliderView.Instance.Show();
+            Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu).OnPointerClick(null);
+        });
 
         /// <summary>Taps: calls what a button calls, on the main thread as the engine does.</summary>
         public void Tap(Action handler) => Player.Do(handler);
