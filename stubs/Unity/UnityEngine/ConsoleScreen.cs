@@ -44,6 +44,8 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
         public static void Run()
         {
             LogToFile();
+            Watch();
+            Console.WriteLine(Screen());
             SettleStart();
             Console.WriteLine(Screen());
             bool echo = Console.IsInputRedirected;
