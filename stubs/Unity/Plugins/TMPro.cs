@@ -12,30 +12,15 @@ namespace TMPro
     [Flags]
     public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512 }
 
-    public enum TextAlignmentOptions
-    {
-        TopLeft, Top, TopRight, TopJustified, Left, Center, Right, Justified, BottomLeft, Bottom, BottomRight, BottomJustified,
-        BaselineLeft, Baseline, BaselineRight, MidlineLeft, Midline, MidlineRight, CaplineLeft, Capline, CaplineRight,
-    }
-
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
         [SerializeField] protected FontStyles m_fontStyle;
-        [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected TextAlignmentOptions m_textAlignment;
-        [SerializeField] protected bool m_enableWordWrapping = true;
         [SerializeField] protected bool m_isRichText = true;
 
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public void SetText(string sourceText) => text = sourceText;
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
         public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
-        public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-        public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
-        public bool enableWordWrapping { get => m_enableWordWrapping; set => m_enableWordWrapping = value; }
-        public bool richText { get => m_isRichText; set => m_isRichText = value; }
-        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
         /// <summary>The text without rich-text tags.</summary>
         public string GetParsedText() => m_isRichText ? System.Text.RegularExpressions.Regex.Replace(m_text, "<[^>]+>", "") : m_text;
     }
@@ -99,7 +84,6 @@ namespace TMPro
 
         /// <summary>Setting it fires onValueChanged when the value changes (cut to characterLimit when one is set).</summary>
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
         void SetText(string value, bool sendCallback)
         {
             value ??= "";
