@@ -240,12 +240,7 @@ namespace WOK
                 }
             }
 
-            // Every input field is one a person must fill (IsEmptied counts an optional one as empty);
-            // password fields hide what is typed, and each eye toggle shows the field it is named for.
-            foreach (var input in owner.GetComponentsInChildren<UIInputField>(true))
-                input.isMandatory = true;
-            foreach (var input in owner.GetComponentsInChildren<UIInputField>(true).Where(i => i.name.Contains("assword")))
-                input.GetComponentInChildren<TMP_InputField>(true).contentType = TMP_InputField.ContentType.Password;
+            // Each eye toggle shows the password field it is named for.
             foreach (FieldInfo field in owner.GetType().GetFields().Where(f => f.FieldType == typeof(PasswordVisibilityToggle)))
             {
                 string prefix = field.Name.Replace("PasswordVisibilityToggle", "").Replace("PasswordToggle", "").Replace("Toggle", "");
@@ -303,7 +298,7 @@ namespace WOK
             if (type == typeof(UISegue))
                 return MakeSegue(owner, name);
             if (type == typeof(UIList))
-                return MakeList(owner, name);
+                return MakeUIList(owner, name);
             if (type == typeof(GameObject))
                 return Child(owner, name).gameObject;
             if (type == typeof(Sprite))
@@ -336,6 +331,14 @@ namespace WOK
                     depth++;
                 if (depth < 10)
                     Fill(component);
+                // Every input field is one a person must fill (IsEmptied counts an optional one as empty);
+                // password fields hide what is typed.
+                if (component is UIInputField input)
+                {
+                    input.isMandatory = true;
+                    if (name.Contains("assword"))
+                        input.GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.Password;
+                }
                 return component;
             }
             if (type.IsClass && type != typeof(string) && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
@@ -372,7 +375,7 @@ namespace WOK
             return segue;
         }
 
-        private static UIList MakeList(Component owner, string name)
+        private static UIList MakeUIList(Component owner, string name)
         {
             var list = Child(owner, name).gameObject.AddComponent<UIList>();
             list.Prototypes = new List<MonoBehaviour>();
