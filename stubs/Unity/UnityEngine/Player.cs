@@ -28,8 +28,7 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by the app's messages and coroutines, as the engine logs them.</summary>
         public static readonly List<Exception> Exceptions = new();
 
-        public static float time { get; private set; }
-        public static int frameCount { get; private set; }
+        public static float time => Time.time;
 
         /// <summary>Runs build with Awake/OnEnable held back until it returns, as a scene load does.</summary>
         public static void Load(Action build)
@@ -87,8 +86,7 @@ namespace UnityEngine
             lock (pendingTasks) { pendingTasks.RemoveAll(t => t.IsCompleted); pending = pendingTasks.ToArray(); }
             if (pending.Length > 0) Task.WaitAny(pending, 50);
             Time.deltaTime = FrameTime;
-            time += FrameTime;
-            Time.time = time;
+            Time.time += FrameTime;
             Action[] posted;
             lock (mainThreadQueue) { posted = mainThreadQueue.ToArray(); mainThreadQueue.Clear(); }
             foreach (var a in posted) Guard(a);
@@ -116,8 +114,7 @@ namespace UnityEngine
             var doomed = destroyQueue.ToArray();
             destroyQueue.Clear();
             foreach (var o in doomed) DestroyNow(o);
-            frameCount++;
-            Time.frameCount = frameCount;
+            Time.frameCount++;
         }
 
         /// <summary>Runs frames for the given simulated seconds.</summary>
