@@ -61,7 +61,7 @@ namespace WOK.Models
 
         public void StopGiftAnimation()
         {
-            GiftAnimations.StopAnimation();
+            GiftAnimations?.StopAnimation();
         }
 
         public void UpdateSoundState(bool isActive)

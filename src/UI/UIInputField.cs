@@ -55,7 +55,7 @@ namespace WOK.UI
                 // nothing to change and stops.
                 inputField.text = inputField.text.Trim();
             }
-
+            
             OnSetInputFieldText?.Invoke(inputField.text);
         }
 
