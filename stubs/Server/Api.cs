@@ -92,7 +92,7 @@ public static partial class Api
         {
             var u = c.S.FindUser(c.Str("email"));
             if (u == null) return c.Fail(NoAccount);
-            c.S.SendOtp(u.Email, u.Verified ? "reset" : "signup");
+            c.S.SendOtp(u.Email, c.S.PendingPurpose(u.Email) ?? (u.Verified ? "reset" : "signup"));
             return c.Ok($"A new code has been sent to {u.Email}.");
         });
 

@@ -141,6 +141,9 @@ public class Store
         return code;
     }
 
+    /// <summary>The purpose of the last code mailed to the address that is still pending (sign-up, reset, deletion), or null.</summary>
+    public string PendingPurpose(string email) => otps.LastOrDefault(o => o.Email == Norm(email))?.Purpose;
+
     public bool CheckOtp(string email, string purpose, string code, bool consume)
     {
         email = Norm(email);
