@@ -547,6 +547,7 @@ namespace WOK.UI
             lastNameInputField.Reset();
             emailInputField.Reset();
             personalMessageInputField.Reset();
+            receiversList.Clear();
             pingImage.gameObject.SetActive(false);
 
             personalMessageCounter.text = "0/200";
