@@ -107,6 +107,11 @@ namespace WOK.Controllers
             OrganizationBricksModel.CompleteSelectBrick();
         }
 
+        public void UpdateBrickVisibilityStatus(bool isPrivate, Action<string> OnSuccess, Action<string> OnFailed)
+        {
+            OrganizationBricksModel.UpdateBrickVisibilityStatus(isPrivate, OnSuccess, OnFailed);
+        }
+
         /// <summary>
         /// Takes an int id, unlike the string ids used elsewhere in this class.
         /// </summary>

@@ -111,12 +111,58 @@ namespace WOK.Models
 
             APIModel.SendBrickReaction(request, (response) =>
             {
+                UpdateSelectBrick();
                 OnSuccess?.Invoke();
             },
             (error) =>
             {
                 Debug.LogError(error);
                 OnFailed?.Invoke(error);
+            });
+        }
+
+        public void UpdateBrickVisibilityStatus(bool isPrivate, System.Action<string> OnSuccess, System.Action<string> OnFailed)
+        {
+            APIModel.UpdateBrickVisibilityStatusRequest request = new APIModel.UpdateBrickVisibilityStatusRequest
+            {
+                IsPrivate = isPrivate
+            };
+
+            APIModel.UpdateBrickVisibilityStatus(selectedBrick.Id, request, (response) =>
+            {
+                UpdateSelectBrick();
+                OnSuccess?.Invoke(response.Message);
+            },
+            (error) =>
+            {
+                Debug.LogError(error);
+                OnFailed?.Invoke(error);
+            });
+        }
+
+        /// <summary>
+        /// Reloads the selected brick and puts it in the details list, so the details show its new
+        /// counts and visibility.
+        /// </summary>
+        public void UpdateSelectBrick()
+        {
+            APIModel.GetOrganizationBrickDetailsRequest request = new APIModel.GetOrganizationBrickDetailsRequest
+            {
+                Id = selectedBrick.Id
+            };
+
+            APIModel.GetOrganizationBrickDetails(request, (response) =>
+            {
+                selectedBrick = response.ResponseData.Brick;
+                OrganizationBrickDetailsDispatcher.UpdatePingDetails(selectedBrick, (data) =>
+                {
+                    OnLoadedBrickDetails?.Invoke(data, false);
+                    OnUpdated?.Invoke();
+                });
+            },
+            (error) =>
+            {
+                Debug.Log(error);
             });
         }
 

@@ -175,6 +175,18 @@ namespace WOK.UI
 
         public void OnSetBrickVisibilityStatus()
         {
+            OrganizationBricksController.SetSelectedBrick(brick.Id, (BrickData brickData) =>
+            {
+                LoadingView.Instance.Show();
+
+                OrganizationBricksController.UpdateBrickVisibilityStatus(isApprovedToggle.isOn, message =>
+                {
+                    LoadingView.Instance.Hide();
+                }, error =>
+                {
+                    LoadingView.Instance.Hide();
+                });
+            });
         }
 
         public void BackButtonTapped()

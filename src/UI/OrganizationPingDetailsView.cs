@@ -298,11 +298,22 @@ namespace WOK.UI
 
         public void OnSetBrickVisibilityStatus(bool isOn)
         {
-            
+            LoadingView.Instance.Show();
+            OrganizationBricksController.UpdateBrickVisibilityStatus(isOn, (message) =>
+            {
+                LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Update Ping", message, new[] { "OK" }, null);
+            },
+            (error) =>
+            {
+                LoadingView.Instance.Hide();
+            });
         }
 
         public void ReactionButtonTapped()
         {
+            // The popup's reactions act on the ping shown, selected as the cell buttons select theirs.
+            OrganizationBricksController.PopulatePingDetails((data, pageReset) => OrganizationBricksController.SetSelectedBrick(data[gridView.CurrentIndex].Id, null));
             uiReactionPopup.OpenReactionPopup();
         }
 

@@ -307,6 +307,8 @@ namespace WOK.UI
 
         public void ReactionButtonTapped()
         {
+            // The popup's reactions act on the ping shown, selected as the cell buttons select theirs.
+            BricksController.PopulatePingDetails((data, pageReset) => BricksController.SetSelectedBrick(data[gridView.CurrentIndex].Id, null));
             uiReactionPopup.OpenReactionPopup();
         }
 
