@@ -6,8 +6,10 @@ using System.Reflection;
 using Newtonsoft.Json;
 using TMPro;
 using UIToolkit.UI;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.XR.ARFoundation;
@@ -162,10 +164,24 @@ namespace WOK
             foreach (MonoBehaviour behaviour in Objects.Values.ToList())
                 Fill(behaviour);
 
-            // The filter popup's two toggles are one choice: the scene puts them in a toggle group.
-            var filterGroup = Objects[typeof(FilterPopupView)].gameObject.AddComponent<ToggleGroup>();
-            foreach (Toggle toggle in Objects[typeof(FilterPopupView)].GetComponentsInChildren<Toggle>(true))
-                toggle.group = filterGroup;
+            // The filter popup's and the pin popup's two toggles are one choice: the scene puts each pair in a toggle group.
+            foreach (Type grouped in new[] { typeof(FilterPopupView), typeof(OpenPingModalView) })
+            {
+                var group = Objects[grouped].gameObject.AddComponent<ToggleGroup>();
+                foreach (Toggle toggle in Objects[grouped].GetComponentsInChildren<Toggle>(true))
+                    toggle.group = group;
+            }
+
+            // Each alert's button prototype calls ButtonTapped with itself, as the scene wires it; a copy calls it with the copy.
+            var modal = (ModalView)Objects[typeof(ModalView)];
+            UnityEventTools.AddObjectPersistentListener(modal.buttonPrototype.onClick, modal.ButtonTapped, modal.buttonPrototype);
+            var openPingModal = (OpenPingModalView)Objects[typeof(OpenPingModalView)];
+            UnityEventTools.AddObjectPersistentListener(openPingModal.buttonPrototype.onClick, openPingModal.ButtonTapped, openPingModal.buttonPrototype);
+
+            // MyPingDetailsView's lists sit in the panels its dropdown turns on and off, in the dropdown's order.
+            Transform myPings = Objects[typeof(MyPingDetailsView)].transform;
+            foreach (var (list, panel) in new[] { ("ownedPingList", 0), ("giftedPingList", 1), ("receivedPingList", 2) })
+                myPings.Find(list).SetParent(myPings.Find("pingsScrollViews" + panel), false);
 
             ((ModelsInitializer)Objects[typeof(ModelsInitializer)]).Models =
                 Objects.Values.Where(o => o is IModel).Select(o => o.gameObject).ToList();
@@ -261,6 +277,10 @@ namespace WOK
             if (owner is MyProfileView)
                 ((Button)Make(owner.transform.Find("passwordInputField"), "passwordEditButton", typeof(Button))).onClick
                     .AddListener(owner.transform.Find("segueToChangePasswordPopupView").GetComponent<UISegue>().Perform);
+
+            // A switch (the push notification setting, the animation's sound) is flipped by a button on it, as the scene wires it.
+            if (owner.GetType().GetMethod("ToggleSprite") is { } flip)
+                owner.gameObject.AddComponent<Button>().onClick.AddListener(flip.CreateDelegate<UnityAction>(owner));
 
             // A code screen's buttons start locked, as its Reset leaves them: the timer unlocks Resend, six digits Next/Confirm.
             if (owner.GetType().GetField("OTPTimer", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Instantiate: copies an object with its children and components and
-// their serialized field values; references inside the copied tree point at the copies. Not Unity's code.
+// their serialized field values and the scene's calls of their events; references inside the copied tree point at the
+// copies. Not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -78,7 +79,12 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(from.GetType()))
             {
-                if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
+                if (f.GetValue(from) is Events.UnityEventBase calls)
+                {
+                    foreach (var (target, method, argument) in calls.persistent)
+                        ((Events.UnityEventBase)f.GetValue(to)).persistent.Add(((Object)CopyValue(target, map), method, (Object)CopyValue(argument, map)));
+                    continue;
+                }
                 f.SetValue(to, CopyValue(f.GetValue(from), map));
             }
         }

@@ -31,13 +31,13 @@ namespace UnityEngine
   screen                      print the screen again
   tap <label>                 tap the button with that label (top view first), or a tappable object by name
                               (side menu: tap WOK; a/b names b inside a: tap uiBottomMenu/WOK)
-  <Handler> [args]            call a view's public method, e.g. LoginButtonTapped; an alert: ButtonTapped YES
+  <Handler> [args]            call a view's public method, e.g. LoginButtonTapped (an alert: tap YES)
   <Handler> <n> [args]        call it on the n-th list cell (or other part) of the visible views that has it
   type <name> <text>          type into the input field named so (or inside the object named so); text may be empty
   set <name> on|off           set a toggle;  set <name> <option|index> a dropdown;  set <name> <number> a slider
   wait <seconds>              let that much time pass
   help, quit
-On the screen: [ label ] a button (""disabled"" when it can't be tapped), ( name ) a tappable object,
+On the screen: [ label ] a button (""disabled"" when it can't be tapped; [ name ] on|off a switch it flips), ( name ) a tappable object,
 name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i of n options) a dropdown, name: 0.5 a slider.";
 
         /// <summary>Prints the screen after the start has settled, then takes typed lines until "quit" or the end of input.</summary>
@@ -151,6 +151,9 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
         static IEnumerable<Transform> Walk(Transform t) => t.gameObject.activeInHierarchy ? t.children.ToList().SelectMany(Walk).Prepend(t) : Enumerable.Empty<Transform>();
 
         static TMP_Text Label(Button b) => b.GetComponentsInChildren<TMP_Text>(true).FirstOrDefault();
+        /// <summary>A switch: an app part on the button's object keeps its state in a public bool IsOn (the device shows it by a sprite).</summary>
+        static string Switch(Button b) => b.gameObject.components.Where(c => IsAppType(c.GetType())).Select(c => c.GetType().GetField("IsOn")?.GetValue(c))
+            .OfType<bool>().Select(on => on ? " on" : " off").FirstOrDefault() ?? "";
         static string LabelText(Button b) => Label(b)?.text is { Length: > 0 } s ? s : b.name;
         static bool Usable(Selectable s) => s.isActiveAndEnabled && s.IsInteractable();
         static bool IsAppType(Type t) => t.Assembly != typeof(MonoBehaviour).Assembly && t != typeof(object);
@@ -193,7 +196,7 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
             {
                 case Button b:
                     if (Label(b) is TMP_Text label) skip.Add(label);
-                    return "[ " + LabelText(b) + " ]" + (Usable(b) ? "" : " disabled");
+                    return "[ " + LabelText(b) + " ]" + Switch(b) + (Usable(b) ? "" : " disabled");
                 case TMP_InputField f:
                     foreach (var t in f.GetComponentsInChildren<TMP_Text>(true)) skip.Add(t);
                     if (f.textComponent != null) skip.Add(f.textComponent);
@@ -382,10 +385,16 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
 
         static string Call(string name, string[] args)
         {
-            foreach (var view in Visible())
-                if (Handlers(view.GetType()).Any(m => Same(m.Name, name))) return Invoke(view, view, name, args);
             var parts = Visible().SelectMany(v => Objects(v).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(c => c != v && c.isActiveAndEnabled)
                 .Where(c => Handlers(c.GetType()).Any(m => Same(m.Name, name))).Select(c => (view: v, part: c))).ToList();
+            foreach (var view in Visible())
+                if (Handlers(view.GetType()).Any(m => Same(m.Name, name)))
+                {
+                    // "<Handler> <n>" that the view's handler of that name can't take reaches the n-th part that has it.
+                    string reply = Invoke(view, view, name, args);
+                    if (reply == "\n" || parts.Count == 0 || args.Length == 0 || !int.TryParse(args[0], out _)) return reply;
+                    break;
+                }
             if (parts.Count == 0) return $"unknown command, or no visible view or list cell has a handler \"{name}\" (type help)";
             if (args.Length == 0 || !int.TryParse(args[0], out int n))
                 return parts.Count == 1 ? Invoke(parts[0].view, parts[0].part, name, args) : $"{parts.Count} parts have {name} ({string.Join(", ", parts.Select(p => p.part.GetType().Name).Distinct())}): say which, e.g. {name} 1";
