@@ -14,41 +14,27 @@ namespace UnityEngine
         public static Camera main => Object.FindObjectOfType<Camera>();
         public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public float fieldOfView { get; set; } = 60f;
-        public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; }
-        public Color backgroundColor { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         // A plain projection: the screen's centre looks down +z from the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var local = transform.InverseTransformPoint(position);
             return new Vector3(Screen.width / 2f + local.x, Screen.height / 2f + local.y, local.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) => transform.TransformPoint(new Vector3(position.x - Screen.width / 2f, position.y - Screen.height / 2f, position.z));
-        public Ray ScreenPointToRay(Vector3 position) => new(transform.position, (ScreenToWorldPoint(new Vector3(position.x, position.y, 1f)) - transform.position).normalized);
         public void Render() { }
     }
-    public struct Ray { public Vector3 origin, direction; public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; } }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceCamera;
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
         public static void ForceUpdateCanvases() { }
     }
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public class Material : Object
@@ -56,14 +42,11 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public void SetColor(string name, Color value) => color = value;
-        public void SetTexture(string name, Texture value) => mainTexture = value;
     }
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; } = new();
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
         public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
@@ -71,20 +54,13 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new();
-        public float speed { get; set; } = 1f;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is true;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => parameters["state"] = stateName;
     }
 
@@ -94,8 +70,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
@@ -113,15 +87,11 @@ namespace UnityEngine
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>Keeps its pixels as RGBA bytes, rows from the top; LoadImage decodes PNG/JPG, EncodeToPNG/JPG encode.</summary>
@@ -135,7 +105,6 @@ namespace UnityEngine
             this.width = width; this.height = height; this.format = format;
             pixels = new byte[Math.Max(width, 0) * Math.Max(height, 0) * 4];
         }
-        public bool isReadable => true;
 
         public bool LoadImage(byte[] data) => LoadImage(data, false);
         public bool LoadImage(byte[] data, bool markNonReadable)
@@ -181,7 +150,6 @@ namespace UnityEngine
             for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
         }
         public void SetPixels(Color[] colors) => SetPixels(0, 0, width, height, colors);
-        public bool Reinitialize(int w, int h) { width = w; height = h; pixels = new byte[w * h * 4]; return true; }
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
         internal void ResizeFrom(Texture2D source)
         {
@@ -208,7 +176,6 @@ namespace UnityEngine
             if (src is Texture2D s && dst is Texture2D d) d.ResizeFrom(s);
             return true;
         }
-        public static void Blit(Texture source, RenderTexture dest) { }
     }
 
     public sealed class Sprite : Object

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         protected readonly List<Delegate> listeners = new();
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
         /// <summary>How many listeners code has added (the console screen and tests read it).</summary>
         public int ListenerCount => listeners.Count;
         protected void InvokeAll(params object[] args)

@@ -397,7 +397,6 @@ namespace UnityEngine
     {
         public virtual bool isDone { get; internal set; }
         public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

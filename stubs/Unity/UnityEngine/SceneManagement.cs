@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
         public bool isLoaded { get; internal set; }
         public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects() => SceneManager.Roots(name);
     }
 
     public static class SceneManager
@@ -24,17 +23,9 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Says what a scene holds: the builder makes its root objects when it loads.</summary>
         public static void Register(string name, Func<IEnumerable<GameObject>> build) => builders[name] = build;
-        internal static GameObject[] Roots(string name) => loaded.TryGetValue(name, out var roots) ? roots.ToArray() : Array.Empty<GameObject>();
         public static Scene GetSceneByName(string name) => new() { name = name, isLoaded = loaded.ContainsKey(name) };
-        public static Scene GetActiveScene() => new() { name = "Main", isLoaded = true };
 
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single) => Load(name, mode);
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            var op = new AsyncOperation();
-            Player.After(0f, () => { Load(name, mode); op.Complete(); });
-            return op;
-        }
         static void Load(string name, LoadSceneMode mode)
         {
             if (!builders.TryGetValue(name, out var build)) { Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been registered."); return; }
@@ -44,12 +35,6 @@ namespace UnityEngine.SceneManagement
             sceneLoaded?.Invoke(GetSceneByName(name), mode);
         }
         public static bool UnloadScene(string name) { Unload(name); return true; }
-        public static AsyncOperation UnloadSceneAsync(string name)
-        {
-            var op = new AsyncOperation();
-            Player.After(0f, () => { Unload(name); op.Complete(); });
-            return op;
-        }
         static void Unload(string name)
         {
             if (!loaded.Remove(name, out var roots)) return;
