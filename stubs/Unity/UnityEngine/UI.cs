@@ -47,11 +47,9 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        protected readonly EventSystem eventSystem;
+        public BaseEventData(EventSystem eventSystem) { }
         public bool used { get; private set; }
         public void Use() => used = true;
-        public GameObject selectedObject { get => eventSystem?.currentSelectedGameObject; set => eventSystem?.SetSelectedGameObject(value, this); }
     }
 
     public class PointerEventData : BaseEventData
@@ -60,7 +58,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public InputButton button { get; set; }
     }
 
@@ -84,40 +81,26 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
         [SerializeField] Vector4 m_RaycastPadding;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public Vector4 raycastPadding { get => m_RaycastPadding; set => m_RaycastPadding = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>(true);
         public virtual Texture mainTexture => null;
-        public virtual void SetAllDirty() { }
         public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type;
-        [SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
-        [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_PreserveAspect;
         Sprite m_OverrideSprite;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Sprite overrideSprite { get => m_OverrideSprite ?? m_Sprite; set => m_OverrideSprite = value; }
         public Type type { get => m_Type; set => m_Type = value; }
-        public FillMethod fillMethod { get => m_FillMethod; set => m_FillMethod = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
         public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
         public override void SetNativeSize() { if (overrideSprite != null && rectTransform != null) rectTransform.sizeDelta = overrideSprite.rect.size; }
     }
@@ -125,35 +108,23 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         [SerializeField] Texture m_Texture;
-        [SerializeField] Rect m_UVRect = new(0f, 0f, 1f, 1f);
         public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public Rect uvRect { get => m_UVRect; set => m_UVRect = value; }
         public override Texture mainTexture => m_Texture;
         public override void SetNativeSize() { if (m_Texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(m_Texture.width, m_Texture.height); }
     }
 
-    public class GraphicRaycaster : BaseRaycaster
-    {
-        public bool ignoreReversedGraphics { get; set; } = true;
-    }
+    public class GraphicRaycaster : BaseRaycaster { }
 
     // ---- selectables ----
     [Serializable]
     public struct ColorBlock
     {
-        [SerializeField] Color m_NormalColor, m_HighlightedColor, m_PressedColor, m_SelectedColor, m_DisabledColor;
-        [SerializeField] float m_ColorMultiplier, m_FadeDuration;
+        [SerializeField] Color m_NormalColor, m_DisabledColor;
         public Color normalColor { get => m_NormalColor; set => m_NormalColor = value; }
-        public Color highlightedColor { get => m_HighlightedColor; set => m_HighlightedColor = value; }
-        public Color pressedColor { get => m_PressedColor; set => m_PressedColor = value; }
-        public Color selectedColor { get => m_SelectedColor; set => m_SelectedColor = value; }
         public Color disabledColor { get => m_DisabledColor; set => m_DisabledColor = value; }
-        public float colorMultiplier { get => m_ColorMultiplier; set => m_ColorMultiplier = value; }
-        public float fadeDuration { get => m_FadeDuration; set => m_FadeDuration = value; }
         public static ColorBlock defaultColorBlock => new()
         {
-            m_NormalColor = Color.white, m_HighlightedColor = new Color(0.96f, 0.96f, 0.96f), m_PressedColor = new Color(0.78f, 0.78f, 0.78f),
-            m_SelectedColor = new Color(0.96f, 0.96f, 0.96f), m_DisabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), m_ColorMultiplier = 1f, m_FadeDuration = 0.1f,
+            m_NormalColor = Color.white, m_DisabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
         };
     }
 
@@ -226,14 +197,7 @@ namespace UnityEngine.UI
             foreach (var t in toggles.ToArray())
                 if (t != toggle && t.isOn) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
         }
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff; m_AllowSwitchOff = true;
-            foreach (var t in toggles.ToArray()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -339,30 +303,21 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] RectTransform m_Content, m_Viewport;
-        [SerializeField] bool m_Horizontal = true, m_Vertical = true, m_Inertia = true;
-        [SerializeField] MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] Scrollbar m_HorizontalScrollbar, m_VerticalScrollbar;
+        [SerializeField] bool m_Horizontal = true, m_Vertical = true;
+        [SerializeField] Scrollbar m_VerticalScrollbar;
         [SerializeField] Vector2 m_NormalizedPosition = new(0f, 1f);
         [SerializeField] ScrollRectEvent m_OnValueChanged = new();
-        Vector2 m_Velocity;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public void StopMovement() => m_Velocity = Vector2.zero;
-        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set { Unlink(); m_HorizontalScrollbar = value; Link(); } }
         public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set { Unlink(); m_VerticalScrollbar = value; Link(); } }
 
         public Vector2 normalizedPosition { get => m_NormalizedPosition; set => SetPosition(value); }
-        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => SetPosition(new Vector2(value, m_NormalizedPosition.y)); }
         public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => SetPosition(new Vector2(m_NormalizedPosition.x, value)); }
 
         void SetPosition(Vector2 p)
@@ -376,25 +331,21 @@ namespace UnityEngine.UI
                 var hidden = new Vector2(Math.Max(0f, m_Content.rect.width - view.x), Math.Max(0f, m_Content.rect.height - view.y));
                 m_Content.anchoredPosition = new Vector2(-p.x * hidden.x, (1f - p.y) * hidden.y);
             }
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.SetValueWithoutNotify(p.x);
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.SetValueWithoutNotify(p.y);
             m_OnValueChanged.Invoke(p);
         }
-        void OnHorizontalBar(float v) => horizontalNormalizedPosition = v;
         void OnVerticalBar(float v) => verticalNormalizedPosition = v;
         void Link()
         {
             if (!isActiveAndEnabled) return;
-            if (m_HorizontalScrollbar != null) { m_HorizontalScrollbar.SetValueWithoutNotify(m_NormalizedPosition.x); m_HorizontalScrollbar.onValueChanged.AddListener(OnHorizontalBar); }
             if (m_VerticalScrollbar != null) { m_VerticalScrollbar.SetValueWithoutNotify(m_NormalizedPosition.y); m_VerticalScrollbar.onValueChanged.AddListener(OnVerticalBar); }
         }
         void Unlink()
         {
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(OnHorizontalBar);
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.RemoveListener(OnVerticalBar);
         }
         protected override void OnEnable() { Unlink(); Link(); }
-        protected override void OnDisable() { Unlink(); m_Velocity = Vector2.zero; }
+        protected override void OnDisable() { Unlink(); }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData) { }
@@ -407,14 +358,10 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         [SerializeField] bool m_IgnoreLayout;
-        [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
+        [SerializeField] float m_PreferredWidth = -1, m_PreferredHeight = -1;
         public bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
-        public float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
-        public float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
         public float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
         public float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
-        public float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
     }
 
     /// <summary>Places its active children one after another when the layout is rebuilt.</summary>
@@ -464,23 +411,8 @@ namespace UnityEngine.UI
             foreach (var group in layoutRoot.GetComponentsInChildren<LayoutGroup>().Reverse())
                 if (group.isActiveAndEnabled) group.Arrange();
         }
-        public static void MarkLayoutForRebuild(RectTransform rect) => ForceRebuildLayoutImmediate(rect);
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class AspectRatioFitter : UIBehaviour
-    {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-        [SerializeField] AspectMode m_AspectMode;
-        [SerializeField] float m_AspectRatio = 1f;
-        public AspectMode aspectMode { get => m_AspectMode; set { m_AspectMode = value; Fit(); } }
-        public float aspectRatio { get => m_AspectRatio; set { m_AspectRatio = value; Fit(); } }
-        void Fit()
-        {
-            if (!(transform is RectTransform rt) || m_AspectRatio <= 0f) return;
-            var s = rt.sizeDelta;
-            if (m_AspectMode == AspectMode.WidthControlsHeight) rt.sizeDelta = new Vector2(s.x, s.x / m_AspectRatio);
-            else if (m_AspectMode == AspectMode.HeightControlsWidth) rt.sizeDelta = new Vector2(s.y * m_AspectRatio, s.y);
-        }
-    }
+    public class AspectRatioFitter : UIBehaviour { }
 }
