@@ -16,16 +16,12 @@ namespace UnityEngine
     {
         /// <summary>Where log lines go; the console screen may quiet them. Null writes nothing.</summary>
         public static Action<LogType, string> Sink = (type, line) => Console.Error.WriteLine((type == LogType.Log ? "" : type + ": ") + line);
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Sink?.Invoke(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Sink?.Invoke(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Sink?.Invoke(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogException(Exception exception) => Sink?.Invoke(LogType.Exception, exception?.ToString());
         public static void Assert(bool condition, object message = null) { if (!condition) Sink?.Invoke(LogType.Assert, message?.ToString() ?? "Assertion failed"); }
     }
@@ -65,27 +61,20 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v.StartsWith("i:") ? int.Parse(v[2..]) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v.StartsWith("f:") ? float.Parse(v[2..], System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v.StartsWith("s:") ? v[2..] : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Write(); }
-        public static void DeleteAll() { Values.Clear(); Write(); }
         public static void Save() => Write();
     }
 
     public static class Time
     {
         public static float deltaTime { get; internal set; } = Player.FrameTime;
-        public static float unscaledDeltaTime => deltaTime;
         public static float time { get; internal set; }
-        public static float unscaledTime => time;
-        public static float realtimeSinceStartup => time;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum SystemLanguage { English = 10, Unknown = 43 }
 
     public static class Application
     {
@@ -93,52 +82,30 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } =
             Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isEditor => platform is RuntimePlatform.OSXEditor or RuntimePlatform.WindowsEditor or RuntimePlatform.LinuxEditor;
-        public static bool isMobilePlatform => platform is RuntimePlatform.IPhonePlayer or RuntimePlatform.Android;
         /// <summary>The setting UNITY_DATA_PATH, else a folder in the user's local data.</summary>
         public static string persistentDataPath { get; set; } = Environment.GetEnvironmentVariable("UNITY_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "WOK");
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "Cache");
         public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string identifier { get; set; } = "com.example.app";
         public static string version { get; set; } = "1.3";
-        public static string productName { get; set; } = "WOK";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>The deep link the app was opened with (the setting UNITY_DEEP_LINK at start).</summary>
         public static string absoluteURL { get; set; } = Environment.GetEnvironmentVariable("UNITY_DEEP_LINK") ?? "";
         public static event Action<string> deepLinkActivated;
-        /// <summary>Opens the app with a deep link while it runs, as the device does.</summary>
-        public static void ActivateDeepLink(string url) { absoluteURL = url; deepLinkActivated?.Invoke(url); }
         /// <summary>Where OpenURL goes: the console screen prints it; tests may read OpenedURLs.</summary>
         public static Action<string> UrlOpener = url => Console.WriteLine("[open URL] " + url);
         public static readonly List<string> OpenedURLs = new();
         public static void OpenURL(string url) { OpenedURLs.Add(url); UrlOpener?.Invoke(url); }
-        public static bool Quitting { get; private set; }
-        public static void Quit() => Quitting = true;
     }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi => 326f;
-        public static Rect safeArea => new(0, 0, width, height);
         public static bool fullScreen { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static int sleepTimeout { get; set; }
         public static Resolution currentResolution => new() { width = width, height = height };
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; }
     }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Input
@@ -147,14 +114,7 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
-        public static Vector3 mousePosition { get; set; }
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => false;
     }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 
     public static class Random
     {
@@ -162,7 +122,6 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : random.Next(minInclusive, maxExclusive);
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
         public static float value => (float)random.NextDouble();
-        public static void InitState(int seed) { }
     }
 
     public static class JsonUtility
@@ -198,12 +157,7 @@ namespace UnityEngine
                 return File.ReadAllText(path).Trim();
             }
         }
-        public static string deviceModel => "Desktop";
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static DeviceType deviceType => DeviceType.Desktop;
     }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
     public static class GUIUtility
     {
@@ -231,7 +185,6 @@ namespace UnityEngine
             }
             return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
@@ -254,8 +207,6 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(screenPoint);
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null) =>
-            rect.rect.Contains((Vector2)rect.InverseTransformPoint(screenPoint));
     }
 
     // ---- attributes scripts use ----
