@@ -49,7 +49,6 @@ namespace UnityEngine
         public Material material { get; set; } = new();
         public int sortingOrder { get; set; }
     }
-    public class MeshRenderer : Renderer { }
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
