@@ -13,13 +13,12 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
     {
         internal TObject Result;
         internal AsyncOperationStatus Status;
-        internal Exception Exception;
         internal Action<AsyncOperationHandle<TObject>> Completed;
         internal bool IsDone => Status != AsyncOperationStatus.None;
 
         internal void Finish(TObject result, Exception exception)
         {
-            Result = result; Exception = exception;
+            Result = result;
             Status = exception == null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
             var callbacks = Completed; Completed = null;
             if (callbacks != null) foreach (Action<AsyncOperationHandle<TObject>> c in callbacks.GetInvocationList()) Player.Guard(() => c(new AsyncOperationHandle<TObject>(this)));
@@ -33,8 +32,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public TObject Result => op == null ? default : op.Result;
         public AsyncOperationStatus Status => op?.Status ?? AsyncOperationStatus.None;
         public bool IsDone => op != null && op.IsDone;
-        public float PercentComplete => IsDone ? 1f : 0f;
-        public Exception OperationException => op?.Exception;
         public bool IsValid() => op != null;
         /// <summary>Fires once the operation is done; a handler added after that runs at once.</summary>
         public event Action<AsyncOperationHandle<TObject>> Completed

@@ -240,7 +240,6 @@ namespace DG.Tweening
     {
         public static void Kill(this Tween t, bool complete = false) => t?.Kill(complete);
         public static bool IsActive(this Tween t) => t != null && t.active;
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.playing;
         public static void Complete(this Tween t) => t?.Complete(false);
     }
 

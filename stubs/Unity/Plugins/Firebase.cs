@@ -1,6 +1,6 @@
 // Stand-in for Firebase (Firebase, Firebase.Auth, Firebase.Extensions, Firebase.Messaging): no Firebase service is
 // contacted; Auth turns the Google sign-in stand-in's id token into a user, Messaging hands out a token kept under
-// Application.persistentDataPath and delivers the messages the console or tests give it. Not the vendor's code.
+// Application.persistentDataPath. Not the vendor's code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,8 +76,6 @@ namespace Firebase.Auth
         /// <summary>The account's photo; an empty relative Uri (not null) when it has none, so ToString() gives "".</summary>
         public Uri PhotoUrl { get; internal set; }
         public string ProviderId => "firebase";
-        public bool IsAnonymous => false;
-        public bool IsEmailVerified => true;
     }
 
     public sealed class FirebaseAuth
@@ -134,19 +132,9 @@ namespace Firebase.Messaging
         public TokenReceivedEventArgs(string token) { Token = token; }
     }
 
-    public sealed class FirebaseNotification
-    {
-        public string Title { get; internal set; }
-        public string Body { get; internal set; }
-    }
-
     public sealed class FirebaseMessage
     {
         public IDictionary<string, string> Data { get; internal set; } = new Dictionary<string, string>();
-        public string MessageId { get; internal set; }
-        public string From { get; internal set; }
-        public FirebaseNotification Notification { get; internal set; }
-        public bool NotificationOpened { get; internal set; }
     }
 
     public sealed class MessageReceivedEventArgs : EventArgs
@@ -192,26 +180,6 @@ namespace Firebase.Messaging
             token = value; tokenFile = TokenFile;
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(TokenFile, value);
-        }
-
-        /// <summary>Console/test hook: a new (or the given) token, kept and delivered to the subscribers now.</summary>
-        public static void DeliverToken(string newToken = null)
-        {
-            Save(newToken ?? NewToken());
-            tokenReceived?.Invoke(null, new TokenReceivedEventArgs(token));
-        }
-
-        /// <summary>Console/test hook: delivers a data message (with an optional notification) to the subscribers now.</summary>
-        public static void Deliver(IDictionary<string, string> data, string title = null, string body = null)
-        {
-            var message = new FirebaseMessage
-            {
-                Data = new Dictionary<string, string>(data ?? new Dictionary<string, string>()),
-                MessageId = "0:" + Guid.NewGuid().ToString("N"),
-                From = "stand-in",
-                Notification = title == null && body == null ? null : new FirebaseNotification { Title = title, Body = body },
-            };
-            MessageReceived?.Invoke(null, new MessageReceivedEventArgs(message));
         }
     }
 }

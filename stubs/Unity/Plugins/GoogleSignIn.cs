@@ -62,7 +62,6 @@ namespace Google
             ? User(email) : throw new SignInException(GoogleSignInStatusCode.SignInRequired, "Sign in required"));
 
         public void SignOut() { if (File.Exists(StoreFile)) File.Delete(StoreFile); }
-        public void Disconnect() => SignOut();
 
         // Completes on the main thread at the next frame, as the plug-in answers after its native call. The app's
         // ContinueWith continuations then run on the thread pool: the frames wait a moment for them (Player.Track).

@@ -42,8 +42,6 @@ public static class NativeCamera
 public static class NativeGallery
 {
     public enum Permission { Denied = 0, Granted = 1, ShouldAsk = 2 }
-    public enum PermissionType { Read = 0, Write = 1 }
-    public enum MediaType { Image = 1, Video = 2, Audio = 4 }
     public delegate void MediaPickCallback(string path);
 
     /// <summary>Asks the Chooser for an image file; the callback gets its path (null when cancelled) at the next frame.</summary>

@@ -96,7 +96,6 @@ namespace TMPro
         }
 
         public int caretPosition { get => m_Caret; set { m_Caret = Math.Clamp(value, 0, m_Text.Length); m_Anchor = m_Caret; } }
-        public int stringPosition { get => caretPosition; set => caretPosition = value; }
         public int selectionAnchorPosition { get => m_Anchor; set => m_Anchor = Math.Clamp(value, 0, m_Text.Length); }
         public int selectionFocusPosition { get => m_Caret; set => m_Caret = Math.Clamp(value, 0, m_Text.Length); }
 
@@ -166,13 +165,11 @@ namespace TMPro
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
         [SerializeField] TMP_Text m_CaptionText;
-        [SerializeField] Image m_CaptionImage;
         [SerializeField] int m_Value;
         [SerializeField] List<OptionData> m_Options = new();
         [SerializeField] DropdownEvent m_OnValueChanged = new();
 
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
         public TMP_Text captionText
         {
             get
@@ -205,7 +202,6 @@ namespace TMPro
         {
             var data = m_Options.Count > 0 ? m_Options[Math.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
             captionText.text = data?.text ?? "";
-            if (m_CaptionImage != null) { m_CaptionImage.sprite = data?.image; m_CaptionImage.enabled = data?.image != null; }
         }
         public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
         public void AddOptions(List<string> options) { foreach (var s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }

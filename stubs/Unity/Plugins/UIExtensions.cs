@@ -32,7 +32,6 @@ namespace UnityEngine.UI.Extensions
 
         void Start() { if (page < 0) GoToScreen(StartingScreen); }
         public void NextScreen() { if (CurrentPage < Screens.childCount - 1) GoToScreen(CurrentPage + 1); }
-        public void PreviousScreen() { if (CurrentPage > 0) GoToScreen(CurrentPage - 1); }
 
         public void GoToScreen(int screenIndex, bool pagination = false)
         {

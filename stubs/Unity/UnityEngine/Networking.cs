@@ -65,7 +65,6 @@ namespace UnityEngine.Networking
             requestHeaders.Add(new(name, value ?? ""));
         }
         public string GetRequestHeader(string name) => requestHeaders.FirstOrDefault(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
-        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out var v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() => new(responseHeaders, StringComparer.OrdinalIgnoreCase);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
