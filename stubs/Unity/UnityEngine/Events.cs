@@ -16,7 +16,6 @@ namespace UnityEngine.Events
         /// <summary>The scene's calls: a method of an object, with an object argument. Instantiate's copy points them at the copies.</summary>
         internal readonly List<(Object target, MethodInfo method, Object argument)> persistent = new();
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
         /// <summary>How many listeners the scene and code have added (the console screen and tests read it).</summary>
         public int ListenerCount => listeners.Count + persistent.Count;
         protected void InvokePersistent()
