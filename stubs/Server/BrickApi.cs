@@ -117,7 +117,6 @@ public static partial class Api
         Get("bricks", c =>
         {
             var u = c.User;
-            c.S.TopUpUnlimited(u);
             var type = c.Query("type");
             IEnumerable<Brick> list = type switch { "owned" => c.S.Owned(u), "received" => c.S.Received(u), "gifted" => c.S.Gifted(u), _ => null };
             if (list == null) return c.Fail("type must be owned, received or gifted.");
@@ -143,7 +142,6 @@ public static partial class Api
         Post("bricks/send", c =>
         {
             var u = c.User;
-            c.S.TopUpUnlimited(u);
             var id = c.Str("id");
             var b = string.IsNullOrEmpty(id) ? c.S.Owned(u).OrderBy(x => x.CreatedAt).FirstOrDefault() : c.S.Owned(u).FirstOrDefault(x => x.Id == id);
             if (b == null)
@@ -405,7 +403,6 @@ public static partial class Api
             payment_mode_type = s == null ? 0 : s.Status == "trial" ? 2 : 1, status = s?.Status ?? "unsubscribed",
             trial_end_date = s?.TrialEnd ?? 0,
             subscription = live ? new { id = plan.Id, name = plan.Name, unique_key = plan.Key } : null,
-            user_subscriptions = s == null ? new List<object>() : Catalogue.Plans.Select(p => (object)new { unique_key = p.Key, is_upgraded = s.Upgraded.Contains(p.Key) ? 1 : 0 }).ToList(),
             ui = new
             {
                 show_start_trial_button = !u.HadSubscription && !live, show_cancel_button = live && s.Status == "active" && s.Provider == 2,
@@ -467,7 +464,7 @@ public static partial class Api
             if (plan == null) return c.Fail("This plan isn't available.");
             var old = Catalogue.PlanOf(s.PlanId);
             if (plan.Id == old.Id) return c.Fail("You're already on this plan.");
-            if (plan.Price > old.Price) s.Upgraded.Add(old.Key);
+            if (plan.Price > old.Price) return c.Fail($"A change to {plan.Name} has to be paid for. " + NoBilling);
             s.PlanId = plan.Id;
             return c.Ok($"Your plan has been changed to {plan.Name}.", new { subscription_status = SubscriptionStatus(c.User) });
         });

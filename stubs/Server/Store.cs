@@ -26,7 +26,6 @@ public class Subscription
     public string PlanId, Status = "active", PendingPlanId; // status: trial | active | expired | unsubscribed
     public int Provider = 2, Platform = 2;                 // provider 2 = Stripe (web checkout)
     public long StartedAt, TrialEnd;
-    public HashSet<string> Upgraded = new();               // unique keys of plans upgraded away from
     public bool IsLive => Status == "active" || Status == "trial";
 }
 
@@ -241,12 +240,6 @@ public class Store
 
     public bool IsUnlimited(User u) => u.Sub is { IsLive: true } s && Catalogue.PlanOf(s.PlanId)?.Unlimited == true;
 
-    /// <summary>An unlimited plan always keeps one ping ready in the owned list.</summary>
-    public void TopUpUnlimited(User u)
-    {
-        if (IsUnlimited(u) && !Owned(u).Any()) Mint(u, "SUBSCRIPTION");
-    }
-
     public bool IsParticipant(Brick b, User u) =>
         u != null && (b.SenderId == u.Id || b.RecipientId == u.Id || b.Bulk.Any(r => r.UserId == u.Id));
 
@@ -282,9 +275,6 @@ public class Store
             if (Users.TryGetValue(r.UserId, out var u)) Mail(u.Email, $"Reminder: {r.Label} - {r.Note}");
         }
         foreach (var u in Users.Values.Where(u => u.Sub is { Status: "trial" } s && s.TrialEnd > 0 && s.TrialEnd < now)) u.Sub.Status = "expired";
-        // The ping an unlimited plan keeps ready goes away with the plan.
-        foreach (var b in Bricks.Values.Where(b => !b.Sent && b.BrickType == "SUBSCRIPTION" && !(Users.GetValueOrDefault(b.OwnerId ?? "") is { } o && IsUnlimited(o))).ToList())
-            Bricks.Remove(b.Id);
     }
 
     // ---- uploads ----

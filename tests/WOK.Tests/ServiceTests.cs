@@ -197,7 +197,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void SubscribingOpensTheCheckoutAndASubscriberChangesPlanButCannotActivateATrialUnpaid()
+        public void SubscribingOpensTheCheckoutAndASubscriberChangesOnlyToACheaperPlanAndCannotActivateATrialUnpaid()
         {
             using var world = new World();
             string email = World.Account();
@@ -222,13 +222,20 @@ namespace WOK.Tests
             Assert.True(Find<Button>(Plans(view)[1], "cancelButton").gameObject.activeSelf);
             Choose(world, Plans(view)[2]);
             world.Tap(view.SubscriptionChangeButtonTapped);
+            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
+            Assert.Contains("Billing isn't available", world.Get<ModalView>().message.text);
+            world.Answer("OK");
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.Equal("plan-plus", user.Sub.PlanId);
+            OpenPurchases(world);
+            Assert.True(world.Until(() => Plans(view).Length == 3 && !world.Get<LoadingView>().IsVisible));
+            world.Run();
+            Choose(world, Plans(view)[0]);
+            world.Tap(view.SubscriptionChangeButtonTapped);
             Assert.True(world.Until(() => world.Shows<SubscriptionActiveView>()));
-            Assert.Equal("plan-pro", user.Sub.PlanId);
+            Assert.Equal("plan-lite", user.Sub.PlanId);
             world.Tap(world.Get<SubscriptionActiveView>().DoneButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>()));
-            OpenPurchases(world);
-            Assert.True(world.Until(() => Find<Transform>(Plans(view)[2], "activeState").gameObject.activeSelf));
-            Assert.Equal(new[] { true, false, false }, Plans(view).Select(c => Find<Toggle>(c, "toggleButton").gameObject.activeSelf));
 
             World.Store.SetSubscription(email, "plan-lite", "trial");
             OpenPurchases(world);
