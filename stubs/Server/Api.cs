@@ -72,7 +72,7 @@ public static partial class Api
             u ??= c.S.AddUser(email);
             u.FullName = name; u.Phone = phone; u.Role = c.Trim("role") is { Length: > 0 } r ? r : "INDIVIDUAL";
             u.ProfileUrl = string.IsNullOrWhiteSpace(c.Str("profile_url")) ? null : c.Trim("profile_url");
-            Store.SetPassword(u, password);
+            u.Password = password;
             c.S.SendOtp(email, "signup");
             return c.Ok($"We've sent a 6-digit code to {email}. Enter it to verify your account.");
         });
@@ -100,8 +100,8 @@ public static partial class Api
         {
             var u = c.S.FindUser(c.Str("email"));
             if (u == null) return c.Fail(NoAccount);
-            if (u.PasswordHash == null) return c.Fail("This account signs in with Google or Apple. Please use that button, or reset your password.");
-            if (!Store.CheckPassword(u, c.Str("password"))) return c.Fail("The password you entered is incorrect.");
+            if (u.Password == null) return c.Fail("This account signs in with Google or Apple. Please use that button, or reset your password.");
+            if (u.Password != c.Str("password")) return c.Fail("The password you entered is incorrect.");
             if (!u.Verified) return c.Fail("This email hasn't been verified yet. Sign up again with it to get a new code.");
             var token = c.S.IssueToken(u, c.Str("device_id"), c.Str("firebase_token"), c.Int("platform"));
             return c.Ok("Logged in successfully.", new { user = UserJson(u, token) });
@@ -151,7 +151,7 @@ public static partial class Api
             var password = c.Str("new_password");
             if (!IsPassword(password)) return c.Fail(PasswordRule);
             if (!c.S.CheckOtp(u.Email, "reset", c.Str("otp"), true)) return c.Fail(BadCode);
-            Store.SetPassword(u, password);
+            u.Password = password;
             u.Verified = true;
             c.S.EndSessions(u);
             return c.Ok("Your password has been reset. Please log in with your new password.");
@@ -162,10 +162,10 @@ public static partial class Api
             var u = c.User;
             var current = c.Str("current_password");
             var next = c.Str("new_password");
-            if (u.PasswordHash != null && !Store.CheckPassword(u, current)) return c.Fail("Incorrect current password.");
+            if (u.Password != null && u.Password != current) return c.Fail("Incorrect current password.");
             if (current == next) return c.Fail("New password can’t be same as current password.");
             if (!IsPassword(next)) return c.Fail(PasswordRule);
-            Store.SetPassword(u, next);
+            u.Password = next;
             c.S.EndSessions(u, c.Token);
             return c.Ok("Your password has been updated.");
         });
@@ -177,7 +177,7 @@ public static partial class Api
             var email = Store.Norm(c.Str("email"));
             if (!string.IsNullOrEmpty(name) && !IsName(name)) return c.Fail("Full name must be 2–30 characters.");
             if (!string.IsNullOrEmpty(phone) && !IsPhone(phone)) return c.Fail("Please enter a valid phone number.");
-            bool newPassword = !string.IsNullOrEmpty(password) && !Store.CheckPassword(u, password);
+            bool newPassword = !string.IsNullOrEmpty(password) && password != u.Password;
             if (newPassword && !IsPassword(password)) return c.Fail(PasswordRule);
             bool newEmail = !string.IsNullOrEmpty(email) && email != u.Email;
             if (newEmail && !IsEmail(email)) return c.Fail("Please enter a valid email address.");
@@ -185,7 +185,7 @@ public static partial class Api
             if (!string.IsNullOrEmpty(name)) u.FullName = name;
             if (!string.IsNullOrEmpty(phone)) u.Phone = phone;
             if (!string.IsNullOrEmpty(url)) u.ProfileUrl = url;
-            if (newPassword) { Store.SetPassword(u, password); c.S.EndSessions(u, c.Token); }
+            if (newPassword) { u.Password = password; c.S.EndSessions(u, c.Token); }
             if (newEmail) { u.PendingEmail = email; c.S.SendOtp(email, "change-email"); }
             return c.Ok(newEmail ? $"We've sent a code to {email}. Enter it to confirm your new email." : "Profile updated successfully.",
                 new { profile = new { otp_sent = newEmail }, user = UserJson(u, c.Token) });
@@ -241,7 +241,6 @@ public static partial class Api
         Map("POST", "upload", false, c =>
         {
             if (!c.Files.TryGetValue("file", out var f) || f.Data.Length == 0) return c.Fail("Please attach a file in the \"file\" field.");
-            if (f.Data.Length > 10 * 1024 * 1024) return c.Fail("The file is too large (10 MB at most).");
             var url = c.S.SaveUpload(f.Data, f.Name);
             return c.Ok("File uploaded.", new { uploads = new { url = c.Abs(url), originalName = f.Name } });
         });
@@ -249,7 +248,6 @@ public static partial class Api
         Map("GET", "settings/urls", false, c => c.Ok("Settings", new
         {
             privacy_policy_url = c.Abs("/privacy-policy"), terms_url = c.Abs("/terms-and-conditions"),
-            cookie_policy_url = c.Abs("/cookie-policy"), accessibility_policy_url = c.Abs("/accessibility-policy"),
             app_version = new[] { "desktop", "android", "ios" }.Select(d => new
             {
                 id = "version-" + d, version = c.S.AppVersion, device_type = d,

@@ -55,7 +55,7 @@ public static partial class Api
         ["timezone"] = b.Timezone, ["label_id"] = b.LabelId, ["organization_id"] = b.OrganizationId,
     };
 
-    static (int Page, int Limit) Paging(Ctx c) => (Math.Max(1, c.Int("page", 1)), c.Int("limit", 100) is var l && l > 0 ? Math.Min(l, 500) : 100);
+    static (int Page, int Limit) Paging(Ctx c) => (Math.Max(1, c.Int("page", 1)), c.Int("limit", 100) is var l && l > 0 ? l : 100);
 
     static bool Matches(Brick b, int type, string search) => type switch
     {

@@ -166,7 +166,6 @@ public static class Pages
         var legal = new Dictionary<string, string>
         {
             ["terms-and-conditions"] = "Terms and Conditions", ["privacy-policy"] = "Privacy Policy",
-            ["cookie-policy"] = "Cookie Policy", ["accessibility-policy"] = "Accessibility Policy",
         };
         foreach (var (path, title) in legal)
             app.MapGet("/" + path, () => Html(title, P($"The {title} of the service would be shown here. This local stand-in server keeps only test data, in memory.")));

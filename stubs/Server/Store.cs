@@ -11,7 +11,7 @@ namespace WOK.Server;
 public class User
 {
     public string Id = Store.NewId(), Email, FullName, Phone, ProfileUrl, Role = "INDIVIDUAL", PendingEmail;
-    public byte[] PasswordHash, Salt;
+    public string Password;
     public bool Verified, HadSubscription;
     public int NotificationEnabled = 1;
     public long CreatedAt;
@@ -150,17 +150,6 @@ public class Store
     }
 
     // ---- accounts and sessions ----
-
-    public static (byte[] Hash, byte[] Salt) HashPassword(string password, byte[] salt = null)
-    {
-        salt ??= RandomNumberGenerator.GetBytes(16);
-        return (Rfc2898DeriveBytes.Pbkdf2(password ?? "", salt, 20_000, HashAlgorithmName.SHA256, 32), salt);
-    }
-
-    public static void SetPassword(User u, string password) => (u.PasswordHash, u.Salt) = HashPassword(password);
-
-    public static bool CheckPassword(User u, string password) =>
-        u.PasswordHash != null && CryptographicOperations.FixedTimeEquals(u.PasswordHash, HashPassword(password, u.Salt).Hash);
 
     public User AddUser(string email)
     {

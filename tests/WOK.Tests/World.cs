@@ -110,7 +110,7 @@ namespace WOK.Tests
                 var user = Store.AddUser(email);
                 user.FullName = "Test User";
                 user.Verified = true;
-                Store.SetPassword(user, password);
+                user.Password = password;
             }
             return email;
         }
