@@ -1,3 +1,6 @@
+using System.Linq;
+using UnityEngine;
+using WOK.Models;
 using WOK.UI;
 using Xunit;
 
@@ -26,6 +29,33 @@ namespace WOK.Tests
                 Assert.True(again.Until(() => again.Shows<LoginView>()));
                 Assert.False(again.Shows<GuideView>());
             }
+        }
+
+        private class Model : MonoBehaviour, IModel
+        {
+            public bool Fails;
+            public void Init(System.Action<IModel> OnInitCompleted, System.Action<IModel, string> OnInitFailed)
+            {
+                if (Fails) OnInitFailed(this, "down");
+                else OnInitCompleted(this);
+            }
+        }
+
+        [Fact]
+        public void ModelsInitializerDoesNotCompleteWhenOneModelFails()
+        {
+            using var world = new World(start: false);
+            var models = Enumerable.Range(0, 3).Select(i => new GameObject("m" + i).AddComponent<Model>()).ToList();
+            models[1].Fails = true;
+            var initializer = new GameObject("init").AddComponent<ModelsInitializer>();
+            initializer.Models = models.Select(m => m.gameObject).ToList();
+            bool completed = false;
+            initializer.OnModelsInitializationComplete += () => completed = true;
+
+            Player.Frame();
+
+            Assert.False(completed);
+            Assert.False(initializer.AllModelsInitialized);
         }
     }
 }
