@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using AppleAuth;
 using Google;
@@ -16,33 +15,7 @@ namespace WOK.Tests
     /// <summary>The account jobs from the start: sign-up, logins, auto-login, password reset, profile, password, delete, logout.</summary>
     public class AccountTests
     {
-        private const string Password = "Secret@123";
-
         private static string NewEmail(string who = "new") => who + Guid.NewGuid().ToString("N")[..10] + "@example.com";
-
-        /// <summary>A picture on disk for the file panel to pick.</summary>
-        private static string Picture()
-        {
-            string path = Path.Combine(Directory.CreateTempSubdirectory("wok-pic-").FullName, "me.png");
-            File.WriteAllBytes(path, new Texture2D(8, 8).EncodeToPNG());
-            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { path };
-            return path;
-        }
-
-        private static void ToLogin(World world)
-        {
-            Assert.True(world.Until(() => world.Shows<GuideView>() || world.Shows<LoginView>()));
-            if (world.Shows<GuideView>()) world.Tap(world.Get<GuideView>().ContinueButtonTapped);
-            Assert.True(world.Until(() => world.Shows<LoginView>()));
-        }
-
-        /// <summary>Logs in with email and passes PurchaseView the first time: the app is then on MainView.</summary>
-        private static void ToMain(World world, string email, string password = Password)
-        {
-            Assert.True(world.LogIn(email, password));
-            if (world.Shows<PurchaseView>()) world.Tap(world.Get<PurchaseView>().SkipSubscriptionButtonTapped);
-            Assert.True(world.Until(() => world.Shows<MainView>()));
-        }
 
         private static void TypeOtp<T>(World world, string email) where T : MonoBehaviour =>
             world.Type<T>("hiddenOtpInputFiled", World.Store.LastOtp(email));
@@ -64,12 +37,12 @@ namespace WOK.Tests
         public void SignUpVerifiesTheCodeAndLogsInToPurchaseView(bool withPicture)
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<SignupView>()));
             if (withPicture)
             {
-                Picture();
+                world.Picture();
                 world.Tap(world.Get<SignupView>().ProfileButtonTapped);
                 world.Run(1);
             }
@@ -78,8 +51,8 @@ namespace WOK.Tests
             world.Type<SignupView>("fullNameInputField", "New Person");
             world.Type<SignupView>("phoneNumberInputField", "5551234567");
             world.Type<SignupView>("emailInputField", email);
-            world.Type<SignupView>("passwordInputField", Password);
-            world.Type<SignupView>("confirmpasswordInputField", Password);
+            world.Type<SignupView>("passwordInputField", World.Password);
+            world.Type<SignupView>("confirmpasswordInputField", World.Password);
             world.Toggle<SignupView>("agreeToggle", true);
             world.Toggle<SignupView>("AgeVerificationToggle", true);
             Press<SignupView>(world, "signupButton", world.Get<SignupView>().SignupButtonTapped);
@@ -99,13 +72,13 @@ namespace WOK.Tests
         public void SignUpRefusesAnEmailWithoutADomainAndPasswordsThatDiffer()
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<SignupView>()));
             world.Type<SignupView>("fullNameInputField", "New Person");
             world.Type<SignupView>("phoneNumberInputField", "5551234567");
             world.Type<SignupView>("emailInputField", "new.person@example");
-            world.Type<SignupView>("passwordInputField", Password);
+            world.Type<SignupView>("passwordInputField", World.Password);
             world.Type<SignupView>("confirmpasswordInputField", "Secret@124");
 
             world.Tap(world.Get<SignupView>().SignupButtonTapped);
@@ -120,9 +93,9 @@ namespace WOK.Tests
         [Fact]
         public void EmailLoginGoesToPurchaseViewOnceThenToMainViewAndAWrongPasswordIsRefused()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             Assert.False(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
             world.Type<LoginView>("emailInputField", email);
             world.Type<LoginView>("passwordInputField", "Wrong@123");
@@ -131,7 +104,7 @@ namespace WOK.Tests
             Assert.True(world.Shows<LoginView>());
 
             world.Toggle<LoginView>("rememberMeToggle", true);
-            ToMain(world, email);
+            world.SignIn(email: email);
             Assert.Equal(email, PlayerPrefs.GetString(Constant.Email));
 
             world.Menu(MenuType.SETTINGS);
@@ -142,17 +115,16 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<LoginView>()));
             Assert.False(PlayerPrefs.HasKey(Constant.LoginType));
 
-            Assert.True(world.LogIn(email, Password));
+            Assert.True(world.LogIn(email));
             Assert.True(world.Shows<MainView>());
         }
 
         [Fact]
         public void StartUpLogsInAgainFromPlayerPrefsStraightToMainView()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            world.SignIn(email: email);
 
             using var again = world.Restart();
             Assert.True(again.Until(() => again.Shows<MainView>()));
@@ -179,7 +151,7 @@ namespace WOK.Tests
         {
             string account = GoogleSignIn.Account = NewEmail("google.");
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().GoogleLoginButtonTapped);
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
 
@@ -203,7 +175,7 @@ namespace WOK.Tests
             {
                 string account = AppleAuthManager.Account = NewEmail("apple.");
                 using var world = new World();
-                ToLogin(world);
+                world.ToLogin();
                 Assert.True(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
                 world.Tap(world.Get<LoginView>().AppleLoginButtonTapped);
                 Assert.True(world.Until(() => world.Shows<PurchaseView>()));
@@ -218,9 +190,9 @@ namespace WOK.Tests
         [Fact]
         public void ForgotPasswordSendsACodeAndTheNewPasswordLogsIn()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
             Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
             world.Type<ForgetPasswordView>("emailInputField", NewEmail("nobody"));
@@ -245,10 +217,9 @@ namespace WOK.Tests
         [Fact]
         public void ProfileUpdatesNameAndPhoneThenTheEmailWithItsCodeAndThePicture()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            world.SignIn(email: email);
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             var profile = world.Get<MyProfileView>();
@@ -276,7 +247,7 @@ namespace WOK.Tests
             Assert.NotNull(ServerUser(newEmail));
             Assert.Null(ServerUser(email));
 
-            Picture();
+            world.Picture();
             world.Tap(profile.ProfileButtonTapped);
             world.Run(1);
             Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
@@ -288,10 +259,9 @@ namespace WOK.Tests
         [Fact]
         public void ChangePasswordFromTheProfilePopupThenLogInWithTheNewOne()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            world.SignIn(email: email);
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             Press<MyProfileView>(world, "passwordEditButton");
@@ -300,12 +270,12 @@ namespace WOK.Tests
 
             var popup = world.Get<ChangePasswordPopupView>();
             world.Type<ChangePasswordPopupView>("currentPasswordInputField", "Wrong@123");
-            world.Type<ChangePasswordPopupView>("newPasswordInputField", Password);
-            world.Type<ChangePasswordPopupView>("confirmPasswordInputField", Password);
+            world.Type<ChangePasswordPopupView>("newPasswordInputField", World.Password);
+            world.Type<ChangePasswordPopupView>("confirmPasswordInputField", World.Password);
             Assert.False(popup.transform.Find("SaveButton").GetComponent<Button>().interactable);
             world.Tap(popup.PasswordSaveButtonTapped);
             Assert.Equal(Constant.CHECK_INCORRECT_PASSWORD, world.Text<ChangePasswordPopupView>("errorIndicatorText"));
-            world.Type<ChangePasswordPopupView>("currentPasswordInputField", Password);
+            world.Type<ChangePasswordPopupView>("currentPasswordInputField", World.Password);
             world.Tap(popup.PasswordSaveButtonTapped);
             Assert.Equal(Constant.CHECK_CURRENT_NEW_PASSWORD_SAME, world.Text<ChangePasswordPopupView>("errorIndicatorText"));
 
@@ -359,7 +329,7 @@ namespace WOK.Tests
         public void TheAccountViewsNameEachMistake()
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             var login = world.Get<LoginView>();
             Assert.Equal(2, login.GetComponentsInChildren<TMPro.TMP_InputField>(true).Length); // the eye toggle has none of its own
             Button Button<T>(string name) where T : MonoBehaviour => world.Get<T>().transform.Find(name).GetComponent<Button>();
@@ -402,10 +372,10 @@ namespace WOK.Tests
         public void TheCodeScreensTakeTheCodeOnlyWithAllSixDigits()
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
             Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
-            world.Type<ForgetPasswordView>("emailInputField", World.Account(Password));
+            world.Type<ForgetPasswordView>("emailInputField", World.Account());
             Press<ForgetPasswordView>(world, "nextButton", world.Get<ForgetPasswordView>().NextButtonTapped);
             Assert.True(world.Until(() => world.Shows<VerifyForgetPasswordOTPView>()));
 
@@ -421,10 +391,9 @@ namespace WOK.Tests
         [Fact]
         public void DeleteAccountWithItsCodeRemovesItAndClearsPlayerPrefs()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            world.SignIn(email: email);
             world.Menu(MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().DeleteMyAccountButtonTapped);

@@ -33,7 +33,7 @@ namespace WOK.Tests
             Assert.Null(anonymous.Response);
             Assert.Equal("Your session has expired or is not valid. Please log in again.", anonymous.Error);
 
-            var right = Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = "Secret#123" }, ok, err));
+            var right = Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = World.Password }, ok, err));
             Assert.Equal(email, right.Response.ResponseData.User.Email);
             Assert.Equal(api.AccessToken, right.Response.ResponseData.User.AccessToken);
         }
@@ -44,7 +44,7 @@ namespace WOK.Tests
             using var world = new World();
             var api = world.Get<APIModel>();
             string email = World.Account();
-            Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = "Secret#123" }, ok, err));
+            Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = World.Password }, ok, err));
 
             var send = Call<SendPingResponse>((ok, err) => api.SendPing(new SendPingRequest { Email = "friend@example.com", Message = "Hello there", FullImage = new byte[] { 1 }, ThumbnailImage = new byte[] { 1 } }, ok, err));
             Assert.Null(send.Response);

@@ -10,7 +10,6 @@ namespace WOK.Tests
 {
     public class BusinessTests
     {
-        /// <summary>Opens the side menu and taps its button for menu.</summary>
         private static void Tag(World world, string first, string last, string email)
         {
             world.Type<SendPingBusinessView>("firstNameInputField", first);
@@ -79,9 +78,7 @@ namespace WOK.Tests
             world.Tap(world.Get<SendPingBusinessView>().SendPingButtonTapped);
             Assert.Equal(Constant.CHECK_EMPTY_FIELD_PING_IMAGE, world.Get<SendPingBusinessView>().transform.Find("errorIndicatorText").GetComponent<TMPro.TMP_Text>().text);
 
-            string png = System.IO.Path.Combine(world.DataPath, "photo.png");
-            System.IO.File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
-            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { png };
+            world.Picture();
             world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
             world.Answer("Photos");
             Assert.True(world.Until(() => world.Get<SendPingBusinessView>().transform.Find("pingImage").GetComponent<UnityEngine.UI.Image>().sprite?.texture.width == 8));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -21,30 +20,6 @@ namespace WOK.Tests
 
         static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
-
-        /// <summary>An account granted pings on the store, logged in and on MainView.</summary>
-        static string SignIn(World world, int pings = 1, string email = null)
-        {
-            email ??= World.Account();
-            if (pings > 0) World.Store.GrantPings(email, pings);
-            Assert.True(world.LogIn(email));
-            if (world.Shows<PurchaseView>()) world.Tap(world.Get<PurchaseView>().SkipSubscriptionButtonTapped);
-            Assert.True(world.Until(() => world.Shows<MainView>()));
-            return email;
-        }
-
-        /// <summary>Taps a bottom menu item on a view.</summary>
-        static void Menu<T>(World world, MenuType menu) where T : BaseView =>
-            world.Tap(() => world.Get<T>().GetComponentInChildren<UIBottomMenu>(true).BottomMenuButtons.First(b => b.bottomType == menu).OnPointerClick(null));
-
-        /// <summary>Taps the button so labelled on the alert shown.</summary>
-        static void Answer(World world, string label)
-        {
-            Assert.True(world.Until(() => world.Shows<ModalView>() || world.Shows<OpenPingModalView>()), "no alert");
-            UIView modal = world.Shows<ModalView>() ? world.Get<ModalView>() : world.Get<OpenPingModalView>();
-            var button = modal.GetComponentsInChildren<Button>().First(b => b.GetComponentInChildren<TMP_Text>()?.text == label);
-            world.Tap(() => { if (modal is ModalView alert) alert.ButtonTapped(button); else ((OpenPingModalView)modal).ButtonTapped(button); });
-        }
 
         static string Alert(World world) => world.Shows<ModalView>() ? world.Get<ModalView>().title.text + ": " + world.Get<ModalView>().message.text : null;
 
@@ -96,19 +71,12 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == code)));
             TapCell(world, code);
             Assert.True(world.Until(() => world.Shows<PingDetailsView>()));
-            Answer(world, "OK"); // swipe to explore
+            world.Answer("OK"); // swipe to explore
             Assert.True(world.Until(() => Details(world).Length > 0));
         }
 
         static UIBrickDetailsCell[] Details(World world) =>
             Field<UIBrickDetailsGrid>(world.Get<PingDetailsView>(), "gridView").GetComponentsInChildren<UIBrickDetailsCell>();
-
-        static string ImageFile()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "wok-ping-" + Guid.NewGuid().ToString("N") + ".png");
-            File.WriteAllBytes(path, new Texture2D(8, 4).EncodeToPNG());
-            return path;
-        }
 
         /// <summary>Fills SendPingView for a gift to email, with an image from the file panel.</summary>
         static void FillGift(World world, string email, string message, bool chooseImage = true)
@@ -124,10 +92,9 @@ namespace WOK.Tests
             world.Type<SendPingView>("personalMessageInputField", message);
             if (chooseImage)
             {
-                string image = ImageFile();
-                SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { image };
+                world.Picture();
                 world.Tap(send.ChoosePingImageButtonTapped);
-                Answer(world, "Photos");
+                world.Answer("Photos");
                 Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
             }
             if (email != null) Set(world, send, "SendPingConfirmationToggle", true);
@@ -146,16 +113,15 @@ namespace WOK.Tests
         public void SendAGiftNowPlaysItsAnimationAndConfirms()
         {
             using var world = new World();
-            SignIn(world, 2);
+            world.SignIn(2);
             string friend = World.Account();
-            Menu<MainView>(world, MenuType.SENDGIFT);
-            Assert.True(world.Until(() => world.Shows<SendPingView>()));
+            var send = world.SendForm();
             FillGift(world, friend, "Happy birthday!");
-            Choose(world, world.Get<SendPingView>(), "animationDropdown", "Birthday");
-            Assert.True(Field<Button>(world.Get<SendPingView>(), "previewButton").interactable);
-            world.Tap(world.Get<SendPingView>().PreviewButtonTapped);
+            Choose(world, send, "animationDropdown", "Birthday");
+            Assert.True(Field<Button>(send, "previewButton").interactable);
+            world.Tap(send.PreviewButtonTapped);
             Assert.True(world.Until(() => world.Shows<BrickAnimationView>()));
-            Answer(world, "YES");
+            world.Answer("YES");
             Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
             Assert.Contains("has been sent to Ann Lee", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
             var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
@@ -170,16 +136,14 @@ namespace WOK.Tests
         public void SendAPingToOneselfOpensItOnTheWall()
         {
             using var world = new World();
-            string me = SignIn(world);
-            Menu<MainView>(world, MenuType.SENDGIFT);
-            Assert.True(world.Until(() => world.Shows<SendPingView>()));
-            var send = world.Get<SendPingView>();
+            string me = world.SignIn(1);
+            var send = world.SendForm();
             Set(world, send, "sendToMySelfToggle", true);
             world.Tap(send.SendToMySelfToggleTapped);
             FillGift(world, null, "For me");
             Assert.True(Field<Button>(send, "sendButton").interactable);
             world.Tap(send.SendPingButtonTapped);
-            Answer(world, "Ping to Wall");
+            world.Answer("Ping to Wall");
             var brick = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
             Assert.True(world.Until(() => brick.OnWall && world.Shows<MainView>() && !world.Shows<OpenPingModalView>()));
             Assert.Equal(me, brick.RecipientEmail);
@@ -191,9 +155,9 @@ namespace WOK.Tests
         public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately()
         {
             using var world = new World();
-            string me = SignIn(world, 0);
+            string me = world.SignIn();
             var gift = Gift(World.Account(), me, "anim-balloon");
-            Menu<MainView>(world, MenuType.MYPINGS);
+            world.Menu(MenuType.MYPINGS);
             Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(world.Get<MyPingsView>(), "receivedPingsCountText") == "1 Pings"));
             world.Tap(() => world.Get<MyPingsView>().PingsButtonTapped(2));
             var list = Field<UIList>(world.Get<MyPingDetailsView>(), "receivedPingList");
@@ -203,7 +167,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<OpenPingModalView>(), 60));
             Set(world, world.Get<OpenPingModalView>(), "privateToggle", true);
             Set(world, world.Get<OpenPingModalView>(), "publicToggle", false);
-            Answer(world, "Ping to Wall");
+            world.Answer("Ping to Wall");
             Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
             Assert.True(gift.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
@@ -213,13 +177,11 @@ namespace WOK.Tests
         public void ScheduleAGiftWithAnImageFromTheGallerysSubCategory()
         {
             using var world = new World();
-            SignIn(world);
+            world.SignIn(1);
             string friend = World.Account();
-            Menu<MainView>(world, MenuType.SENDGIFT);
-            Assert.True(world.Until(() => world.Shows<SendPingView>()));
-            var send = world.Get<SendPingView>();
+            var send = world.SendForm();
             world.Tap(send.ChoosePingImageButtonTapped);
-            Answer(world, "Gallery");
+            world.Answer("Gallery");
             var categories = Field<UIList>(world.Get<GalleryView>(), "mainCategoryList");
             Assert.True(world.Until(() => world.Shows<GalleryView>() && categories.Cells.Count == 8));
             world.Tap(categories.Cells[0].GetComponent<UiCategoryItemCell>().OnCategoryTapped);
@@ -246,7 +208,7 @@ namespace WOK.Tests
             world.Tap(picker.DoneButtonTapped);
             FillGift(world, friend, "See you soon", chooseImage: false);
             world.Tap(send.PreviewButtonTapped);
-            Answer(world, "YES");
+            world.Answer("YES");
             Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
             Assert.Contains("It will be delivered on", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
             var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
@@ -266,7 +228,7 @@ namespace WOK.Tests
             int total = World.Store.Bricks.Values.Count(b => b.OnWall && b.OrganizationId == null);
 
             using var world = new World();
-            SignIn(world, 0);
+            world.SignIn();
             Assert.True(world.Until(() => Wall(world).Count == 100));
             Assert.Equal("Total Pings : " + total, Text(world.Get<MainView>().UIBrickSlider, "counterValueText"));
             var scroller = Field<Scroller>(world.Get<MainView>(), "scrollRect");
@@ -280,7 +242,7 @@ namespace WOK.Tests
 
             TapCell(world, reported.Code);
             Assert.Equal("Ping: This is a reported Ping", Alert(world));
-            Answer(world, "OK");
+            world.Answer("OK");
             TapCell(world, hidden.Code);
             Assert.Equal("Ping: This is a private Ping", Alert(world));
             Assert.True(world.Until(() => world.Get<ModalView>().image.gameObject.activeSelf));
@@ -294,7 +256,7 @@ namespace WOK.Tests
             var older = Pinned(Gift(sender, owner, message: "First"));
             var ping = Pinned(Gift(sender, owner, message: "Second"));
             using var world = new World();
-            SignIn(world, 0, owner);
+            world.SignIn(email: owner);
             OpenDetails(world, ping.Code);
             Assert.True(world.Until(() => Details(world).Length == 2));
             var cells = Details(world);
@@ -321,7 +283,7 @@ namespace WOK.Tests
         {
             var ping = Pinned(Gift(World.Account(), World.Account()));
             using var world = new World();
-            string me = SignIn(world, 0);
+            string me = world.SignIn();
             OpenDetails(world, ping.Code);
             world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
             Assert.True(world.Until(() => world.Shows<PingReportView>()));
@@ -340,11 +302,11 @@ namespace WOK.Tests
             var ping = Pinned(Gift(sender, owner));
             lock (World.Store.Sync) ping.CategoryId = "thank-you";
             using var world = new World();
-            SignIn(world, 0);
+            world.SignIn();
             var find = world.Get<FindBrickView>();
             void Search(Action search, string filter)
             {
-                Menu<MainView>(world, MenuType.FINDPING);
+                world.Menu(MenuType.FINDPING);
                 Assert.True(world.Until(() => world.Shows<FindBrickView>() && !Player.Busy)); // the wall MainView reloads as it goes
                 world.Run(0.1f);
                 search();
@@ -369,7 +331,7 @@ namespace WOK.Tests
             world.Tap(Field<UIFilterPanel>(world.Get<MainView>(), "filterPanel").ButtonCancelTapped);
             Assert.True(world.Until(() => Filter(world) == null && !Wall(world).Any(b => b.IsHighlighted) && !world.Shows<LoadingView>()));
 
-            Menu<MainView>(world, MenuType.FINDPING);
+            world.Menu(MenuType.FINDPING);
             Assert.True(world.Until(() => world.Shows<FindBrickView>()));
             world.Type<FindBrickView>("brickIdInputField", "NOSUCH99");
             world.Tap(find.SearchByPingCodeButtonTapped);
@@ -385,7 +347,7 @@ namespace WOK.Tests
             string link;
             using (var world = new World())
             {
-                SignIn(world, 0, owner);
+                world.SignIn(email: owner);
                 OpenDetails(world, ping.Code);
                 world.Tap(() => Field<Button>(Details(world)[0], "shareButton").OnPointerClick(null));
                 Assert.Equal("URL copied: The sharing URL is now copied in your clipboard", Alert(world));
@@ -398,7 +360,7 @@ namespace WOK.Tests
                 WOK.App.Start();
                 again.Run(0.1f);
                 Application.absoluteURL = "";
-                SignIn(again, 0);
+                again.SignIn();
                 Assert.True(again.Until(() => Filter(again) == "ID: #" + ping.Code));
                 Assert.Equal(ping.Code, Wall(again).First(b => b.IsHighlighted).Code);
             }
@@ -408,10 +370,10 @@ namespace WOK.Tests
         public void MyPingsCountAndListOwnedReceivedAndGiftedPings()
         {
             using var world = new World();
-            string me = SignIn(world, 2), friend = World.Account();
+            string me = world.SignIn(2), friend = World.Account();
             Gift(friend, me);
             var gifted = Gift(me, friend);
-            Menu<MainView>(world, MenuType.MYPINGS);
+            world.Menu(MenuType.MYPINGS);
             var view = world.Get<MyPingsView>();
             Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(view, "ownPingsCountText") == "2 Pings"));
             Assert.Equal("1 Pings", Text(view, "giftedPingsCountText"));
@@ -438,12 +400,12 @@ namespace WOK.Tests
             using var world = new World();
             string me = World.Account();
             World.Store.SetSubscription(me, "plan-plus", status: "trial");
-            SignIn(world, 0, me);
-            Menu<MainView>(world, MenuType.SENDGIFT);
+            world.SignIn(email: me);
+            world.Menu(MenuType.SENDGIFT);
             Assert.True(world.Until(() => Alert(world) != null));
             Assert.StartsWith("No Pings: You've on a trial", Alert(world));
             Assert.False(world.Shows<SendPingView>());
-            Answer(world, "YES");
+            world.Answer("YES");
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
         }
 
@@ -451,10 +413,8 @@ namespace WOK.Tests
         public void SendRefusesOnesOwnEmailAnEmptyMessageAndAnImproperOne()
         {
             using var world = new World();
-            string me = SignIn(world);
-            Menu<MainView>(world, MenuType.SENDGIFT);
-            Assert.True(world.Until(() => world.Shows<SendPingView>()));
-            var send = world.Get<SendPingView>();
+            string me = world.SignIn(1);
+            var send = world.SendForm();
             FillGift(world, me, "Hi");
             world.Tap(send.PreviewButtonTapped);
             Assert.Equal(Constant.CHECK_USEREMAIL_AS_SENDEREMAIL_FORMAT, Text(send, "errorIndicatorText"));
@@ -479,13 +439,13 @@ namespace WOK.Tests
             string owner = World.Account();
             var ping = Pinned(Gift(World.Account(), owner));
             using var world = new World();
-            SignIn(world, 0, owner);
+            world.SignIn(email: owner);
             OpenDetails(world, ping.Code);
             world.Tap(() => Field<Button>(Details(world)[0], "reportButton").OnPointerClick(null));
             Assert.True(world.Until(() => world.Shows<PingReportView>()));
             world.Tap(world.Get<PingReportView>().ProceedButtonTapped);
             Assert.True(world.Until(() => Alert(world) == "Report Ping: You can't report your own Ping."));
-            Answer(world, "OK");
+            world.Answer("OK");
             Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<PingReportView>()));
             Assert.Empty(ping.ReportedBy);
         }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WOK.Tests
 {
-    /// <summary>Reminders, notifications, settings and purchases, run from the start (issue 7).</summary>
+    /// <summary>Reminders, notifications, settings and purchases, run from the start .</summary>
     public class ServiceTests
     {
         [Fact]
@@ -16,11 +16,7 @@ namespace WOK.Tests
         {
             using var world = new World();
             string email = World.Account(), user = World.Store.FindUser(email).Id;
-            Assert.True(world.LogIn(email));
-            world.Menu(Menu.MenuType.EVENTREMINDER);
-            var add = world.Get<AddReminderView>();
-            world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
-            Assert.True(world.Until(() => add.IsVisible));
+            var add = world.ReminderForm(email);
             world.Type<AddReminderView>("titleInputField", "M");
             world.Type<AddReminderView>("noteInputField", "Buy flowers");
             world.Tap(add.OpenDateAndTimePicker);
@@ -141,9 +137,7 @@ namespace WOK.Tests
             World.Store.GrantPings(email, 1);
             Application.OpenedURLs.Clear();
             Constant.TermsAndConditionsURL = Constant.PrivacyPolicyURL = null; // the splash reads them from settings/urls
-            Assert.True(world.Until(() => world.Shows<GuideView>()));
-            world.Tap(world.Get<GuideView>().ContinueButtonTapped);
-            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<SignupView>()));
             world.Tap(world.Get<SignupView>().TermsAndConditionsButtonTapped);
@@ -154,9 +148,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().TermsAndConditionsButtonTapped);
             world.Tap(world.Get<SettingView>().PrivacyPolicyButtonTapped);
-            world.Menu(Menu.MenuType.SENDGIFT);
-            Assert.True(world.Until(() => world.Shows<SendPingView>()));
-            world.Tap(world.Get<SendPingView>().TermsAndConditionsButtonTapped);
+            world.Tap(world.SendForm().TermsAndConditionsButtonTapped);
             Assert.Equal(new[] { terms, privacy, terms, privacy, terms }, Application.OpenedURLs);
         }
 
@@ -268,11 +260,7 @@ namespace WOK.Tests
         {
             using var world = new World();
             string email = World.Account();
-            Assert.True(world.LogIn(email));
-            world.Menu(Menu.MenuType.EVENTREMINDER);
-            var add = world.Get<AddReminderView>();
-            world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
-            Assert.True(world.Until(() => add.IsVisible));
+            var add = world.ReminderForm(email);
             world.Type<AddReminderView>("titleInputField", "Anniversary");
             world.Type<AddReminderView>("titleInputField", "");
             Assert.Equal(Constant.CHECK_EMPTY_FIELD_LABEL, Find<TMP_Text>(add, "errorIndicatorText").text);
@@ -342,7 +330,6 @@ namespace WOK.Tests
         static T Find<T>(Component view, string name) where T : Component =>
             view.GetComponentsInChildren<T>(true).First(c => c.name == name);
 
-        /// <summary>Taps a menu entry in the side menu.</summary>
         /// <summary>Chooses option index in the dropdown named name on a view.</summary>
         static void Pick(Component view, string name, int index) => Find<TMP_Dropdown>(view, name).value = index;
 

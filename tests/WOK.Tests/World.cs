@@ -71,12 +71,13 @@ namespace WOK.Tests
         public string Text<T>(string field) where T : MonoBehaviour =>
             Get<T>().GetComponentsInChildren<Transform>(true).First(t => t.name == field).GetComponentInChildren<TMPro.TMP_Text>(true).text;
 
-        /// <summary>Taps the button so labelled on the alert that shows.</summary>
+        /// <summary>Taps the button so labelled on the alert that shows (or on the ping's open alert).</summary>
         public void Answer(string label)
         {
-            Assert.True(Until(() => Shows<ModalView>()), "no alert shows");
-            var button = Get<ModalView>().GetComponentsInChildren<UnityEngine.UI.Button>(false).First(b => b.GetComponentInChildren<TMPro.TMP_Text>().text == label);
-            Tap(() => Get<ModalView>().ButtonTapped(button));
+            Assert.True(Until(() => Shows<ModalView>() || Shows<OpenPingModalView>()), "no alert shows");
+            UIView alert = Shows<ModalView>() ? Get<ModalView>() : Get<OpenPingModalView>();
+            var button = alert.GetComponentsInChildren<UnityEngine.UI.Button>(false).First(b => b.GetComponentInChildren<TMPro.TMP_Text>()?.text == label);
+            Tap(() => { if (alert is ModalView modal) modal.ButtonTapped(button); else ((OpenPingModalView)alert).ButtonTapped(button); });
         }
 
         /// <summary>Taps the side menu's entry for a menu.</summary>
@@ -89,20 +90,65 @@ namespace WOK.Tests
         /// <summary>Taps: calls what a button calls, on the main thread as the engine does.</summary>
         public void Tap(Action handler) => Player.Do(handler);
 
-        /// <summary>Passes the guide and logs in through LoginView; true when the app reaches MainView or PurchaseView.</summary>
-        public bool LogIn(string email, string password = "Secret#123")
+        /// <summary>Passes the guide, if it shows: LoginView shows.</summary>
+        public void ToLogin()
         {
-            if (!Until(() => Shows<LoginView>() || Shows<GuideView>())) return false;
+            Assert.True(Until(() => Shows<LoginView>() || Shows<GuideView>()));
             if (Shows<GuideView>()) Tap(Get<GuideView>().ContinueButtonTapped);
-            if (!Until(() => Shows<LoginView>())) return false;
+            Assert.True(Until(() => Shows<LoginView>()));
+        }
+
+        /// <summary>Logs in through LoginView; true when the app reaches MainView or PurchaseView.</summary>
+        public bool LogIn(string email, string password = Password)
+        {
+            ToLogin();
             Type<LoginView>("emailInputField", email);
             Type<LoginView>("passwordInputField", password);
             Tap(Get<LoginView>().LoginButtonTapped);
             return Until(() => Shows<MainView>() || Shows<PurchaseView>());
         }
 
+        /// <summary>Logs in (a new account unless email is given, granted pings) and passes PurchaseView: MainView shows.</summary>
+        public string SignIn(int pings = 0, string email = null)
+        {
+            email ??= Account();
+            if (pings > 0) Store.GrantPings(email, pings);
+            Assert.True(LogIn(email));
+            if (Shows<PurchaseView>()) Tap(Get<PurchaseView>().SkipSubscriptionButtonTapped);
+            Assert.True(Until(() => Shows<MainView>()));
+            return email;
+        }
+
+        /// <summary>Opens SendPingView from the side menu.</summary>
+        public SendPingView SendForm()
+        {
+            Menu(WOK.Data.Menu.MenuType.SENDGIFT);
+            Assert.True(Until(() => Shows<SendPingView>()));
+            return Get<SendPingView>();
+        }
+
+        /// <summary>Logs in and opens AddReminderView from the reminders list.</summary>
+        public AddReminderView ReminderForm(string email)
+        {
+            Assert.True(LogIn(email));
+            Menu(WOK.Data.Menu.MenuType.EVENTREMINDER);
+            Tap(Get<EventReminderView>().AddReminderButtonTapped);
+            Assert.True(Until(() => Shows<AddReminderView>()));
+            return Get<AddReminderView>();
+        }
+
+        /// <summary>A picture in the data folder, which the file panel then chooses.</summary>
+        public void Picture()
+        {
+            string path = Path.Combine(DataPath, "picture.png");
+            File.WriteAllBytes(path, new Texture2D(8, 8).EncodeToPNG());
+            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { path };
+        }
+
+        public const string Password = "Secret@123";
+
         /// <summary>A verified account made on the server's store.</summary>
-        public static string Account(string password = "Secret#123")
+        public static string Account()
         {
             string email = "user" + Guid.NewGuid().ToString("N")[..10] + "@example.com";
             lock (Store.Sync)
@@ -110,7 +156,7 @@ namespace WOK.Tests
                 var user = Store.AddUser(email);
                 user.FullName = "Test User";
                 user.Verified = true;
-                user.Password = password;
+                user.Password = Password;
             }
             return email;
         }
