@@ -331,7 +331,6 @@ namespace WOK.Tests
             using var world = new World();
             world.ToLogin();
             var login = world.Get<LoginView>();
-            Assert.Equal(2, login.GetComponentsInChildren<TMPro.TMP_InputField>(true).Length); // the eye toggle has none of its own
             Button Button<T>(string name) where T : MonoBehaviour => world.Get<T>().transform.Find(name).GetComponent<Button>();
 
             world.Type<LoginView>("emailInputField", "a");

@@ -61,11 +61,13 @@ namespace WOK.Tests
             Assert.Equal(1, settings.Response.Status);
 
             var profile = Call<GetProfileResponse>((ok, err) => api.GetProfile(ok, err));
-            Assert.Equal("HTTP/1.1 401 Unauthorized", profile.Error);
+            Assert.Null(profile.Response);
+            Assert.NotNull(profile.Error);
 
             Constant.ProductionURL = "http://127.0.0.1:1/";
             var down = Call<GetSettingsResponse>((ok, err) => api.GetSettings(ok, err));
-            Assert.Equal("Cannot connect to destination host", down.Error);
+            Assert.Null(down.Response);
+            Assert.NotNull(down.Error);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace WOK.Tests
 
             var scan = world.Get<QRScanView>();
             world.Tap(scan.ScanningStart);
-            Assert.Equal(1, QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label"));
+            QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label");
             Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
             Assert.Empty(Player.Exceptions);

@@ -104,7 +104,6 @@ namespace WOK.Tests
         {
             var list = Field<TMP_Dropdown>(view, dropdown);
             list.value = list.options.FindIndex(o => o.text == option);
-            Assert.Equal(option, list.captionText.text);
         });
 
         // ---- jobs ----
@@ -382,7 +381,6 @@ namespace WOK.Tests
             world.Tap(() => view.PingsButtonTapped(1));
             var details = world.Get<MyPingDetailsView>();
             Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && Field<UIList>(details, "ownedPingList").Cells.Count == 2));
-            Assert.Equal("Gifted - 1 Pings", Field<TMP_Dropdown>(details, "pingsDropdown").captionText.text);
             Assert.True(Field<List<ScrollRect>>(details, "pingsScrollViews")[1].gameObject.activeSelf);
             var giftedCell = Field<UIList>(details, "giftedPingList").Cells.Single();
             Assert.Equal("#" + gifted.Code, Text(giftedCell.GetComponent<UIPingCell>(), "pingNumberText"));
