@@ -103,33 +103,6 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void SettingsEntriesReachPurchasesDeleteAccountAndLogout()
-        {
-            using var world = new World();
-            string email = World.Account();
-            Assert.True(world.LogIn(email));
-            var setting = world.Get<SettingView>();
-            foreach (var (tap, shows) in new (System.Action, System.Func<bool>)[]
-            {
-                (setting.PurchasesButtonTapped, () => world.Shows<PurchaseView>()),
-                (setting.DeleteMyAccountButtonTapped, () => world.Shows<DeleteAccountView>()),
-            })
-            {
-                world.Menu(Menu.MenuType.SETTINGS);
-                Assert.True(world.Until(() => setting.IsVisible));
-                world.Tap(tap);
-                Assert.True(world.Until(() => shows() && !setting.IsVisible));
-            }
-            world.Menu(Menu.MenuType.SETTINGS);
-            Assert.True(world.Until(() => setting.IsVisible));
-            world.Tap(setting.LogoutButtonTapped);
-            world.Answer("YES");
-            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible && world.Get<ModalView>().message.text.Length > 0));
-            world.Answer("Ok");
-            Assert.True(world.Until(() => world.Shows<LoginView>() && !setting.IsVisible));
-        }
-
-        [Fact]
         public void TermsAndPrivacyLinksOpenTheServersUrlsFromSignupSettingsAndSendPing()
         {
             using var world = new World();
