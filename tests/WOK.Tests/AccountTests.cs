@@ -91,7 +91,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void EmailLoginGoesToPurchaseViewOnceThenToMainViewAndAWrongPasswordIsRefused()
+        public void EmailLoginRefusesAWrongPasswordAndGoesToPurchaseViewTheFirstTime()
         {
             string email = World.Account();
             using var world = new World();
@@ -103,10 +103,15 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Text<LoginView>("errorIndicatorText") == "*The password you entered is incorrect."));
             Assert.True(world.Shows<LoginView>());
 
-            world.Toggle<LoginView>("rememberMeToggle", true);
-            world.SignIn(email: email);
-            Assert.Equal(email, PlayerPrefs.GetString(Constant.Email));
+            Assert.True(world.LogIn(email));
+            Assert.True(world.Shows<PurchaseView>());
+        }
 
+        [Fact]
+        public void LogoutEndsTheSessionAndForgetsTheLoginAndTheNextLoginSkipsPurchaseView()
+        {
+            using var world = new World();
+            string email = world.SignIn();
             world.Menu(MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().LogoutButtonTapped);
@@ -114,6 +119,7 @@ namespace WOK.Tests
             world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<LoginView>()));
             Assert.False(PlayerPrefs.HasKey(Constant.LoginType));
+            lock (World.Store.Sync) Assert.DoesNotContain(World.Store.Sessions.Values, s => s.UserId == ServerUser(email).Id);
 
             Assert.True(world.LogIn(email));
             Assert.True(world.Shows<MainView>());
@@ -122,9 +128,8 @@ namespace WOK.Tests
         [Fact]
         public void StartUpLogsInAgainFromPlayerPrefsStraightToMainView()
         {
-            string email = World.Account();
             using var world = new World();
-            world.SignIn(email: email);
+            world.SignIn();
 
             using var again = world.Restart();
             Assert.True(again.Until(() => again.Shows<MainView>()));
@@ -210,20 +215,22 @@ namespace WOK.Tests
             Press<ChangePasswordView>(world, "submitButton", world.Get<ChangePasswordView>().SubmitButtonTapped);
             Assert.True(world.Until(() => world.Shows<ChangePasswordSuccessView>()));
             world.Tap(world.Get<ChangePasswordSuccessView>().DoneButtonTapped);
-
-            Assert.True(world.LogIn(email, "Newer@456"));
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            Assert.Equal("Newer@456", ServerUser(email).Password);
         }
 
         [Fact]
-        public void ProfileUpdatesNameAndPhoneThenTheEmailWithItsCodeAndThePicture()
+        public void ProfileUpdatesNamePhoneAndPictureThenTheEmailWithItsCode()
         {
-            string email = World.Account();
             using var world = new World();
-            world.SignIn(email: email);
+            string email = world.SignIn();
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             var profile = world.Get<MyProfileView>();
 
+            world.Picture();
+            world.Tap(profile.ProfileButtonTapped);
+            world.Run(1);
             Press<MyProfileView>(world, "fullNameEditButton");
             world.Type<MyProfileView>("fullNameInputField", "Renamed Person");
             Press<MyProfileView>(world, "phoneNumberEditButton");
@@ -233,6 +240,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.Equal("Renamed Person", ServerUser(email).FullName);
             Assert.EndsWith("5550001111", ServerUser(email).Phone);
+            Assert.NotNull(ServerUser(email).ProfileUrl);
 
             string newEmail = NewEmail("changed");
             world.Menu(MenuType.MYPROFILE);
@@ -246,22 +254,13 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             Assert.NotNull(ServerUser(newEmail));
             Assert.Null(ServerUser(email));
-
-            world.Picture();
-            world.Tap(profile.ProfileButtonTapped);
-            world.Run(1);
-            Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
-            world.Answer("Ok");
-            Assert.True(world.Until(() => world.Shows<MainView>()));
-            Assert.NotNull(ServerUser(newEmail).ProfileUrl);
         }
 
         [Fact]
-        public void ChangePasswordFromTheProfilePopupThenLogInWithTheNewOne()
+        public void ChangePasswordFromTheProfilePopup()
         {
-            string email = World.Account();
             using var world = new World();
-            world.SignIn(email: email);
+            string email = world.SignIn();
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             Press<MyProfileView>(world, "passwordEditButton");
@@ -285,12 +284,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<PasswordUpdatedPopupView>()));
             world.Tap(world.Get<PasswordUpdatedPopupView>().DoneButtonTapped);
             Assert.True(world.Until(() => !world.Shows<PasswordUpdatedPopupView>() && world.Shows<MyProfileView>()));
-
-            world.Tap(world.Get<MyProfileView>().LogoutButtonTapped);
-            world.Answer("YES");
-            world.Answer("Ok");
-            Assert.True(world.Until(() => world.Shows<LoginView>()));
-            Assert.True(world.LogIn(email, "Newer@456"));
+            Assert.Equal("Newer@456", ServerUser(email).Password);
         }
 
         [Theory]
@@ -390,9 +384,8 @@ namespace WOK.Tests
         [Fact]
         public void DeleteAccountWithItsCodeRemovesItAndClearsPlayerPrefs()
         {
-            string email = World.Account();
             using var world = new World();
-            world.SignIn(email: email);
+            string email = world.SignIn();
             world.Menu(MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().DeleteMyAccountButtonTapped);

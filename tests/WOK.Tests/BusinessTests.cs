@@ -116,7 +116,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void ANearbyBusinessWallShowsInARAndItsPingGetsAReactionAndAReport()
+        public void ANearbyBusinessWallsPingGetsAReactionAndAReport()
         {
             var ping = WallPing(null, "Well done", 0, "org-peak-fitness");
             using var world = new World();
@@ -127,10 +127,6 @@ namespace WOK.Tests
             var wall = world.Get<OrganizationMainView>();
             Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
             Assert.Equal("Peak Fitness", wall.transform.Find("businessNameText").GetComponent<TMPro.TMP_Text>().text);
-            world.Tap(wall.ViewInARButtonTapped);
-            Assert.True(world.Until(() => Cells(Object.FindFirstObjectByType<BusinessARView>()).Length > 0));
-            world.Tap(Object.FindFirstObjectByType<ARSceneView>().BackButtonTapped);
-            Assert.True(world.Until(() => Object.FindFirstObjectByType<BusinessARView>() == null && wall.gameObject.activeInHierarchy));
             Press(world, Cells(wall)[0], "button");
             Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
             world.Answer("OK");

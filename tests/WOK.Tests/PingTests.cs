@@ -79,7 +79,7 @@ namespace WOK.Tests
             Field<UIBrickDetailsGrid>(world.Get<PingDetailsView>(), "gridView").GetComponentsInChildren<UIBrickDetailsCell>();
 
         /// <summary>Fills SendPingView for a gift to email, with an image from the file panel.</summary>
-        static void FillGift(World world, string email, string message, bool chooseImage = true)
+        static void FillGift(World world, string email, string message)
         {
             var send = world.Get<SendPingView>();
             if (email != null)
@@ -90,13 +90,10 @@ namespace WOK.Tests
             }
             world.Type<SendPingView>("phoneNumberInputField", "5551234567");
             world.Type<SendPingView>("personalMessageInputField", message);
-            if (chooseImage)
-            {
-                world.Picture();
-                world.Tap(send.ChoosePingImageButtonTapped);
-                world.Answer("Photos");
-                Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
-            }
+            world.Picture();
+            world.Tap(send.ChoosePingImageButtonTapped);
+            world.Answer("Photos");
+            Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf));
             if (email != null) Set(world, send, "SendPingConfirmationToggle", true);
         }
 
@@ -173,11 +170,36 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void ScheduleAGiftWithAnImageFromTheGallerysSubCategory()
+        public void ScheduleAGiftForALaterDay()
         {
             using var world = new World();
             world.SignIn(1);
             string friend = World.Account();
+            var send = world.SendForm();
+            Set(world, send, "scheduleToggle", true);
+            world.Tap(send.ScheduleToggleTapped);
+            world.Tap(send.OpenDateAndTimePicker);
+            var picker = world.Get<DateTimePickerPopupView>();
+            Assert.True(world.Until(() => world.Shows<DateTimePickerPopupView>()));
+            var day = DateTime.Today.AddDays(2);
+            world.Tap(() => Field<global::UI.Dates.DatePicker>(picker, "DatePicker").SelectedDate = day);
+            world.Tap(picker.DoneButtonTapped);
+            FillGift(world, friend, "See you soon");
+            world.Tap(send.PreviewButtonTapped);
+            world.Answer("YES");
+            Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
+            Assert.Contains("It will be delivered on", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
+            var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
+            Assert.False(brick.Delivered);
+            Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
+            Assert.False(string.IsNullOrEmpty(brick.Timezone));
+        }
+
+        [Fact]
+        public void TheGallerysSubCategoryImageBecomesThePingImage()
+        {
+            using var world = new World();
+            world.SignIn(1);
             var send = world.SendForm();
             world.Tap(send.ChoosePingImageButtonTapped);
             world.Answer("Gallery");
@@ -196,24 +218,6 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Field<Image>(send, "pingImage").gameObject.activeSelf && !world.Shows<GallerySubCategoryView>()));
             Assert.True(world.Shows<SendPingView>());
             Assert.Equal(256, Field<Image>(send, "pingImage").sprite.texture.width); // the gallery's picture
-
-            Set(world, send, "scheduleToggle", true);
-            world.Tap(send.ScheduleToggleTapped);
-            world.Tap(send.OpenDateAndTimePicker);
-            var picker = world.Get<DateTimePickerPopupView>();
-            Assert.True(world.Until(() => world.Shows<DateTimePickerPopupView>()));
-            var day = DateTime.Today.AddDays(2);
-            world.Tap(() => Field<global::UI.Dates.DatePicker>(picker, "DatePicker").SelectedDate = day);
-            world.Tap(picker.DoneButtonTapped);
-            FillGift(world, friend, "See you soon", chooseImage: false);
-            world.Tap(send.PreviewButtonTapped);
-            world.Answer("YES");
-            Assert.True(world.Until(() => world.Shows<GiftSendConfirmationPopupView>()));
-            Assert.Contains("It will be delivered on", Text(world.Get<GiftSendConfirmationPopupView>(), "messageText"));
-            var brick = World.Store.Bricks.Values.Single(b => b.RecipientEmail == friend);
-            Assert.False(brick.Delivered);
-            Assert.True(brick.SendAt >= new DateTimeOffset(day).ToUnixTimeSeconds());
-            Assert.False(string.IsNullOrEmpty(brick.Timezone));
         }
 
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WOK.Tests
 {
-    /// <summary>Reminders, notifications, settings and purchases, run from the start .</summary>
+    /// <summary>Reminders, notifications, settings and purchases, run from the start.</summary>
     public class ServiceTests
     {
         [Fact]
