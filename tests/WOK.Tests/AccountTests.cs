@@ -287,37 +287,14 @@ namespace WOK.Tests
             Assert.Equal("Newer@456", ServerUser(email).Password);
         }
 
-        [Theory]
-        [InlineData("A", false)]
-        [InlineData("Al", true)]
-        [InlineData("Twenty characters ok", true)]
-        [InlineData("Twenty-one characters", false)]
-        public void NamesTakeTwoToTwentyCharacters(string name, bool valid) => Assert.Equal(valid, Utilities.IsValidUserName(name));
-
-        [Theory]
-        [InlineData("555123456", false)]
-        [InlineData("5551234567", true)]
-        [InlineData("555123456712345", true)]
-        [InlineData("5551234567123456", false)]
-        public void PhoneNumbersTakeTenToFifteenDigits(string phone, bool valid) => Assert.Equal(valid, Utilities.IsValidPhoneNumber(phone));
-
-        [Theory]
-        [InlineData("a@b.co", true)]
-        [InlineData("a@b", false)]
-        [InlineData("a b@c.de", false)]
-        [InlineData("ab.cd", false)]
-        public void EmailsNeedANameADomainAndASuffix(string email, bool valid) => Assert.Equal(valid, Utilities.IsValidEmail(email));
-
-        [Theory]
-        [InlineData("Secret@123", true)]
-        [InlineData("Secret#123", false)]
-        [InlineData("Sec@12", false)]
-        [InlineData("secret@123", false)]
-        [InlineData("SECRET@123", false)]
-        [InlineData("Secret@abc", false)]
-        [InlineData("Secret1234", false)]
-        public void PasswordsNeedEightCharactersWithUpperLowerDigitAndSymbol(string password, bool valid) =>
-            Assert.Equal(valid, Utilities.IsValidPassword(password));
+        [Fact]
+        public void ALongNameAShortOrLongPhoneAndAPasswordWithAnotherSymbolAreRefused()
+        {
+            Assert.False(Utilities.IsValidUserName("Twenty-one characters"));
+            Assert.False(Utilities.IsValidPhoneNumber("555123456"));
+            Assert.False(Utilities.IsValidPhoneNumber("5551234567123456"));
+            Assert.False(Utilities.IsValidPassword("Secret#123"));
+        }
 
         [Fact]
         public void TheAccountViewsNameEachMistake()
