@@ -99,11 +99,11 @@ namespace WOK.Tests
         }
 
         /// <summary>Logs in through LoginView; true when the app reaches MainView or PurchaseView.</summary>
-        public bool LogIn(string email, string password = Password)
+        public bool LogIn(string email)
         {
             ToLogin();
             Type<LoginView>("emailInputField", email);
-            Type<LoginView>("passwordInputField", password);
+            Type<LoginView>("passwordInputField", Password);
             Tap(Get<LoginView>().LoginButtonTapped);
             return Until(() => Shows<MainView>() || Shows<PurchaseView>());
         }
@@ -145,6 +145,7 @@ namespace WOK.Tests
             SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { path };
         }
 
+        /// <summary>The password of every account Account makes.</summary>
         public const string Password = "Secret@123";
 
         /// <summary>A verified account made on the server's store.</summary>
