@@ -193,7 +193,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void ForgotPasswordSendsACodeAndTheNewPasswordLogsIn()
+        public void ForgotPasswordSendsACodeAndSetsTheNewPassword()
         {
             string email = World.Account();
             using var world = new World();
