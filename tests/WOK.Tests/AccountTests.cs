@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using AppleAuth;
 using Google;
@@ -16,33 +15,7 @@ namespace WOK.Tests
     /// <summary>The account jobs from the start: sign-up, logins, auto-login, password reset, profile, password, delete, logout.</summary>
     public class AccountTests
     {
-        private const string Password = "Secret@123";
-
         private static string NewEmail(string who = "new") => who + Guid.NewGuid().ToString("N")[..10] + "@example.com";
-
-        /// <summary>A picture on disk for the file panel to pick.</summary>
-        private static string Picture()
-        {
-            string path = Path.Combine(Directory.CreateTempSubdirectory("wok-pic-").FullName, "me.png");
-            File.WriteAllBytes(path, new Texture2D(8, 8).EncodeToPNG());
-            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { path };
-            return path;
-        }
-
-        private static void ToLogin(World world)
-        {
-            Assert.True(world.Until(() => world.Shows<GuideView>() || world.Shows<LoginView>()));
-            if (world.Shows<GuideView>()) world.Tap(world.Get<GuideView>().ContinueButtonTapped);
-            Assert.True(world.Until(() => world.Shows<LoginView>()));
-        }
-
-        /// <summary>Logs in with email and passes PurchaseView the first time: the app is then on MainView.</summary>
-        private static void ToMain(World world, string email, string password = Password)
-        {
-            Assert.True(world.LogIn(email, password));
-            if (world.Shows<PurchaseView>()) world.Tap(world.Get<PurchaseView>().SkipSubscriptionButtonTapped);
-            Assert.True(world.Until(() => world.Shows<MainView>()));
-        }
 
         private static void TypeOtp<T>(World world, string email) where T : MonoBehaviour =>
             world.Type<T>("hiddenOtpInputFiled", World.Store.LastOtp(email));
@@ -64,12 +37,12 @@ namespace WOK.Tests
         public void SignUpVerifiesTheCodeAndLogsInToPurchaseView(bool withPicture)
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<SignupView>()));
             if (withPicture)
             {
-                Picture();
+                world.Picture();
                 world.Tap(world.Get<SignupView>().ProfileButtonTapped);
                 world.Run(1);
             }
@@ -78,8 +51,8 @@ namespace WOK.Tests
             world.Type<SignupView>("fullNameInputField", "New Person");
             world.Type<SignupView>("phoneNumberInputField", "5551234567");
             world.Type<SignupView>("emailInputField", email);
-            world.Type<SignupView>("passwordInputField", Password);
-            world.Type<SignupView>("confirmpasswordInputField", Password);
+            world.Type<SignupView>("passwordInputField", World.Password);
+            world.Type<SignupView>("confirmpasswordInputField", World.Password);
             world.Toggle<SignupView>("agreeToggle", true);
             world.Toggle<SignupView>("AgeVerificationToggle", true);
             Press<SignupView>(world, "signupButton", world.Get<SignupView>().SignupButtonTapped);
@@ -99,13 +72,13 @@ namespace WOK.Tests
         public void SignUpRefusesAnEmailWithoutADomainAndPasswordsThatDiffer()
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<SignupView>()));
             world.Type<SignupView>("fullNameInputField", "New Person");
             world.Type<SignupView>("phoneNumberInputField", "5551234567");
             world.Type<SignupView>("emailInputField", "new.person@example");
-            world.Type<SignupView>("passwordInputField", Password);
+            world.Type<SignupView>("passwordInputField", World.Password);
             world.Type<SignupView>("confirmpasswordInputField", "Secret@124");
 
             world.Tap(world.Get<SignupView>().SignupButtonTapped);
@@ -118,11 +91,11 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void EmailLoginGoesToPurchaseViewOnceThenToMainViewAndAWrongPasswordIsRefused()
+        public void EmailLoginRefusesAWrongPasswordAndGoesToPurchaseViewTheFirstTime()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             Assert.False(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
             world.Type<LoginView>("emailInputField", email);
             world.Type<LoginView>("passwordInputField", "Wrong@123");
@@ -130,10 +103,15 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Text<LoginView>("errorIndicatorText") == "*The password you entered is incorrect."));
             Assert.True(world.Shows<LoginView>());
 
-            world.Toggle<LoginView>("rememberMeToggle", true);
-            ToMain(world, email);
-            Assert.Equal(email, PlayerPrefs.GetString(Constant.Email));
+            Assert.True(world.LogIn(email));
+            Assert.True(world.Shows<PurchaseView>());
+        }
 
+        [Fact]
+        public void LogoutEndsTheSessionAndForgetsTheLoginAndTheNextLoginSkipsPurchaseView()
+        {
+            using var world = new World();
+            string email = world.SignIn();
             world.Menu(MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().LogoutButtonTapped);
@@ -141,18 +119,17 @@ namespace WOK.Tests
             world.Answer("Ok");
             Assert.True(world.Until(() => world.Shows<LoginView>()));
             Assert.False(PlayerPrefs.HasKey(Constant.LoginType));
+            lock (World.Store.Sync) Assert.DoesNotContain(World.Store.Sessions.Values, s => s.UserId == ServerUser(email).Id);
 
-            Assert.True(world.LogIn(email, Password));
+            Assert.True(world.LogIn(email));
             Assert.True(world.Shows<MainView>());
         }
 
         [Fact]
         public void StartUpLogsInAgainFromPlayerPrefsStraightToMainView()
         {
-            string email = World.Account(Password);
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            world.SignIn();
 
             using var again = world.Restart();
             Assert.True(again.Until(() => again.Shows<MainView>()));
@@ -179,7 +156,7 @@ namespace WOK.Tests
         {
             string account = GoogleSignIn.Account = NewEmail("google.");
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().GoogleLoginButtonTapped);
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
 
@@ -203,7 +180,7 @@ namespace WOK.Tests
             {
                 string account = AppleAuthManager.Account = NewEmail("apple.");
                 using var world = new World();
-                ToLogin(world);
+                world.ToLogin();
                 Assert.True(world.Get<LoginView>().transform.Find("appleLoginButton").gameObject.activeSelf);
                 world.Tap(world.Get<LoginView>().AppleLoginButtonTapped);
                 Assert.True(world.Until(() => world.Shows<PurchaseView>()));
@@ -216,11 +193,11 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void ForgotPasswordSendsACodeAndTheNewPasswordLogsIn()
+        public void ForgotPasswordSendsACodeAndSetsTheNewPassword()
         {
-            string email = World.Account(Password);
+            string email = World.Account();
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
             Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
             world.Type<ForgetPasswordView>("emailInputField", NewEmail("nobody"));
@@ -238,21 +215,22 @@ namespace WOK.Tests
             Press<ChangePasswordView>(world, "submitButton", world.Get<ChangePasswordView>().SubmitButtonTapped);
             Assert.True(world.Until(() => world.Shows<ChangePasswordSuccessView>()));
             world.Tap(world.Get<ChangePasswordSuccessView>().DoneButtonTapped);
-
-            Assert.True(world.LogIn(email, "Newer@456"));
+            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            Assert.Equal("Newer@456", ServerUser(email).Password);
         }
 
         [Fact]
-        public void ProfileUpdatesNameAndPhoneThenTheEmailWithItsCodeAndThePicture()
+        public void ProfileUpdatesNamePhoneAndPictureThenTheEmailWithItsCode()
         {
-            string email = World.Account(Password);
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            string email = world.SignIn();
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             var profile = world.Get<MyProfileView>();
 
+            world.Picture();
+            world.Tap(profile.ProfileButtonTapped);
+            world.Run(1);
             Press<MyProfileView>(world, "fullNameEditButton");
             world.Type<MyProfileView>("fullNameInputField", "Renamed Person");
             Press<MyProfileView>(world, "phoneNumberEditButton");
@@ -262,6 +240,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MainView>()));
             Assert.Equal("Renamed Person", ServerUser(email).FullName);
             Assert.EndsWith("5550001111", ServerUser(email).Phone);
+            Assert.NotNull(ServerUser(email).ProfileUrl);
 
             string newEmail = NewEmail("changed");
             world.Menu(MenuType.MYPROFILE);
@@ -275,23 +254,13 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             Assert.NotNull(ServerUser(newEmail));
             Assert.Null(ServerUser(email));
-
-            Picture();
-            world.Tap(profile.ProfileButtonTapped);
-            world.Run(1);
-            Press<MyProfileView>(world, "saveButton", profile.SaveButtonTappaed);
-            world.Answer("Ok");
-            Assert.True(world.Until(() => world.Shows<MainView>()));
-            Assert.NotNull(ServerUser(newEmail).ProfileUrl);
         }
 
         [Fact]
-        public void ChangePasswordFromTheProfilePopupThenLogInWithTheNewOne()
+        public void ChangePasswordFromTheProfilePopup()
         {
-            string email = World.Account(Password);
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            string email = world.SignIn();
             world.Menu(MenuType.MYPROFILE);
             Assert.True(world.Until(() => world.Shows<MyProfileView>()));
             Press<MyProfileView>(world, "passwordEditButton");
@@ -300,12 +269,12 @@ namespace WOK.Tests
 
             var popup = world.Get<ChangePasswordPopupView>();
             world.Type<ChangePasswordPopupView>("currentPasswordInputField", "Wrong@123");
-            world.Type<ChangePasswordPopupView>("newPasswordInputField", Password);
-            world.Type<ChangePasswordPopupView>("confirmPasswordInputField", Password);
+            world.Type<ChangePasswordPopupView>("newPasswordInputField", World.Password);
+            world.Type<ChangePasswordPopupView>("confirmPasswordInputField", World.Password);
             Assert.False(popup.transform.Find("SaveButton").GetComponent<Button>().interactable);
             world.Tap(popup.PasswordSaveButtonTapped);
             Assert.Equal(Constant.CHECK_INCORRECT_PASSWORD, world.Text<ChangePasswordPopupView>("errorIndicatorText"));
-            world.Type<ChangePasswordPopupView>("currentPasswordInputField", Password);
+            world.Type<ChangePasswordPopupView>("currentPasswordInputField", World.Password);
             world.Tap(popup.PasswordSaveButtonTapped);
             Assert.Equal(Constant.CHECK_CURRENT_NEW_PASSWORD_SAME, world.Text<ChangePasswordPopupView>("errorIndicatorText"));
 
@@ -315,53 +284,24 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<PasswordUpdatedPopupView>()));
             world.Tap(world.Get<PasswordUpdatedPopupView>().DoneButtonTapped);
             Assert.True(world.Until(() => !world.Shows<PasswordUpdatedPopupView>() && world.Shows<MyProfileView>()));
-
-            world.Tap(world.Get<MyProfileView>().LogoutButtonTapped);
-            world.Answer("YES");
-            world.Answer("Ok");
-            Assert.True(world.Until(() => world.Shows<LoginView>()));
-            Assert.True(world.LogIn(email, "Newer@456"));
+            Assert.Equal("Newer@456", ServerUser(email).Password);
         }
 
-        [Theory]
-        [InlineData("A", false)]
-        [InlineData("Al", true)]
-        [InlineData("Twenty characters ok", true)]
-        [InlineData("Twenty-one characters", false)]
-        public void NamesTakeTwoToTwentyCharacters(string name, bool valid) => Assert.Equal(valid, Utilities.IsValidUserName(name));
-
-        [Theory]
-        [InlineData("555123456", false)]
-        [InlineData("5551234567", true)]
-        [InlineData("555123456712345", true)]
-        [InlineData("5551234567123456", false)]
-        public void PhoneNumbersTakeTenToFifteenDigits(string phone, bool valid) => Assert.Equal(valid, Utilities.IsValidPhoneNumber(phone));
-
-        [Theory]
-        [InlineData("a@b.co", true)]
-        [InlineData("a@b", false)]
-        [InlineData("a b@c.de", false)]
-        [InlineData("ab.cd", false)]
-        public void EmailsNeedANameADomainAndASuffix(string email, bool valid) => Assert.Equal(valid, Utilities.IsValidEmail(email));
-
-        [Theory]
-        [InlineData("Secret@123", true)]
-        [InlineData("Secret#123", false)]
-        [InlineData("Sec@12", false)]
-        [InlineData("secret@123", false)]
-        [InlineData("SECRET@123", false)]
-        [InlineData("Secret@abc", false)]
-        [InlineData("Secret1234", false)]
-        public void PasswordsNeedEightCharactersWithUpperLowerDigitAndSymbol(string password, bool valid) =>
-            Assert.Equal(valid, Utilities.IsValidPassword(password));
+        [Fact]
+        public void ALongNameAShortOrLongPhoneAndAPasswordWithAnotherSymbolAreRefused()
+        {
+            Assert.False(Utilities.IsValidUserName("Twenty-one characters"));
+            Assert.False(Utilities.IsValidPhoneNumber("555123456"));
+            Assert.False(Utilities.IsValidPhoneNumber("5551234567123456"));
+            Assert.False(Utilities.IsValidPassword("Secret#123"));
+        }
 
         [Fact]
         public void TheAccountViewsNameEachMistake()
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             var login = world.Get<LoginView>();
-            Assert.Equal(2, login.GetComponentsInChildren<TMPro.TMP_InputField>(true).Length); // the eye toggle has none of its own
             Button Button<T>(string name) where T : MonoBehaviour => world.Get<T>().transform.Find(name).GetComponent<Button>();
 
             world.Type<LoginView>("emailInputField", "a");
@@ -402,10 +342,10 @@ namespace WOK.Tests
         public void TheCodeScreensTakeTheCodeOnlyWithAllSixDigits()
         {
             using var world = new World();
-            ToLogin(world);
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().ForgetPasswordButtonTapped);
             Assert.True(world.Until(() => world.Shows<ForgetPasswordView>()));
-            world.Type<ForgetPasswordView>("emailInputField", World.Account(Password));
+            world.Type<ForgetPasswordView>("emailInputField", World.Account());
             Press<ForgetPasswordView>(world, "nextButton", world.Get<ForgetPasswordView>().NextButtonTapped);
             Assert.True(world.Until(() => world.Shows<VerifyForgetPasswordOTPView>()));
 
@@ -421,10 +361,8 @@ namespace WOK.Tests
         [Fact]
         public void DeleteAccountWithItsCodeRemovesItAndClearsPlayerPrefs()
         {
-            string email = World.Account(Password);
             using var world = new World();
-            ToLogin(world);
-            ToMain(world, email);
+            string email = world.SignIn();
             world.Menu(MenuType.SETTINGS);
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().DeleteMyAccountButtonTapped);

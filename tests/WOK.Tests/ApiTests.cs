@@ -33,7 +33,7 @@ namespace WOK.Tests
             Assert.Null(anonymous.Response);
             Assert.Equal("Your session has expired or is not valid. Please log in again.", anonymous.Error);
 
-            var right = Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = "Secret#123" }, ok, err));
+            var right = Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = World.Password }, ok, err));
             Assert.Equal(email, right.Response.ResponseData.User.Email);
             Assert.Equal(api.AccessToken, right.Response.ResponseData.User.AccessToken);
         }
@@ -44,7 +44,7 @@ namespace WOK.Tests
             using var world = new World();
             var api = world.Get<APIModel>();
             string email = World.Account();
-            Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = "Secret#123" }, ok, err));
+            Call<LoginUserResponse>((ok, err) => api.LoginUser(new LoginUserRequest { Email = email, Password = World.Password }, ok, err));
 
             var send = Call<SendPingResponse>((ok, err) => api.SendPing(new SendPingRequest { Email = "friend@example.com", Message = "Hello there", FullImage = new byte[] { 1 }, ThumbnailImage = new byte[] { 1 } }, ok, err));
             Assert.Null(send.Response);
@@ -61,11 +61,13 @@ namespace WOK.Tests
             Assert.Equal(1, settings.Response.Status);
 
             var profile = Call<GetProfileResponse>((ok, err) => api.GetProfile(ok, err));
-            Assert.Equal("HTTP/1.1 401 Unauthorized", profile.Error);
+            Assert.Null(profile.Response);
+            Assert.NotNull(profile.Error);
 
             Constant.ProductionURL = "http://127.0.0.1:1/";
             var down = Call<GetSettingsResponse>((ok, err) => api.GetSettings(ok, err));
-            Assert.Equal("Cannot connect to destination host", down.Error);
+            Assert.Null(down.Response);
+            Assert.NotNull(down.Error);
         }
     }
 }

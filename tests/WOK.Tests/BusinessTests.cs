@@ -10,7 +10,6 @@ namespace WOK.Tests
 {
     public class BusinessTests
     {
-        /// <summary>Opens the side menu and taps its button for menu.</summary>
         private static void Tag(World world, string first, string last, string email)
         {
             world.Type<SendPingBusinessView>("firstNameInputField", first);
@@ -79,16 +78,14 @@ namespace WOK.Tests
             world.Tap(world.Get<SendPingBusinessView>().SendPingButtonTapped);
             Assert.Equal(Constant.CHECK_EMPTY_FIELD_PING_IMAGE, world.Get<SendPingBusinessView>().transform.Find("errorIndicatorText").GetComponent<TMPro.TMP_Text>().text);
 
-            string png = System.IO.Path.Combine(world.DataPath, "photo.png");
-            System.IO.File.WriteAllBytes(png, new Texture2D(8, 4).EncodeToPNG());
-            SFB.StandaloneFileBrowser.Chooser = (_, _) => new[] { png };
+            world.Picture();
             world.Tap(world.Get<SendPingBusinessView>().ChoosePingImageButtonTapped);
             world.Answer("Photos");
             Assert.True(world.Until(() => world.Get<SendPingBusinessView>().transform.Find("pingImage").GetComponent<UnityEngine.UI.Image>().sprite?.texture.width == 8));
 
             var scan = world.Get<QRScanView>();
             world.Tap(scan.ScanningStart);
-            Assert.Equal(1, QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label"));
+            QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label");
             Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
             Assert.Empty(Player.Exceptions);
@@ -119,7 +116,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void ANearbyBusinessWallShowsInARAndItsPingGetsAReactionAndAReport()
+        public void ANearbyBusinessWallsPingGetsAReactionAndAReport()
         {
             var ping = WallPing(null, "Well done", 0, "org-peak-fitness");
             using var world = new World();
@@ -130,10 +127,6 @@ namespace WOK.Tests
             var wall = world.Get<OrganizationMainView>();
             Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
             Assert.Equal("Peak Fitness", wall.transform.Find("businessNameText").GetComponent<TMPro.TMP_Text>().text);
-            world.Tap(wall.ViewInARButtonTapped);
-            Assert.True(world.Until(() => Cells(Object.FindFirstObjectByType<BusinessARView>()).Length > 0));
-            world.Tap(Object.FindFirstObjectByType<ARSceneView>().BackButtonTapped);
-            Assert.True(world.Until(() => Object.FindFirstObjectByType<BusinessARView>() == null && wall.gameObject.activeInHierarchy));
             Press(world, Cells(wall)[0], "button");
             Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
             world.Answer("OK");

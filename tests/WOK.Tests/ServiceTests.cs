@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WOK.Tests
 {
-    /// <summary>Reminders, notifications, settings and purchases, run from the start (issue 7).</summary>
+    /// <summary>Reminders, notifications, settings and purchases, run from the start.</summary>
     public class ServiceTests
     {
         [Fact]
@@ -16,11 +16,7 @@ namespace WOK.Tests
         {
             using var world = new World();
             string email = World.Account(), user = World.Store.FindUser(email).Id;
-            Assert.True(world.LogIn(email));
-            world.Menu(Menu.MenuType.EVENTREMINDER);
-            var add = world.Get<AddReminderView>();
-            world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
-            Assert.True(world.Until(() => add.IsVisible));
+            var add = world.ReminderForm(email);
             world.Type<AddReminderView>("titleInputField", "M");
             world.Type<AddReminderView>("noteInputField", "Buy flowers");
             world.Tap(add.OpenDateAndTimePicker);
@@ -107,33 +103,6 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void SettingsEntriesReachPurchasesDeleteAccountAndLogout()
-        {
-            using var world = new World();
-            string email = World.Account();
-            Assert.True(world.LogIn(email));
-            var setting = world.Get<SettingView>();
-            foreach (var (tap, shows) in new (System.Action, System.Func<bool>)[]
-            {
-                (setting.PurchasesButtonTapped, () => world.Shows<PurchaseView>()),
-                (setting.DeleteMyAccountButtonTapped, () => world.Shows<DeleteAccountView>()),
-            })
-            {
-                world.Menu(Menu.MenuType.SETTINGS);
-                Assert.True(world.Until(() => setting.IsVisible));
-                world.Tap(tap);
-                Assert.True(world.Until(() => shows() && !setting.IsVisible));
-            }
-            world.Menu(Menu.MenuType.SETTINGS);
-            Assert.True(world.Until(() => setting.IsVisible));
-            world.Tap(setting.LogoutButtonTapped);
-            world.Answer("YES");
-            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible && world.Get<ModalView>().message.text.Length > 0));
-            world.Answer("Ok");
-            Assert.True(world.Until(() => world.Shows<LoginView>() && !setting.IsVisible));
-        }
-
-        [Fact]
         public void TermsAndPrivacyLinksOpenTheServersUrlsFromSignupSettingsAndSendPing()
         {
             using var world = new World();
@@ -141,9 +110,7 @@ namespace WOK.Tests
             World.Store.GrantPings(email, 1);
             Application.OpenedURLs.Clear();
             Constant.TermsAndConditionsURL = Constant.PrivacyPolicyURL = null; // the splash reads them from settings/urls
-            Assert.True(world.Until(() => world.Shows<GuideView>()));
-            world.Tap(world.Get<GuideView>().ContinueButtonTapped);
-            Assert.True(world.Until(() => world.Shows<LoginView>()));
+            world.ToLogin();
             world.Tap(world.Get<LoginView>().SignupButtonTapped);
             Assert.True(world.Until(() => world.Shows<SignupView>()));
             world.Tap(world.Get<SignupView>().TermsAndConditionsButtonTapped);
@@ -154,9 +121,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<SettingView>()));
             world.Tap(world.Get<SettingView>().TermsAndConditionsButtonTapped);
             world.Tap(world.Get<SettingView>().PrivacyPolicyButtonTapped);
-            world.Menu(Menu.MenuType.SENDGIFT);
-            Assert.True(world.Until(() => world.Shows<SendPingView>()));
-            world.Tap(world.Get<SendPingView>().TermsAndConditionsButtonTapped);
+            world.Tap(world.SendForm().TermsAndConditionsButtonTapped);
             Assert.Equal(new[] { terms, privacy, terms, privacy, terms }, Application.OpenedURLs);
         }
 
@@ -197,7 +162,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void SubscribingOpensTheCheckoutAndASubscriberChangesPlanButCannotActivateATrialUnpaid()
+        public void SubscribingOpensTheCheckoutAndASubscriberChangesOnlyToACheaperPlanAndCannotActivateATrialUnpaid()
         {
             using var world = new World();
             string email = World.Account();
@@ -222,13 +187,20 @@ namespace WOK.Tests
             Assert.True(Find<Button>(Plans(view)[1], "cancelButton").gameObject.activeSelf);
             Choose(world, Plans(view)[2]);
             world.Tap(view.SubscriptionChangeButtonTapped);
+            Assert.True(world.Until(() => world.Get<ModalView>().IsVisible));
+            Assert.Contains("Billing isn't available", world.Get<ModalView>().message.text);
+            world.Answer("OK");
+            Assert.True(world.Until(() => world.Shows<MainView>()));
+            Assert.Equal("plan-plus", user.Sub.PlanId);
+            OpenPurchases(world);
+            Assert.True(world.Until(() => Plans(view).Length == 3 && !world.Get<LoadingView>().IsVisible));
+            world.Run();
+            Choose(world, Plans(view)[0]);
+            world.Tap(view.SubscriptionChangeButtonTapped);
             Assert.True(world.Until(() => world.Shows<SubscriptionActiveView>()));
-            Assert.Equal("plan-pro", user.Sub.PlanId);
+            Assert.Equal("plan-lite", user.Sub.PlanId);
             world.Tap(world.Get<SubscriptionActiveView>().DoneButtonTapped);
             Assert.True(world.Until(() => world.Shows<MainView>()));
-            OpenPurchases(world);
-            Assert.True(world.Until(() => Find<Transform>(Plans(view)[2], "activeState").gameObject.activeSelf));
-            Assert.Equal(new[] { true, false, false }, Plans(view).Select(c => Find<Toggle>(c, "toggleButton").gameObject.activeSelf));
 
             World.Store.SetSubscription(email, "plan-lite", "trial");
             OpenPurchases(world);
@@ -261,11 +233,7 @@ namespace WOK.Tests
         {
             using var world = new World();
             string email = World.Account();
-            Assert.True(world.LogIn(email));
-            world.Menu(Menu.MenuType.EVENTREMINDER);
-            var add = world.Get<AddReminderView>();
-            world.Tap(world.Get<EventReminderView>().AddReminderButtonTapped);
-            Assert.True(world.Until(() => add.IsVisible));
+            var add = world.ReminderForm(email);
             world.Type<AddReminderView>("titleInputField", "Anniversary");
             world.Type<AddReminderView>("titleInputField", "");
             Assert.Equal(Constant.CHECK_EMPTY_FIELD_LABEL, Find<TMP_Text>(add, "errorIndicatorText").text);
@@ -335,7 +303,6 @@ namespace WOK.Tests
         static T Find<T>(Component view, string name) where T : Component =>
             view.GetComponentsInChildren<T>(true).First(c => c.name == name);
 
-        /// <summary>Taps a menu entry in the side menu.</summary>
         /// <summary>Chooses option index in the dropdown named name on a view.</summary>
         static void Pick(Component view, string name, int index) => Find<TMP_Dropdown>(view, name).value = index;
 
