@@ -359,7 +359,7 @@ namespace WOK.Tests
         }
 
         [Fact]
-        public void DeleteAccountWithItsCodeRemovesItAndClearsPlayerPrefs()
+        public void DeleteAccountWithItsResentCodeRemovesItAndClearsPlayerPrefs()
         {
             using var world = new World();
             string email = world.SignIn();
@@ -373,6 +373,8 @@ namespace WOK.Tests
             world.Type<DeleteAccountOtpView>("hiddenOtpInputFiled", "000000");
             Press<DeleteAccountOtpView>(world, "confirmButton", world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
             Assert.True(world.Until(() => world.Text<DeleteAccountOtpView>("errorIndicatorText").Length > 0));
+            world.Tap(world.Get<DeleteAccountOtpView>().ResendButtonTapped);
+            Assert.True(world.Until(() => world.Text<DeleteAccountOtpView>("errorIndicatorText").StartsWith("A new code")));
             TypeOtp<DeleteAccountOtpView>(world, email);
             Press<DeleteAccountOtpView>(world, "confirmButton", world.Get<DeleteAccountOtpView>().ConfrimButtonTapped);
             Assert.True(world.Until(() => world.Shows<AccountDeletedView>()));

@@ -59,6 +59,10 @@ namespace WOK.Tests
             var sent = World.Store.Bricks.Values.Single(b => b.SenderEmail == me);
             Assert.Equal(new[] { friend, "bob@example.com" }, sent.Bulk.Select(r => r.Email));
             Assert.Contains(World.Store.Notifications, n => n.UserId == World.Store.FindUser(friend).Id);
+            world.Menu(WOK.Data.Menu.MenuType.SCAN);
+            world.Tap(world.Get<ScanGatewayView>().ScanButtonTapped);
+            Assert.True(world.Until(() => world.Shows<SendPingBusinessView>()));
+            Assert.Empty(world.Get<SendPingBusinessView>().GetComponentsInChildren<UIReceiverCell>());
             Assert.Empty(Player.Exceptions);
         }
     
@@ -134,7 +138,7 @@ namespace WOK.Tests
             Assert.True(world.Until(() => details.GetComponentsInChildren<UIBusinessBrickDetailsCell>().Any(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.EndsWith("Well done")))));
             Press(world, details, "likeEmojiButton");
             var user = World.Store.FindUser(me);
-            Assert.True(world.Until(() => ping.Reactions.GetValueOrDefault(user.Id) == 1));
+            Assert.True(world.Until(() => ping.Reactions.GetValueOrDefault(user.Id) == 1 && details.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.name == "likeCountText" && t.text == "1")));
             Press(world, details, "reportButton");
             Assert.True(world.Until(() => world.Shows<OrganizationPingReportView>()));
             world.Tap(world.Get<OrganizationPingReportView>().ProceedButtonTapped);
@@ -143,6 +147,41 @@ namespace WOK.Tests
             Assert.Empty(Player.Exceptions);
         }
     
+        [Fact]
+        public void TheSenderOfABusinessPingSwitchesItsVisibilityInItsDetailsAndInAR()
+        {
+            var ping = WallPing(null, "Mine", 60, "org-peak-fitness");
+            using var world = new World();
+            string me = World.Account();
+            ping.SenderId = World.Store.FindUser(me).Id;
+            var nearby = OpenNearby(world, me);
+            world.Tap(nearby.GetComponentsInChildren<UIBusinessDetailsCell>().First(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Peak Fitness")).BusinessButtonTapped);
+            var wall = world.Get<OrganizationMainView>();
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
+            Press(world, Cells(wall)[0], "button");
+            world.Answer("OK");
+            var details = world.Get<OrganizationPingDetailsView>();
+            UIBusinessBrickDetailsCell cell = null;
+            Assert.True(world.Until(() => (cell = details.GetComponentsInChildren<UIBusinessBrickDetailsCell>().FirstOrDefault(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.EndsWith("Mine")))) != null));
+            world.Tap(() => cell.transform.Find("isApprovedToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true);
+            world.Tap(cell.OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => ping.IsPrivate && world.Shows<ModalView>()));
+            world.Answer("OK");
+
+            world.Tap(details.BackButtonTapped);
+            Assert.True(world.Until(() => world.Shows<OrganizationMainView>()));
+            world.Tap(wall.ViewInARButtonTapped);
+            Assert.True(world.Until(() => Cells(Object.FindFirstObjectByType<BusinessARView>()).Length > 0));
+            Press(world, Cells(Object.FindFirstObjectByType<BusinessARView>())[0], "button");
+            BusinessARPingDetailsView ar = null;
+            Assert.True(world.Until(() => (ar = Object.FindFirstObjectByType<BusinessARPingDetailsView>()) != null && ar.transform.Find("messageText").GetComponent<TMPro.TMP_Text>().text.EndsWith("Mine")));
+            world.Tap(() => ar.transform.Find("isApprovedToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = false);
+            world.Tap(ar.OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => !ping.IsPrivate));
+            Assert.Empty(Player.Exceptions);
+            ping.WallAt = World.Store.Now; // no longer ahead of others' pings
+        }
+
         [Fact]
         public void TheFilterByDistanceLeavesOutFarBusinesses()
         {

@@ -162,7 +162,6 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<AnimationView>()));
             Assert.True(world.Until(() => world.Shows<OpenPingModalView>(), 60));
             Set(world, world.Get<OpenPingModalView>(), "privateToggle", true);
-            Set(world, world.Get<OpenPingModalView>(), "publicToggle", false);
             world.Answer("Ping to Wall");
             Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
             Assert.True(gift.IsPrivate);
@@ -266,6 +265,10 @@ namespace WOK.Tests
             Assert.Equal(new[] { ping.Code, older.Code }, cells.Select(c => Field<BrickData>(c, "itemData").Code));
             Assert.Contains("Second", Text(cells[0], "messageText"));
 
+            var details = world.Get<PingDetailsView>();
+            world.Tap(details.ReactionButtonTapped);
+            world.Tap(() => Field<Button>(Field<UIReactionPopup>(details, "uiReactionPopup"), "cheerButton").OnPointerClick(null));
+            Assert.True(world.Until(() => ping.Reactions.Values.SingleOrDefault() == 3 && !world.Shows<LoadingView>()));
             foreach (var (button, reaction) in new[] { ("likeEmojiButton", 1), ("loveEmojiButton", 2), ("cheerEmojiButton", 3) })
             {
                 world.Tap(() => Field<Button>(cells[0], button).OnPointerClick(null));
@@ -385,11 +388,14 @@ namespace WOK.Tests
             world.Tap(() => view.PingsButtonTapped(1));
             var details = world.Get<MyPingDetailsView>();
             Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && Field<UIList>(details, "ownedPingList").Cells.Count == 2));
-            Assert.True(Field<List<ScrollRect>>(details, "pingsScrollViews")[1].gameObject.activeSelf);
             var giftedCell = Field<UIList>(details, "giftedPingList").Cells.Single();
             Assert.Equal("#" + gifted.Code, Text(giftedCell.GetComponent<UIPingCell>(), "pingNumberText"));
             Assert.Equal("Test User", Text(Field<UIList>(details, "receivedPingList").Cells.Single().GetComponent<UIPingCell>(), "pingCodeText"));
+            Assert.True(giftedCell.gameObject.activeInHierarchy);
+            Assert.False(Field<UIList>(details, "ownedPingList").gameObject.activeInHierarchy);
 
+            world.Tap(() => Field<TMP_Dropdown>(details, "pingsDropdown").value = 0);
+            Assert.True(Field<UIList>(details, "ownedPingList").gameObject.activeInHierarchy);
             world.Tap(Field<UIList>(details, "ownedPingList").Cells[1].GetComponent<UIPingCell>().SendPingButtonTapped);
             Assert.True(world.Until(() => world.Shows<SendPingView>()));
         }

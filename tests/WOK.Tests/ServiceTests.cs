@@ -86,20 +86,20 @@ namespace WOK.Tests
         public void ThePushNotificationSettingIsSavedOnTheServerAndShownAgain()
         {
             using var world = new World();
-            string email = World.Account();
-            Assert.True(world.LogIn(email));
+            string email = world.SignIn();
             world.Menu(Menu.MenuType.SETTINGS);
             var setting = world.Get<SettingView>();
             var toggle = Find<UINotificationToggle>(world.Get<ManagePushNotificationsView>(), "notificationToggle");
             world.Tap(setting.PushNotificationsButtonTapped);
             Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()) && toggle.IsOn);
-            world.Tap(toggle.ToggleSprite);
+            world.Tap(() => toggle.GetComponent<Button>().OnPointerClick(null));
             Assert.True(world.Until(() => World.Store.FindUser(email).NotificationEnabled == 0 && !world.Get<LoadingView>().IsVisible));
             world.Tap(world.Get<ManagePushNotificationsView>().BackButtonTapped);
             Assert.True(world.Until(() => setting.IsVisible));
             world.Tap(setting.PushNotificationsButtonTapped);
             Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()));
             Assert.False(toggle.IsOn);
+            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]

@@ -71,13 +71,13 @@ namespace WOK.Tests
         public string Text<T>(string field) where T : MonoBehaviour =>
             Get<T>().GetComponentsInChildren<Transform>(true).First(t => t.name == field).GetComponentInChildren<TMPro.TMP_Text>(true).text;
 
-        /// <summary>Taps the button so labelled on the alert that shows (or on the ping's open alert).</summary>
+        /// <summary>Taps the button so labelled on the alert that shows (or on the ping's open alert), as a person does.</summary>
         public void Answer(string label)
         {
             Assert.True(Until(() => Shows<ModalView>() || Shows<OpenPingModalView>()), "no alert shows");
             UIView alert = Shows<ModalView>() ? Get<ModalView>() : Get<OpenPingModalView>();
             var button = alert.GetComponentsInChildren<UnityEngine.UI.Button>(false).First(b => b.GetComponentInChildren<TMPro.TMP_Text>()?.text == label);
-            Tap(() => { if (alert is ModalView modal) modal.ButtonTapped(button); else ((OpenPingModalView)alert).ButtonTapped(button); });
+            Tap(() => button.OnPointerClick(null));
         }
 
         /// <summary>Taps the side menu's entry for a menu.</summary>
