@@ -22,10 +22,6 @@ namespace UnityEngine.Events
         {
             foreach (var (target, method, argument) in persistent.ToArray()) method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, new object[] { argument }, null);
         }
-        protected void InvokeAll(params object[] args)
-        {
-            foreach (var listener in listeners.ToArray()) listener.DynamicInvoke(args);
-        }
     }
 
     [Serializable]
