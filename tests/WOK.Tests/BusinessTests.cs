@@ -150,12 +150,12 @@ namespace WOK.Tests
         [Fact]
         public void TheSenderOfABusinessPingSwitchesItsVisibilityInItsDetailsAndInAR()
         {
-            var ping = WallPing(null, "Mine", 60, "org-peak-fitness");
+            var ping = WallPing(null, "Mine", 60, "org-riverside-books");
             using var world = new World();
             string me = World.Account();
             ping.SenderId = World.Store.FindUser(me).Id;
             var nearby = OpenNearby(world, me);
-            world.Tap(nearby.GetComponentsInChildren<UIBusinessDetailsCell>().First(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Peak Fitness")).BusinessButtonTapped);
+            world.Tap(nearby.GetComponentsInChildren<UIBusinessDetailsCell>().First(c => c.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "Riverside Books")).BusinessButtonTapped);
             var wall = world.Get<OrganizationMainView>();
             Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
             Press(world, Cells(wall)[0], "button");
