@@ -304,10 +304,8 @@ name = ""text"" an input field, name: on|off a toggle, name: ""option"" (value i
 
         static string Suggest(MonoBehaviour view, Button button)
         {
-            var handlers = Handlers(view.GetType()).ToList();
-            var named = handlers.FirstOrDefault(m => m.GetParameters().Length == 0 && (Same(m.Name, button.name + "Tapped") || Same(m.Name, button.name.Replace("Button", "") + "ButtonTapped")));
-            var byButton = handlers.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(Button));
-            return named != null ? ", e.g. " + named.Name : byButton != null ? $", e.g. {byButton.Name} {LabelText(button)}" : "";
+            var named = Handlers(view.GetType()).FirstOrDefault(m => m.GetParameters().Length == 0 && (Same(m.Name, button.name + "Tapped") || Same(m.Name, button.name.Replace("Button", "") + "ButtonTapped")));
+            return named != null ? ", e.g. " + named.Name : "";
         }
 
         static string TypeInto(string name, string text)
