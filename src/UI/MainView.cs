@@ -101,6 +101,12 @@ namespace WOK.UI
                 }
                 string animation = this.BricksController.GetOpenBrickAnimation();
                 Debug.Log(animation);
+                // A ping whose animation is not known (an empty name) goes straight to the attach
+                // prompt, as "no_animation" does.
+                if (string.IsNullOrEmpty(animation))
+                {
+                    animation = "no_animation";
+                }
                 if (!string.IsNullOrEmpty(animation))
                 {
                     // The "no_animation" marker skips the animation and goes straight to the
@@ -126,8 +132,8 @@ namespace WOK.UI
                             });
                         return;
                     }
-                    // Any other non-empty animation name plays first and the attach prompt opens
-                    // when it ends; an empty name leaves the wall without input.
+                    // Any other animation name plays first and the attach prompt opens when it
+                    // ends.
                     AnimationView.Instance.ShowAnimation(animation, () => 
                     {
                         OpenPingModalView.Instance.ShowAlert("Attach to Wall", "How would you like your Ping to be viewed?", new string[] { "Ping to Wall" }, (buttonName, isPrivate) =>

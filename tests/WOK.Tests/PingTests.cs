@@ -147,19 +147,21 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == brick.Code)));
         }
 
-        [Fact]
-        public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately()
+        [Theory]
+        [InlineData("anim-balloon")]
+        [InlineData("")] // no animation the app knows: straight to the attach prompt
+        public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately(string animation)
         {
             using var world = new World();
             string me = world.SignIn();
-            var gift = Gift(World.Account(), me, "anim-balloon");
+            var gift = Gift(World.Account(), me, animation);
             world.Menu(MenuType.MYPINGS);
             Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(world.Get<MyPingsView>(), "receivedPingsCountText") == "1 Pings"));
             world.Tap(() => world.Get<MyPingsView>().PingsButtonTapped(2));
             var list = Field<UIList>(world.Get<MyPingDetailsView>(), "receivedPingList");
             Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && list.Cells.Count == 1));
             world.Tap(list.Cells[0].GetComponent<UIPingCell>().OpenPingButtonTapped);
-            Assert.True(world.Until(() => world.Shows<AnimationView>()));
+            if (animation != "") Assert.True(world.Until(() => world.Shows<AnimationView>()));
             Assert.True(world.Until(() => world.Shows<OpenPingModalView>(), 60));
             Set(world, world.Get<OpenPingModalView>(), "privateToggle", true);
             world.Answer("Ping to Wall");
