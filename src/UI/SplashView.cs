@@ -64,13 +64,22 @@ namespace WOK.UI
                             ? versionGate.ForceMessage
                             : versionGate.Message;
 
+                        // Only a forced update holds the app here; after a notice either button
+                        // goes on.
                         ModalView.Instance.ShowAlert(
                             "App Update",
                             message,
-                            new[] { "Update" },
+                            versionGate.ForceUpdate ? new[] { "Update" } : new[] { "Update", "Later" },
                             (buttonName) =>
                             {
-                                Application.OpenURL(versionGate.StoreUrl);
+                                if (buttonName == "Update")
+                                {
+                                    Application.OpenURL(versionGate.StoreUrl);
+                                }
+                                if (!versionGate.ForceUpdate)
+                                {
+                                    CheckGuideView();
+                                }
                             });
                     },
                     (error) =>

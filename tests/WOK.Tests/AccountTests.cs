@@ -147,6 +147,8 @@ namespace WOK.Tests
                 Assert.Equal("App Update", world.Text<ModalView>("title"));
                 world.Run(3);
                 Assert.False(world.Shows<GuideView>() || world.Shows<LoginView>());
+                world.Answer("Later"); // the server's notice is not forced
+                Assert.True(world.Until(() => world.Shows<GuideView>()));
             }
             finally { World.Store.AppVersion = "1.3"; }
         }
