@@ -100,12 +100,14 @@ namespace WOK.UI
                     // On Login success, Try getting the user's subscription status
                     PurchaseController.GetSubscriptionStatus(() =>
                     {
+                        // A failed load leaves the splash for LoginView, where the user logs in
+                        // again.
                         BricksController.LoadAllBricksData(
                             () => segueToMainView.Perform(),
-                            (error) => Debug.Log(error)
+                            (error) => { Debug.Log(error); segueToLoginView.Perform(); }
                         );
                     },
-                    (error) => Debug.Log(error));
+                    (error) => { Debug.Log(error); segueToLoginView.Perform(); });
                 }, () =>
                 {
                     segueToLoginView.Perform();

@@ -137,6 +137,18 @@ namespace WOK.Tests
         }
 
         [Fact]
+        public void StartUpGoesToLoginWhenThePingsFailToLoadAfterTheStoredLogin()
+        {
+            using var world = new World();
+            string email = world.SignIn();
+
+            using var again = world.Restart();
+            Assert.True(again.Until(() => again.Get<PurchaseModel>().GetSubscriptionStatusData.Status != null));
+            lock (World.Store.Sync) World.Store.EndSessions(ServerUser(email)); // the session ends while the pings load
+            Assert.True(again.Until(() => again.Shows<LoginView>()));
+        }
+
+        [Fact]
         public void StartUpAsksForAnUpdateWhenTheServerAnnouncesANewerVersion()
         {
             World.Store.AppVersion = "1.4";
