@@ -99,9 +99,9 @@ namespace WOK.UI
         {
             Debug.Log("OnQrCodeDetect   " + dataText);
             // Takes the last path segment of the decoded URL as the label id; a trailing slash is
-            // trimmed, so ".../scan/abc/" yields "abc". A string that is not an absolute URI
-            // throws here.
-            string labelId = new System.Uri(dataText).Segments.Last().TrimEnd('/');
+            // trimmed, so ".../scan/abc/" yields "abc". Text that is not an absolute URI is sent
+            // as it is, for the server to verify.
+            string labelId = System.Uri.TryCreate(dataText, System.UriKind.Absolute, out System.Uri uri) ? uri.Segments.Last().TrimEnd('/') : dataText;
 
             OrganizationBricksController.VerifyQRCode(labelId, (data) =>
             {

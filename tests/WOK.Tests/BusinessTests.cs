@@ -92,6 +92,10 @@ namespace WOK.Tests
             QRCodeDecodeController.Scan("https://scanner.example/labels/scan/unknown-label");
             Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
             Assert.True(world.Until(() => world.Shows<ScanGatewayView>()));
+            world.Answer("OK");
+            world.Tap(scan.ScanningStart);
+            QRCodeDecodeController.Scan("WOK label 42"); // text, not a link
+            Assert.True(world.Until(() => world.Shows<ModalView>() && world.Get<ModalView>().message.text == "QR is not valid"));
             Assert.Empty(Player.Exceptions);
         }
     
