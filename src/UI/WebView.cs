@@ -39,7 +39,8 @@ namespace WOK.UI
                 webView.SetAcceptThirdPartyCookies(true); // For cookie-based auth like YouTube                
                 webView.OnPageFinished += WebView_OnPageFinished;
             }
-            // The native view appears only after the page finishes loading.
+            // The native view appears only after the page finishes loading, if the wrapper is
+            // still open then.
             webView.Load(url);
             ViewWillAppear();
             SetVisible(true);//Show
@@ -48,7 +49,8 @@ namespace WOK.UI
 
         void WebView_OnPageFinished(UniWebView webView, int statusCode, string url)
         {
-            webView.Show();
+            if (IsVisible)
+                webView.Show();
         }
 
         public void CloseWebView()
