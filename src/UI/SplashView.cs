@@ -64,13 +64,22 @@ namespace WOK.UI
                             ? versionGate.ForceMessage
                             : versionGate.Message;
 
+                        // Only a forced update holds the app here; after a notice either button
+                        // goes on.
                         ModalView.Instance.ShowAlert(
                             "App Update",
                             message,
-                            new[] { "Update" },
+                            versionGate.ForceUpdate ? new[] { "Update" } : new[] { "Update", "Later" },
                             (buttonName) =>
                             {
-                                Application.OpenURL(versionGate.StoreUrl);
+                                if (buttonName == "Update")
+                                {
+                                    Application.OpenURL(versionGate.StoreUrl);
+                                }
+                                if (!versionGate.ForceUpdate)
+                                {
+                                    CheckGuideView();
+                                }
                             });
                     },
                     (error) =>
@@ -91,12 +100,14 @@ namespace WOK.UI
                     // On Login success, Try getting the user's subscription status
                     PurchaseController.GetSubscriptionStatus(() =>
                     {
+                        // A failed load leaves the splash for LoginView, where the user logs in
+                        // again.
                         BricksController.LoadAllBricksData(
                             () => segueToMainView.Perform(),
-                            (error) => Debug.Log(error)
+                            (error) => { Debug.Log(error); segueToLoginView.Perform(); }
                         );
                     },
-                    (error) => Debug.Log(error));
+                    (error) => { Debug.Log(error); segueToLoginView.Perform(); });
                 }, () =>
                 {
                     segueToLoginView.Perform();

@@ -137,6 +137,18 @@ namespace WOK.Tests
         }
 
         [Fact]
+        public void StartUpGoesToLoginWhenThePingsFailToLoadAfterTheStoredLogin()
+        {
+            using var world = new World();
+            string email = world.SignIn();
+
+            using var again = world.Restart();
+            Assert.True(again.Until(() => again.Get<PurchaseModel>().GetSubscriptionStatusData.Status != null));
+            lock (World.Store.Sync) World.Store.EndSessions(ServerUser(email)); // the session ends while the pings load
+            Assert.True(again.Until(() => again.Shows<LoginView>()));
+        }
+
+        [Fact]
         public void StartUpAsksForAnUpdateWhenTheServerAnnouncesANewerVersion()
         {
             World.Store.AppVersion = "1.4";
@@ -147,6 +159,8 @@ namespace WOK.Tests
                 Assert.Equal("App Update", world.Text<ModalView>("title"));
                 world.Run(3);
                 Assert.False(world.Shows<GuideView>() || world.Shows<LoginView>());
+                world.Answer("Later"); // the server's notice is not forced
+                Assert.True(world.Until(() => world.Shows<GuideView>()));
             }
             finally { World.Store.AppVersion = "1.3"; }
         }
