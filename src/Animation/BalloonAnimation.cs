@@ -92,6 +92,9 @@ namespace WOK.Animation
             // any sequence exists.
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            // The balloons' endless turns run outside the sequence, so they are killed apart.
+            balloonObjectTween.ForEach(tween => tween.Kill());
+            balloonObjectTween.Clear();
 
             animationAudioSource.Stop();
             boxAnimator.SetTrigger("resetBox");
@@ -106,6 +109,8 @@ namespace WOK.Animation
             boxAnimator.SetTrigger("resetBox");
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            balloonObjectTween.ForEach(tween => tween.Kill());
+            balloonObjectTween.Clear();
 
             giftboxSequence = DOTween.Sequence();
 

@@ -75,12 +75,11 @@ namespace WOK.Animation
             OnCompleted?.Invoke();
         }
 
-        /// <summary>
-        /// Only raises OnCompleted and stops nothing. The sequence and particles halt only through
-        /// StopAnimation.
-        /// </summary>
         public override void SkipAnimation()
         {
+            // Stop all animations
+            StopAllAnimation();
+
             // Invoke the OnCompleted callback if provided
             OnCompleted?.Invoke();
         }

@@ -168,6 +168,35 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
         }
 
+        [Theory]
+        [InlineData("anim-teddybear", 1f)]
+        [InlineData("anim-balloon", 12f)]
+        public void ASkippedOpeningStopsWhereItIsAndAsksOnce(string animation, float after)
+        {
+            using var world = new World();
+            string me = world.SignIn();
+            var gift = Gift(World.Account(), me, animation);
+            world.Menu(MenuType.MYPINGS);
+            Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(world.Get<MyPingsView>(), "receivedPingsCountText") == "1 Pings"));
+            world.Tap(() => world.Get<MyPingsView>().PingsButtonTapped(2));
+            var list = Field<UIList>(world.Get<MyPingDetailsView>(), "receivedPingList");
+            Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && list.Cells.Count == 1));
+            world.Tap(list.Cells[0].GetComponent<UIPingCell>().OpenPingButtonTapped);
+            Assert.True(world.Until(() => world.Shows<AnimationView>()));
+            world.Run(after);
+            world.Tap(world.Get<AnimationView>().SkipGiftAnimation);
+            var scene = Field<GameObject>(world.Get<WOK.Models.GiftAnimationsModel>(), "animationObject").GetComponentsInChildren<Transform>(true);
+            string Pose() => string.Join(" ", scene.Select(t => $"{t.position}{t.rotation}{t.localScale}"));
+            string pose = Pose();
+            Assert.True(world.Until(() => world.Shows<OpenPingModalView>()));
+            Set(world, world.Get<OpenPingModalView>(), "privateToggle", true);
+            world.Run(30);
+            Assert.Equal(pose, Pose());
+            world.Answer("Ping to Wall");
+            Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
+            Assert.True(gift.IsPrivate);
+        }
+
         [Fact]
         public void ScheduleAGiftForALaterDay()
         {
