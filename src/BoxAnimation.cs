@@ -57,11 +57,10 @@ public class BoxAnimation : MonoBehaviour
         giftboxSequence = DOTween.Sequence();
 
         giftboxSequence.AppendInterval(0.2f);
-        // The ease is applied to the sequence, not to each move, as SetEase returns the sequence.
-        giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1)).SetEase(easyTypeAnim);
+        giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1).SetEase(easyTypeAnim));
         // A 0.5 unit rise over 0.2 s and fall back gives a short bounce after the 1 s drop.
-        giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + 0.5f, 0.2f)).SetEase(easyTypeAnim);
-        giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+        giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + 0.5f, 0.2f).SetEase(easyTypeAnim));
+        giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
         giftboxSequence.AppendCallback(() =>
         {
             Debug.Log("move animation complete");

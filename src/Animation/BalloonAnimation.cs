@@ -119,17 +119,15 @@ namespace WOK.Animation
             {
                 animationAudioSource.PlayOneShot(animationAudioClip);
             });
-            // SetEase binds to the Sequence that Append returns, so it eases the whole sequence
-            // rather than only this move.
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {

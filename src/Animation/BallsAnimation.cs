@@ -103,16 +103,15 @@ namespace WOK.Animation
             {
                 animationAudioSource.PlayOneShot(animationAudioClip);
             });
-            // SetEase here eases the whole sequence returned by Append, not only this move.
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {

@@ -121,13 +121,13 @@ namespace WOK.Animation
             });
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {

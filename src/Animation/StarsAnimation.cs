@@ -148,9 +148,9 @@ namespace WOK.Animation
 
             // The box falls to yPlatfom, bounces 0.5 up and settles: with -3 it goes to -3, then
             // -2.5, then -3.
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + .5f, 0.2f)).SetEase(easyTypeAnim);
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + .5f, 0.2f).SetEase(easyTypeAnim));
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {

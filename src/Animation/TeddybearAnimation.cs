@@ -136,9 +136,9 @@ namespace WOK.Animation
             });
 
             // With yPlatfom -3 the box goes to -3, then -2.5, then -3.
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + .5f, 0.2f)).SetEase(easyTypeAnim);
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + .5f, 0.2f).SetEase(easyTypeAnim));
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {
