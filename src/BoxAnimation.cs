@@ -25,6 +25,9 @@ public class BoxAnimation : MonoBehaviour
     private Sequence giftboxAroundSequence;
     private Vector3 giftBoxStartPos;
     private Vector3 giftStartPos;
+    private Vector3 giftStartScale;
+    private List<Vector3> giftAroundStartPos;
+    private Tween giftRotateTween;
     private Action animationCompelete;
 
     // Start is called before the first frame update
@@ -34,6 +37,8 @@ public class BoxAnimation : MonoBehaviour
         instance = this;
         giftBoxStartPos = giftBox.transform.localPosition;
         giftStartPos = giftObject.transform.localPosition;
+        giftStartScale = giftObject.transform.localScale;
+        giftAroundStartPos = giftAroundObject.ConvertAll(x => x.transform.localPosition);
        
     }
 
@@ -45,14 +50,22 @@ public class BoxAnimation : MonoBehaviour
         animationCompelete = OnSuccess;
         giftBox.transform.localPosition = giftBoxStartPos;
         giftObject.transform.localPosition = giftStartPos;
+        giftObject.transform.localScale = giftStartScale;
+        for (int i = 0; i < giftAroundObject.Count; i++)
+        {
+            giftAroundObject[i].SetActive(false);
+            giftAroundObject[i].transform.localPosition = giftAroundStartPos[i];
+        }
         boxAnimator.SetTrigger("resetBox");
         // Both sequences are killed together because the orbit sequence only exists after a full
-        // play has begun.
+        // play has begun. The spin and the orbit of a previous play end with them.
         if (giftboxSequence != null)
         {
             giftboxSequence.Kill();
             giftboxAroundSequence.Kill();
         }
+        giftRotateTween.Kill();
+        StopAllCoroutines();
 
         giftboxSequence = DOTween.Sequence();
 
@@ -82,9 +95,9 @@ public class BoxAnimation : MonoBehaviour
         giftboxSequence.AppendCallback(() =>
         {
             giftAroundObject.ForEach(x => x.SetActive(true)); 
-            // Endless 360 degree turn every 5 s; it is not part of either sequence, so Reset does
-            // not stop it.
-            giftObject.transform.DORotate(new Vector3(0, 360, 0), 5f, RotateMode.FastBeyond360).SetEase(Ease.Linear)
+            // Endless 360 degree turn every 5 s; it is not part of either sequence, so Reset and
+            // a replay kill it apart.
+            giftRotateTween = giftObject.transform.DORotate(new Vector3(0, 360, 0), 5f, RotateMode.FastBeyond360).SetEase(Ease.Linear)
                     .SetLoops(-1, LoopType.Restart);
         });
         giftboxSequence.AppendCallback(() =>
@@ -148,6 +161,7 @@ public class BoxAnimation : MonoBehaviour
     {
         giftboxSequence.Kill();
         giftboxAroundSequence.Kill();
+        giftRotateTween.Kill();
         StopAllCoroutines();
     }
 }

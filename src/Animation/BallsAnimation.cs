@@ -95,6 +95,8 @@ namespace WOK.Animation
             boxAnimator.SetTrigger("resetBox");
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            scaleTween.Kill();
+            fadeTween.Kill();
 
             giftboxSequence = DOTween.Sequence();
 

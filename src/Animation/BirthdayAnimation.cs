@@ -111,6 +111,11 @@ namespace WOK.Animation
                 giftboxSequence.Kill();
                 giftboxAroundSequence.Kill();
             }
+            // The orbit and the endless loops of a previous run end before this run starts its own.
+            StopAllCoroutines();
+            cakeTween.Kill();
+            scaleTween.Kill();
+            fadeTween.Kill();
 
             giftboxSequence = DOTween.Sequence();
 

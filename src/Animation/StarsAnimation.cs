@@ -130,9 +130,14 @@ namespace WOK.Animation
             boxAnimator.SetTrigger("resetBox");
 
 
-            // Kills any previous run so two sequences never drive the same box at once.
+            // Kills any previous run, its sequence and its endless loops, so two runs never drive
+            // the same objects at once.
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            starScaleTween.Kill();
+            starRotateTween.Kill();
+            scaleTween.Kill();
+            fadeTween.Kill();
 
             giftboxSequence = DOTween.Sequence();
 

@@ -39,6 +39,10 @@ namespace WOK.Animation
         private Sequence giftboxSequence;
         private Vector3 giftBoxStartPos;
         private Vector3 giftStartPos;
+        private Vector3 giftStartScale;
+        private Vector3 cameraStartPos;
+        private Vector3 bigHugsTxtStartPos;
+        private Vector3 bigHugsTxtStartScale;
 
         #region API
 
@@ -48,6 +52,11 @@ namespace WOK.Animation
             giftBoxStartPos = giftBox.transform.localPosition;
             // Saved so each replay restores the bear's position after it has risen to 0.7.
             giftStartPos = teddyBearObject.transform.localPosition;
+            // The bear's scale, the text's pose and the camera are saved for each replay too.
+            giftStartScale = teddyBearObject.transform.localScale;
+            cameraStartPos = cameraObject.transform.position;
+            bigHugsTxtStartPos = bigHugsTxtObject.transform.position;
+            bigHugsTxtStartScale = bigHugsTxtObject.transform.localScale;
             // Set the Camera's target texture to the provided RenderTexture
             camera.targetTexture = renderTexture;
 
@@ -95,7 +104,8 @@ namespace WOK.Animation
 
         /// <summary>
         /// Bear scale, rotation and the active flags of the bear, text and heart are left as they
-        /// are. DisplayAnimation restores only the box and bear positions.
+        /// are. DisplayAnimation hides them and puts them, the box and the camera back before a
+        /// replay.
         /// </summary>
         private void StopAllAnimation()
         {
@@ -120,6 +130,13 @@ namespace WOK.Animation
             // Reset the gift box position
             giftBox.transform.localPosition = giftBoxStartPos;
             teddyBearObject.transform.localPosition = giftStartPos;
+            teddyBearObject.transform.localScale = giftStartScale;
+            cameraObject.transform.position = cameraStartPos;
+            bigHugsTxtObject.transform.position = bigHugsTxtStartPos;
+            bigHugsTxtObject.transform.localScale = bigHugsTxtStartScale;
+            teddyBearObject.SetActive(false);
+            bigHugsTxtObject.SetActive(false);
+            heartObject.SetActive(false);
             boxAnimator.SetTrigger("resetBox");
 
 

@@ -33,6 +33,9 @@ namespace WOK.Animation
 
         private Sequence giftboxSequence;
         private Vector3 giftBoxStartPos;
+        private Vector3 cameraStartPos;
+        private Vector3 thanksGivingTxtStartPos;
+        private Vector3 thanksGivingTxtStartScale;
 
         #region API
 
@@ -40,6 +43,10 @@ namespace WOK.Animation
         {
             // Store the start position of the gift box
             giftBoxStartPos = giftBox.transform.localPosition;
+            // The text's pose and the camera are saved so a replay starts from them again.
+            cameraStartPos = cameraObject.transform.position;
+            thanksGivingTxtStartPos = thanksGivingTxtObject.transform.localPosition;
+            thanksGivingTxtStartScale = thanksGivingTxtObject.transform.localScale;
 
             // Set the Camera's target texture to the provided RenderTexture
             camera.targetTexture = renderTexture;
@@ -87,7 +94,7 @@ namespace WOK.Animation
         #region Private Methods
 
         /// <summary>
-        /// Leaves the text active at its raised, scaled pose. DisplayAnimation does not move it
+        /// Leaves the text active at its raised, scaled pose. DisplayAnimation hides it and moves it
         /// back.
         /// </summary>
         private void StopAllAnimation()
@@ -116,6 +123,10 @@ namespace WOK.Animation
 
             // Reset the gift box position
             giftBox.transform.localPosition = giftBoxStartPos;
+            cameraObject.transform.position = cameraStartPos;
+            thanksGivingTxtObject.transform.localPosition = thanksGivingTxtStartPos;
+            thanksGivingTxtObject.transform.localScale = thanksGivingTxtStartScale;
+            thanksGivingTxtObject.SetActive(false);
             boxAnimator.SetTrigger("resetBox");
 
 
