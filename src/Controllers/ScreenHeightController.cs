@@ -69,9 +69,10 @@ namespace WOK.Controllers
         // Called when the keyboard is shown with height in pixels
         private void OnKeyboardShow(int height)
         {
-            // Null if none of the listed fields has focus; the later calls dereference it without
-            // a check.
+            // Null if none of the listed fields has focus: then there is nothing to lift.
             var currentInput = GetInput;
+            if (currentInput == null)
+                return;
 
             // Same input but the keyboard height changed: reset before re-applying
             if (previousInput == currentInput && previousHeight != height)
@@ -107,9 +108,8 @@ namespace WOK.Controllers
         // Animates the viewport up to avoid keyboard overlap
         private void AdjustViewportForKeyboard(TMP_InputField inputField, int keyboardHeightPx)
         {
-            // The tween is not stored in tween, so DoReset cannot kill it; a reset that runs while
-            // it is still moving starts a competing tween.
-            parent.DOAnchorPosY(
+            // Stored in tween, so a reset that runs while it is still moving kills it first.
+            tween = parent.DOAnchorPosY(
                     MobileInputModel.GetTargetYPos(
                         inputField.GetComponent<RectTransform>(),
                         canvas,
@@ -138,7 +138,8 @@ namespace WOK.Controllers
             }
             else
             {
-                // Snaps into place without an animation and leaves any running tween alone.
+                // Snaps into place without an animation, after stopping any running tween.
+                tween.Kill();
                 parent.anchoredPosition = Vector2.zero;
             }
         }
