@@ -49,18 +49,15 @@ public static class CountryCodeExtenstion
         // When no code matches, the result is an empty code followed by the whole number.
         string[] splited = { string.Empty, phoneNumber };
 
-        // The first code found anywhere in the number wins, in list order, so a shorter code
-        // listed earlier can match before a longer one.
+        // The longest code the number starts with wins, so a shorter code listed earlier that is
+        // its prefix does not.
         for (int i = 0; i < CountryCode.Count; i++)
         {
             string dialCode = CountryCode[i].DialingCode;
-            if (phoneNumber.Contains(dialCode))
+            if (phoneNumber.StartsWith(dialCode) && dialCode.Length > splited[0].Length)
             {
-                // If the code appears more than once, only the text after its first occurrence is
-                // kept in the second slot.
-                splited = phoneNumber.Split(dialCode);
-                splited[0] = dialCode;
-                return splited;
+                // Everything after the code is the local number.
+                splited = new string[] { dialCode, phoneNumber.Substring(dialCode.Length) };
             }
         }
 
