@@ -92,6 +92,9 @@ namespace WOK.Animation
             // any sequence exists.
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            // The balloons' endless turns run outside the sequence, so they are killed apart.
+            balloonObjectTween.ForEach(tween => tween.Kill());
+            balloonObjectTween.Clear();
 
             animationAudioSource.Stop();
             boxAnimator.SetTrigger("resetBox");
@@ -106,6 +109,8 @@ namespace WOK.Animation
             boxAnimator.SetTrigger("resetBox");
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            balloonObjectTween.ForEach(tween => tween.Kill());
+            balloonObjectTween.Clear();
 
             giftboxSequence = DOTween.Sequence();
 
@@ -114,17 +119,15 @@ namespace WOK.Animation
             {
                 animationAudioSource.PlayOneShot(animationAudioClip);
             });
-            // SetEase binds to the Sequence that Append returns, so it eases the whole sequence
-            // rather than only this move.
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {

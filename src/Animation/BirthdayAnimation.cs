@@ -111,6 +111,11 @@ namespace WOK.Animation
                 giftboxSequence.Kill();
                 giftboxAroundSequence.Kill();
             }
+            // The orbit and the endless loops of a previous run end before this run starts its own.
+            StopAllCoroutines();
+            cakeTween.Kill();
+            scaleTween.Kill();
+            fadeTween.Kill();
 
             giftboxSequence = DOTween.Sequence();
 
@@ -121,13 +126,13 @@ namespace WOK.Animation
             });
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom + 0.5f, 0.2f).SetEase(easyTypeAnim));
             giftboxSequence
                 .Append(giftBox.transform
-                    .DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+                    .DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {

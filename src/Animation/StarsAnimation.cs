@@ -130,9 +130,14 @@ namespace WOK.Animation
             boxAnimator.SetTrigger("resetBox");
 
 
-            // Kills any previous run so two sequences never drive the same box at once.
+            // Kills any previous run, its sequence and its endless loops, so two runs never drive
+            // the same objects at once.
             if (giftboxSequence != null)
                 giftboxSequence.Kill();
+            starScaleTween.Kill();
+            starRotateTween.Kill();
+            scaleTween.Kill();
+            fadeTween.Kill();
 
             giftboxSequence = DOTween.Sequence();
 
@@ -148,9 +153,9 @@ namespace WOK.Animation
 
             // The box falls to yPlatfom, bounces 0.5 up and settles: with -3 it goes to -3, then
             // -2.5, then -3.
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1f)).SetEase(easyTypeAnim);
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + .5f, 0.2f)).SetEase(easyTypeAnim);
-            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f)).SetEase(easyTypeAnim);
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 1f).SetEase(easyTypeAnim));
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom + .5f, 0.2f).SetEase(easyTypeAnim));
+            giftboxSequence.Append(giftBox.transform.DOLocalMoveY(yPlatfom, 0.2f).SetEase(easyTypeAnim));
 
             giftboxSequence.AppendCallback(() =>
             {
