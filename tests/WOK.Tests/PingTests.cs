@@ -147,12 +147,9 @@ namespace WOK.Tests
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == brick.Code)));
         }
 
-        [Theory]
-        [InlineData("anim-balloon")]
-        [InlineData("")] // no animation the app knows: straight to the attach prompt
-        public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately(string animation)
+        /// <summary>Signs in, receives a ping with this animation and taps Open on it in MyPingDetailsView.</summary>
+        static WOK.Server.Brick OpenReceived(World world, string animation)
         {
-            using var world = new World();
             string me = world.SignIn();
             var gift = Gift(World.Account(), me, animation);
             world.Menu(MenuType.MYPINGS);
@@ -161,6 +158,16 @@ namespace WOK.Tests
             var list = Field<UIList>(world.Get<MyPingDetailsView>(), "receivedPingList");
             Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && list.Cells.Count == 1));
             world.Tap(list.Cells[0].GetComponent<UIPingCell>().OpenPingButtonTapped);
+            return gift;
+        }
+
+        [Theory]
+        [InlineData("anim-balloon")]
+        [InlineData("")] // no animation the app knows: straight to the attach prompt
+        public void OpenAReceivedPingPlaysItsAnimationAndPinsItPrivately(string animation)
+        {
+            using var world = new World();
+            var gift = OpenReceived(world, animation);
             if (animation != "") Assert.True(world.Until(() => world.Shows<AnimationView>()));
             Assert.True(world.Until(() => world.Shows<OpenPingModalView>(), 60));
             Set(world, world.Get<OpenPingModalView>(), "privateToggle", true);
@@ -176,14 +183,7 @@ namespace WOK.Tests
         public void ASkippedOpeningStopsWhereItIsAndAsksOnce(string animation, float after)
         {
             using var world = new World();
-            string me = world.SignIn();
-            var gift = Gift(World.Account(), me, animation);
-            world.Menu(MenuType.MYPINGS);
-            Assert.True(world.Until(() => world.Shows<MyPingsView>() && Text(world.Get<MyPingsView>(), "receivedPingsCountText") == "1 Pings"));
-            world.Tap(() => world.Get<MyPingsView>().PingsButtonTapped(2));
-            var list = Field<UIList>(world.Get<MyPingDetailsView>(), "receivedPingList");
-            Assert.True(world.Until(() => world.Shows<MyPingDetailsView>() && list.Cells.Count == 1));
-            world.Tap(list.Cells[0].GetComponent<UIPingCell>().OpenPingButtonTapped);
+            var gift = OpenReceived(world, animation);
             Assert.True(world.Until(() => world.Shows<AnimationView>()));
             world.Run(after);
             world.Tap(world.Get<AnimationView>().SkipGiftAnimation);
