@@ -94,13 +94,18 @@ namespace WOK.UI
 
         private void DisplayItem()
         {
+            // The callbacks below may run after the cell has moved on to another item: each stores
+            // on the item it was asked for and shows its picture only while that item is shown.
+            var item = itemData;
             ThumbnailsController.Instance.GetThumbnailImage(itemData.IconUrl, (image) =>
             {
                 if (image == null)
                     return;
                 // The rect covers the whole texture. Pivot Vector2.zero is the bottom-left corner.
                 Sprite imageSprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
-                itemData.OccasionImage = imageSprite;
+                item.OccasionImage = imageSprite;
+                if (item == itemData)
+                    occasionPic.sprite = imageSprite;
             });
 
             brickIdText.text = $"<color=#CA387D>Ping </color><color=#717171>#{itemData.Code}</color>";
@@ -111,8 +116,7 @@ namespace WOK.UI
             likeCountText.text = itemData.TotalLikes.ToString();
             smileyCountText.text = itemData.TotalCheers.ToString();
             loveCountText.text = itemData.TotalLoves.ToString();
-            // This takes whatever OccasionImage holds now. If the callback above runs after this
-            // line, its sprite shows only on a later UpdateContent.
+            // The icon callback above also sets this when it runs later.
             occasionPic.sprite = itemData.OccasionImage;
             // The toggle mirrors IsPrivate, and OnSetBrickVisibilityStatus sends its state back as
             // the visibility value.
@@ -123,6 +127,8 @@ namespace WOK.UI
 
             ThumbnailsController.Instance.GetThumbnailImage(itemData.Image, (image) =>
             {
+                if (item != itemData)
+                    return;
                 if (image != null)
                 {
                     Sprite imageSprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);

@@ -93,12 +93,17 @@ namespace WOK.UI
 
         private void DisplayItem()
         {
+            // The callbacks below may run after the cell has moved on to another item: each stores
+            // on the item it was asked for and shows its picture only while that item is shown.
+            var item = itemData;
             ThumbnailsController.Instance.GetThumbnailImage(itemData.IconUrl, (image) =>
             {
                 if (image == null)
                     return;
                 Sprite imageSprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
-                itemData.OccasionImage = imageSprite;
+                item.OccasionImage = imageSprite;
+                if (item == itemData)
+                    occasionPic.sprite = imageSprite;
             });
 
             brickIdText.text = $"<color=#CA387D>Ping </color><color=#717171>#{itemData.Code}</color>";
@@ -119,8 +124,7 @@ namespace WOK.UI
             likeCountText.text = itemData.TotalLikes.ToString();
             smileyCountText.text = itemData.TotalCheers.ToString();
             loveCountText.text = itemData.TotalLoves.ToString();
-            // This uses OccasionImage as it is now. A sprite stored by the callback above after
-            // this line appears only on a later update.
+            // The icon callback above also sets this when it runs later.
             occasionPic.sprite = itemData.OccasionImage;
             // The toggle shows IsPrivate, and OnSetBrickVisibilityStatus returns its state as the
             // visibility value.
@@ -131,6 +135,8 @@ namespace WOK.UI
 
             ThumbnailsController.Instance.GetThumbnailImage(itemData.Image, (image) =>
             {
+                if (item != itemData)
+                    return;
                 if (image != null)
                 {
                     Sprite imageSprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
