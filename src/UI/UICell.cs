@@ -66,10 +66,13 @@ namespace WOK.UI {
 
         /// <summary>
         /// The image is hidden first so a reused cell doesn't show the previous item's sprite until
-        /// the new thumbnail arrives.
+        /// the new thumbnail arrives. A reveal still running for the previous item is completed
+        /// first, so it ends (and reports) for that item and no longer scales the cell.
         /// </summary>
         public override void UpdateContent (BrickData itemData) {
             pingWallImage.gameObject.SetActive (false);
+            if (this.itemData != itemData && giftboxSequence.IsActive ())
+                giftboxSequence.Complete (true);
             this.itemData = itemData;
             HighlightContent ();
             LoadImage ();
@@ -95,10 +98,11 @@ namespace WOK.UI {
             // With a null or empty URL nothing is requested and the image stays hidden.
             if (!string.IsNullOrEmpty (imageUrl)) {
                 isImageLoading = true;
-                // The callback reads itemData when it fires, so it applies to whatever item the
-                // cell holds at that moment.
+                // The callback may run after the cell has moved on to another item; it applies only
+                // while the item it was asked for is still shown.
+                var item = itemData;
                 ThumbnailsController.Instance.GetThumbnailImage (imageUrl, (image) => {
-                    if (image != null) {
+                    if (image != null && item == itemData) {
                         Sprite sprite = Sprite.Create (image, new Rect (0, 0, image.width, image.height), Vector2.zero);
                         pingWallImage.sprite = sprite;
                         if (itemData.BrickAnimation) {
@@ -177,7 +181,8 @@ namespace WOK.UI {
             {
                 canvasObject.overrideSorting = false;
                 canvasObject.sortingOrder = 0;
-                Destroy(canvasObject);
+                // At once, so a reveal that follows in the same frame can add its own canvas.
+                DestroyImmediate(canvasObject);
                 Context.OnCellAnimationCompleted?.Invoke(Index, itemData.Id);
             });
         }

@@ -166,6 +166,11 @@ namespace WOK.Tests
             Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
             Assert.True(gift.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
+            world.Tap(Field<UIFilterPanel>(world.Get<MainView>(), "filterPanel").ButtonCancelTapped); // while the opened ping's cell reveals it
+            Assert.True(world.Until(() => Filter(world) == null && !world.Shows<LoadingView>()));
+            world.Run(1); // the reveal ended with the reload: no cell stays scaled, and the wall takes input again
+            Assert.All(Field<UIGrid>(world.Get<MainView>(), "gridView").GetComponentsInChildren<UICell>(), c => Assert.Equal(Vector3.one, c.transform.localScale));
+            Assert.True(Field<GraphicRaycaster>(world.Get<MainView>(), "wallRaycaster").enabled);
         }
 
         [Fact]
