@@ -64,12 +64,15 @@ namespace WOK.UI
         {
             this.brick = pingsDetails[0];
             
-            // The occasion icon is stored on the BrickData itself when the thumbnail arrives, not
-            // on occasionPic.
+            // The occasion icon is stored on the brick it was asked for when the thumbnail arrives,
+            // and shown if that brick is still the one displayed.
+            var item = brick;
             ThumbnailsController.Instance.GetThumbnailImage(brick.IconUrl, (Texture2D image) =>
             {
                 Sprite sprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
-                brick.OccasionImage = sprite;
+                item.OccasionImage = sprite;
+                if (item == brick)
+                    occasionPic.sprite = sprite;
             });
             
             
@@ -88,7 +91,8 @@ namespace WOK.UI
             smileyCountText.text = brick.TotalCheers.ToString();
             loveCountText.text = brick.TotalLoves.ToString();
 
-            // Uses whatever sprite the brick holds at this moment.
+            // Uses whatever sprite the brick holds at this moment; the icon callback above sets it
+            // when it arrives later.
             occasionPic.sprite = brick.OccasionImage;
             
             // The toggle shows IsPrivate, so on means private. Only the owner sees the toggle.

@@ -59,13 +59,16 @@ namespace WOK.UI
         {
             // Only the first entry is shown; an empty list throws here.
             brick = pingsDetails[0];
-            // The sprite from this callback is only stored on the brick; the occasion image
-            // assigned below reads the value from before this load completes.
+            // The sprite from this callback is stored on the brick it was asked for, and shown if
+            // that brick is still displayed; the occasion image assigned below covers a sprite
+            // already there.
+            var item = brick;
             ThumbnailsController.Instance.GetThumbnailImage(brick.IconUrl, (image) =>
             {
                 if (image == null) return;
                 Sprite sprite = Sprite.Create(image, new Rect(0f, 0f, image.width, image.height), Vector2.zero);
-                brick.OccasionImage = sprite;
+                item.OccasionImage = sprite;
+                if (item == brick) occasionPic.sprite = sprite;
             });
             brickIdText.text = "<color=#CA387D>Ping </color><color=#717171>#" + brick.Code + "</color>";
             sendByNameText.text = brick.SenderName;
