@@ -30,11 +30,12 @@ namespace WOK.UI
 
         /// <summary>
         /// The image stays hidden until a thumbnail arrives, so a reused cell never shows the
-        /// previous brick's picture.
+        /// previous brick's picture; the new brick's thumbnail is requested when it shows.
         /// </summary>
         public void Init(object data)
         {
             itemData    = (BrickData)data;
+            isImageLoading = false;
             pingWallImage.gameObject.SetActive(false);
         }
 
@@ -59,12 +60,14 @@ namespace WOK.UI
         {
             if (!string.IsNullOrEmpty(itemData.Image))
             {
-                // Set before the request and never cleared, so a failed load (null image) is not
-                // retried for this cell.
+                // Set before the request and cleared only by Init, so a failed load (null image) is
+                // not retried for this brick. A thumbnail arriving after Init gave the cell another
+                // brick is dropped.
                 isImageLoading = true;
+                var item = itemData;
                 ThumbnailsController.Instance.GetThumbnailImage(itemData.Image, image =>
                 {
-                    if (image != null)
+                    if (image != null && item == itemData)
                     {
                         // Pivot at the bottom-left corner, covering the full texture; a 256x128
                         // texture gives a 256x128 sprite.
