@@ -26,6 +26,8 @@ namespace WOK.UI
 
         List<Button> buttons = new List<Button>();
 
+        string imageURL;
+
         public override void Awake()
         {
             base.Awake();
@@ -55,14 +57,15 @@ namespace WOK.UI
             this.title.text = title;
             this.message.text = message;
             this.image.gameObject.SetActive(false);
+            this.imageURL = imageURL;
 
             if(!string.IsNullOrEmpty(imageURL))
             {
-                // The image loads later and appears only if the download returns a texture; the
-                // text shows at once.
+                // The image loads later and appears only if the download returns a texture and no
+                // alert with another image (or none) has replaced this one; the text shows at once.
                 ThumbnailsController.Instance.GetThumbnailImage(imageURL, (downloadedImage) =>
                 {
-                    if (downloadedImage != null) 
+                    if (downloadedImage != null && imageURL == this.imageURL)
                     {
                         // A pivot of Vector2.zero puts the pivot at the bottom-left corner.
                         Sprite sprite = Sprite.Create(downloadedImage, new Rect(0, 0, downloadedImage.width, downloadedImage.height), Vector2.zero);
