@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -68,7 +69,7 @@ namespace WOK.Models
                     }
                     else
                     {
-                        Debug.Log("Response " + url + " " + text);
+                        Debug.Log("Response " + url + " " + WithoutToken(text));
 
                         // If the text is not a JSON object, DeserializeObject throws inside the
                         // coroutine. Neither callback then runs, and the caller waits forever.
@@ -162,7 +163,7 @@ namespace WOK.Models
                     }
                     else
                     {
-                        Debug.Log("Response " + url + " " + text);
+                        Debug.Log("Response " + url + " " + WithoutToken(text));
 
                         JObject data = JsonConvert.DeserializeObject<JObject>(text);
                         // Get and Delete never inspect the body status. A body carrying status 0
@@ -273,6 +274,14 @@ namespace WOK.Models
                     OnError?.Invoke(request.error);
                 }
             }
+        }
+
+        /// <summary>
+        /// The response text as it is logged: the value of any access token in it is left out.
+        /// </summary>
+        private static string WithoutToken(string text)
+        {
+            return Regex.Replace(text, "(\"access_token\"\\s*:\\s*)\"[^\"]*\"", "$1\"\"");
         }
 
         #region Authentication

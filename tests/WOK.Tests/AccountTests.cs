@@ -156,9 +156,12 @@ namespace WOK.Tests
         {
             string account = GoogleSignIn.Account = NewEmail("google.");
             using var world = new World();
+            var log = new System.Text.StringBuilder();
+            Debug.Sink = (_, line) => log.AppendLine(line);
             world.ToLogin();
             world.Tap(world.Get<LoginView>().GoogleLoginButtonTapped);
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+            Assert.DoesNotContain(world.Get<APIModel>().AccessToken, log.ToString());
 
             var user = ServerUser(account);
             Assert.True(user.Social.ContainsKey(1));
