@@ -42,8 +42,8 @@ namespace WOK.Models
 
         /// <summary>
         /// This sends requestData as JSON with the access token. Errors reach OnError as one of
-        /// three kinds: the transport error text, a fixed message for an empty body, or the
-        /// server's Message field.
+        /// three kinds: the transport error text, a fixed message for a body that is empty or not a
+        /// JSON object, or the server's Message field.
         /// </summary>
         private IEnumerator Post(string url, RequestData requestData, Action<string, JObject> ResponseData, Action<string> OnError)
         {
@@ -62,7 +62,9 @@ namespace WOK.Models
                 if (request.result == UnityWebRequest.Result.Success)
                 {
                     string text = request.downloadHandler.text;
-                    if (string.IsNullOrEmpty(text))
+                    // A body that is not a JSON object (an error page, for example) is reported
+                    // like an empty one, so the caller always gets one of the callbacks.
+                    if (string.IsNullOrEmpty(text) || !IsJsonObject(text, out JObject data))
                     {
                         Debug.LogError($"Unable to retrieve data from url: {url}");
                         OnError?.Invoke("Unable to retrieve data");
@@ -71,9 +73,6 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + WithoutToken(text));
 
-                        // If the text is not a JSON object, DeserializeObject throws inside the
-                        // coroutine. Neither callback then runs, and the caller waits forever.
-                        JObject data = JsonConvert.DeserializeObject<JObject>(text);
                         ResponseData rDaata = data.ToObject<ResponseData>();
                         // The JSON-body Post path treats a body status of 0 or 401 as failure even
                         // when HTTP succeeded. Any other status, including values such as 400 or
@@ -110,7 +109,7 @@ namespace WOK.Models
                 {
                     string text = request.downloadHandler.text;
 
-                    if (string.IsNullOrEmpty(text))
+                    if (string.IsNullOrEmpty(text) || !IsJsonObject(text, out JObject data))
                     {
                         Debug.LogError($"Unable to retrieve data from url: {url}");
                         OnError?.Invoke("Unable to retrieve data");
@@ -119,7 +118,6 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + text);
 
-                        JObject data = JsonConvert.DeserializeObject<JObject>(text);
                         ResponseData rDaata = data.ToObject<ResponseData>();
                         // Form posts only treat a body status of 0 as failure. A 401 in the body
                         // reaches the success callback here, unlike the JSON-body Post path.
@@ -156,7 +154,7 @@ namespace WOK.Models
                 if (request.result == UnityWebRequest.Result.Success)
                 {
                     string text = request.downloadHandler.text;
-                    if (string.IsNullOrEmpty(text))
+                    if (string.IsNullOrEmpty(text) || !IsJsonObject(text, out JObject data))
                     {
                         Debug.LogError($"Unable to retrieve data from url: {url}");
                         OnError?.Invoke("Unable to retrieve data");
@@ -165,7 +163,6 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + WithoutToken(text));
 
-                        JObject data = JsonConvert.DeserializeObject<JObject>(text);
                         // Get and Delete never inspect the body status. A body carrying status 0
                         // or 401 is still delivered as success, so callers must check Status
                         // themselves.
@@ -206,7 +203,7 @@ namespace WOK.Models
                 if (request.result == UnityWebRequest.Result.Success)
                 {
                     string text = request.downloadHandler.text;
-                    if (string.IsNullOrEmpty(text))
+                    if (string.IsNullOrEmpty(text) || !IsJsonObject(text, out JObject data))
                     {
                         Debug.LogError($"Unable to retrieve data from url: {url}");
                         OnError?.Invoke("Unable to retrieve data");
@@ -215,7 +212,6 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + text);
 
-                        JObject data = JsonConvert.DeserializeObject<JObject>(text);
                         ResponseData?.Invoke(text, data);
                     }
                 }
@@ -247,7 +243,7 @@ namespace WOK.Models
                 if (request.result == UnityWebRequest.Result.Success)
                 {
                     string text = request.downloadHandler.text;
-                    if (string.IsNullOrEmpty(text))
+                    if (string.IsNullOrEmpty(text) || !IsJsonObject(text, out JObject result))
                     {
                         Debug.LogError($"Unable to retrieve data from url: {url}");
                         OnError?.Invoke("Unable to retrieve data");
@@ -256,7 +252,6 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + text);
 
-                        JObject result = JsonConvert.DeserializeObject<JObject>(text);
                         ResponseData rDaata = result.ToObject<ResponseData>();
                         if (rDaata.Status == 0)
                         {
@@ -274,6 +269,16 @@ namespace WOK.Models
                     OnError?.Invoke(request.error);
                 }
             }
+        }
+
+        /// <summary>
+        /// True when text is a JSON object, which data then holds; false for any other body.
+        /// </summary>
+        private static bool IsJsonObject(string text, out JObject data)
+        {
+            try { data = JsonConvert.DeserializeObject<JObject>(text); }
+            catch (JsonException) { data = null; }
+            return data != null;
         }
 
         /// <summary>
