@@ -55,7 +55,7 @@ namespace WOK.Models
                     signIn = GoogleSignIn.DefaultInstance.SignIn();
 
                 var signInCompleted = new TaskCompletionSource<FirebaseUser>();
-                signIn.ContinueWith(task =>
+                signIn.ContinueWithOnMainThread(task =>
                 {
                     if (task.IsCanceled)
                     {
@@ -70,7 +70,7 @@ namespace WOK.Models
                     else
                     {
                         Credential credential = GoogleAuthProvider.GetCredential(task.Result.IdToken, null);
-                        auth.SignInWithCredentialAsync(credential).ContinueWith(authTask => {
+                        auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(authTask => {
                             if (authTask.IsCanceled)
                             {
                                 signInCompleted.SetCanceled();
