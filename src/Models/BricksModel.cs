@@ -147,14 +147,13 @@ namespace WOK.Models
             {
                 SetFilter(1, response.ResponseData.brick.Code, () =>
                 {
-                    // An error from the filtered wall load is dropped, so neither OnSuccess nor
-                    // OnFailed is called in that case.
                     GetFilterWallPings(true, () =>
                     {
                         UpdateBricksData(OnSuccess, OnFailed);
 
                     }, (error) =>
                     {
+                        OnFailed?.Invoke(error);
                     });
                 });
             }, error => { OnFailed?.Invoke(error); });
@@ -171,13 +170,15 @@ namespace WOK.Models
 
         /// <summary>
         /// Requests the three lists one at a time; the WaitWhile holds the loop until the current
-        /// callback clears the flag, so the requests never overlap.
+        /// callback clears the flag, so the requests never overlap. The first error stops the loop,
+        /// so a caller gets either OnFailed or OnSuccess.
         /// </summary>
         IEnumerator GetBricks(Action OnSuccess, Action<string> OnFailed)
         {
             string[] brickKeys = new string[] { "owned", "received", "gifted" };
 
             bool loadingBricks = false;
+            bool failed = false;
             foreach (string key in brickKeys)
             {
                 loadingBricks = true;
@@ -190,13 +191,14 @@ namespace WOK.Models
                     loadingBricks = false;
                 }, error =>
                 {
-                    // On error the loop still moves on to the next key and OnSuccess still runs at
-                    // the end, so a caller can get both OnFailed and OnSuccess.
+                    failed = true;
                     OnFailed?.Invoke(error);
                     loadingBricks = false;
                 });
 
                 yield return new WaitWhile(() => loadingBricks);
+                if (failed)
+                    yield break;
             }
 
             OnSuccess?.Invoke();
@@ -246,14 +248,16 @@ namespace WOK.Models
                         var uiSprite = Sprite.Create(image, new Rect(0f, 0.0f, image.width, image.height),
                             Vector2.zero);
 
-                        selectedBrick.OccasionImage = uiSprite;
+                        // The image goes to the item it was fetched for, which may no longer be
+                        // the selected one when it arrives.
+                        response.ResponseData.Brick.OccasionImage = uiSprite;
                     });
 
                     OnSuccess?.Invoke();
                 }, error =>
                 {
-                    // Errors are only logged; OnFailed is never called from this method.
                     Debug.LogError(error);
+                    OnFailed?.Invoke(error);
                 });
         }
 

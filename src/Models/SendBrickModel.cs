@@ -86,7 +86,8 @@ namespace WOK.Models
             {
                 Debug.Log("Response: " + response.Message);
 
-                this.BricksModel.UpdateBricksData(() => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); }, null);
+                // The ping is sent whether or not the lists then refresh.
+                this.BricksModel.UpdateBricksData(() => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); }, (error) => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); });
                 OnSendPingDataSuccessfully?.Invoke(response.Message, response.ResponseData.sendPingInfo);
             }, delegate(string error)
             {
