@@ -68,8 +68,7 @@ namespace WOK.Models
                 Id = id
             };
 
-            // On success the list is fetched again so it reflects the read state; on error
-            // OnFailed is never called and only a log is written.
+            // On success the list is fetched again so it reflects the read state.
             APIModel.ReadNotification(request, (response) =>
             {
                 GetNotifications(OnSuccess, OnFailed);
@@ -77,6 +76,7 @@ namespace WOK.Models
             (error) =>
             {
                 Debug.LogError(error);
+                OnFailed?.Invoke(error);
             });
         }
 
@@ -87,7 +87,7 @@ namespace WOK.Models
                 Id = id
             };
 
-            // Success refetches the list; errors are only logged and OnFailed is not invoked.
+            // Success refetches the list.
             APIModel.DeleteNotification(request, (response) =>
             {
                 GetNotifications(OnSuccess, OnFailed);
@@ -95,6 +95,7 @@ namespace WOK.Models
             (error) =>
             {
                 Debug.LogError(error);
+                OnFailed?.Invoke(error);
             });
         }
 
@@ -112,6 +113,7 @@ namespace WOK.Models
             (error) =>
             {
                 Debug.LogError(error);
+                OnFailed?.Invoke(error);
             });
         }
     }

@@ -74,6 +74,13 @@ namespace WOK.Tests
             world.Tap(cells()[1].DeleteNotificationButtonTapped);
             Assert.True(world.Until(() => mine.Count() == 2 && cells().Length == 2));
             Assert.DoesNotContain(mine, n => n.Desc == second);
+            world.Offline(() =>
+            {
+                world.Tap(view.ReadAllButtonTapped);
+                Assert.True(world.Until(() => !world.Shows<LoadingView>()));
+                world.Tap(cells()[0].DeleteNotificationButtonTapped);
+                Assert.True(world.Until(() => !world.Shows<LoadingView>()));
+            });
             world.Tap(view.ReadAllButtonTapped);
             Assert.True(world.Until(() => mine.All(n => n.Read)));
             world.Tap(view.ClearAllButtonTapped);
@@ -94,6 +101,12 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()) && toggle.IsOn);
             world.Tap(() => toggle.GetComponent<Button>().OnPointerClick(null));
             Assert.True(world.Until(() => World.Store.FindUser(email).NotificationEnabled == 0 && !world.Get<LoadingView>().IsVisible));
+            world.Run(); // the profile is fetched again
+            world.Offline(() =>
+            {
+                world.Tap(() => toggle.GetComponent<Button>().OnPointerClick(null));
+                Assert.True(world.Until(() => !world.Get<LoadingView>().IsVisible));
+            });
             world.Tap(world.Get<ManagePushNotificationsView>().BackButtonTapped);
             Assert.True(world.Until(() => setting.IsVisible));
             world.Tap(setting.PushNotificationsButtonTapped);

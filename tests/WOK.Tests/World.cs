@@ -87,6 +87,15 @@ namespace WOK.Tests
             Get<SliderView>().GetComponentsInChildren<UISideMenuButton>(true).First(b => b.bottomType == menu).OnPointerClick(null);
         });
 
+        /// <summary>Runs steps while the server cannot be reached.</summary>
+        public void Offline(Action steps)
+        {
+            string url = Constant.ProductionURL;
+            Constant.ProductionURL = Constant.StagingURL = "http://127.0.0.1:1/";
+            try { steps(); }
+            finally { Constant.ProductionURL = Constant.StagingURL = url; }
+        }
+
         /// <summary>Taps: calls what a button calls, on the main thread as the engine does.</summary>
         public void Tap(Action handler) => Player.Do(handler);
 
