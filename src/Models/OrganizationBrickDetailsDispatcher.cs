@@ -47,6 +47,7 @@ namespace WOK.Models
             (error) =>
             {
                 Debug.LogError(error);
+                OnFailed?.Invoke(error);
             });
         }
 

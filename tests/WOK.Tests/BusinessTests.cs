@@ -131,6 +131,11 @@ namespace WOK.Tests
             var wall = world.Get<OrganizationMainView>();
             Assert.True(world.Until(() => world.Shows<OrganizationMainView>() && Cells(wall).Length > 0));
             Assert.Equal("Peak Fitness", wall.transform.Find("businessNameText").GetComponent<TMPro.TMP_Text>().text);
+            world.Offline(() =>
+            {
+                Press(world, Cells(wall)[0], "button");
+                Assert.True(world.Until(() => !world.Shows<LoadingView>()));
+            });
             Press(world, Cells(wall)[0], "button");
             Assert.True(world.Until(() => world.Shows<OrganizationPingDetailsView>()));
             world.Answer("OK");
