@@ -31,8 +31,7 @@ namespace WOK.Models
         }
 
         /// <summary>
-        /// Appends a single post fetched by id. Errors are only logged, and OnFailed is never
-        /// called.
+        /// Appends a single post fetched by id.
         /// </summary>
         public void GetFirstPingDetails(APIModel APIModel, Action OnSuccess, Action<string> OnFailed)
         {
@@ -47,6 +46,7 @@ namespace WOK.Models
                 }, (error) =>
                 {
                     UnityEngine.Debug.LogError(error); 
+                    OnFailed?.Invoke(error);
                 });
         }
 
