@@ -147,10 +147,11 @@ namespace WOK.Models
 
             if(!string.IsNullOrEmpty(id))
             {
-                // The draft is the same object held in Reminders, so Set* calls change the list
-                // entry before the backend confirms them. An id not in the list makes Find return
-                // null, and setting IsEdited then throws.
-                reminder = Reminders.Find(x => x.Id == id);
+                // The draft is a copy of the list entry, so Set* calls leave the list as the
+                // backend has it until the edit is saved. An id not in the list makes Find return
+                // null, and the copy then throws.
+                ReminderData saved = Reminders.Find(x => x.Id == id);
+                reminder = new ReminderData { Id = saved.Id, Label = saved.Label, Note = saved.Note, NotifyTime = saved.NotifyTime, TimeZone = saved.TimeZone };
                 reminder.IsEdited = true;
             }
 

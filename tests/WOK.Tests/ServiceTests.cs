@@ -39,6 +39,15 @@ namespace WOK.Tests
             Assert.True(world.Until(() => list.IsVisible && Cells(list).Length == 1));
             world.Tap(Cells(list)[0].EditButtonTapped);
             Assert.True(world.Until(() => add.IsVisible));
+            world.Offline(() =>
+            {
+                world.Type<AddReminderView>("titleInputField", "Gran's birthday");
+                world.Tap(add.BackButtonTapped);
+                Assert.True(world.Until(() => list.IsVisible));
+                world.Tap(Cells(list)[0].EditButtonTapped);
+                Assert.True(world.Until(() => add.IsVisible));
+            });
+            Assert.Equal("Mum's birthday", Find<TMP_InputField>(add, "titleInputField").text);
             world.Type<AddReminderView>("titleInputField", "Dad's birthday");
             world.Tap(add.SetReminderButtonTapped);
             Assert.True(world.Until(() => reminder.Label == "Dad's birthday" && world.Shows<ReminderAddedPopupView>()));
