@@ -476,6 +476,19 @@ namespace WOK.Models
 					{
 						this.User = response.ResponseData.User;
 
+						if(!string.IsNullOrEmpty(this.User.ProfilePicture))
+						{
+							this.StartCoroutine(ExtenssionMethods.GetRemoteTexture(this.User.ProfilePicture,(Texture2D image)=>
+							{
+								Sprite profileSprite = Sprite.Create(image,new Rect(0f,0f,image.width,image.height),Vector2.zero);
+								this.User.ProfileImage = profileSprite;
+							}));
+						}
+						else
+						{
+							this.User.ProfileImage = defaultPlayer;
+						}
+
 						PlayerPrefs.SetInt(Constant.LoginType,2);
 						PlayerPrefs.SetString (Constant.Email, User.Email);
 						PlayerPrefs.SetString (Constant.SOCIALID, socialId);

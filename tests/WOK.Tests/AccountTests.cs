@@ -191,6 +191,9 @@ namespace WOK.Tests
 
                 using var again = world.Restart();
                 Assert.True(again.Until(() => again.Shows<MainView>()));
+                again.Menu(MenuType.MYPROFILE);
+                Assert.True(again.Until(() => again.Shows<MyProfileView>()));
+                Assert.NotNull(again.Get<MyProfileView>().GetComponentsInChildren<Image>(true).First(i => i.name == "userProfilePic").sprite);
             }
             finally { Application.platform = platform; }
         }
