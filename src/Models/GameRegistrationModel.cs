@@ -230,9 +230,11 @@ namespace WOK.Models
 
         private IEnumerator OutputRoutine(string url)
         {
-            var loader = new WWW(url);
-            yield return loader;
-            CropAvatar(loader.texture);
+            using (var loader = new WWW(url))
+            {
+                yield return loader;
+                CropAvatar(loader.texture);
+            }
         }
 
         private void CropAvatar(Texture2D image)

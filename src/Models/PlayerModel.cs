@@ -405,10 +405,12 @@ namespace WOK.Models
 
 		private IEnumerator OutputRoutine(string url)
 		{
-			var loader = new WWW(url);
-			yield return loader;
+			using (var loader = new WWW(url))
+			{
+				yield return loader;
 
-			CropAvatar(loader.texture);
+				CropAvatar(loader.texture);
+			}
 		}
 
 		private void CropAvatar(Texture2D image)

@@ -250,9 +250,11 @@ namespace WOK.Models
         
         private System.Collections.IEnumerator OutputRoutine(string url)
         {
-            var loader = new WWW(url);
-            yield return loader;
-            this.CropAvatar(loader.texture);
+            using (var loader = new WWW(url))
+            {
+                yield return loader;
+                this.CropAvatar(loader.texture);
+            }
         }
 
         private void CropAvatar(Texture2D image)
