@@ -81,8 +81,8 @@ namespace WOK.Models
                     string key = Uri.UnescapeDataString(keyValue[0]);
                     string val = Uri.UnescapeDataString(keyValue[1]);
 
-                    // Add throws ArgumentException on a repeated key, for example "?x=1&x=2".
-                    queryDictionary.Add(key, val);
+                    // A repeated key, for example "?x=1&x=2", keeps its last value.
+                    queryDictionary[key] = val;
 
                     Debug.Log("Key: " + key + ", Value: " + val);
                 }
