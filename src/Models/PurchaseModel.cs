@@ -88,10 +88,11 @@ namespace WOK.Models
                 }, (error) =>
                 {
                     Debug.LogError(error);
+                    OnFailed?.Invoke(error);
                 });
             }, (error) => {
 
-
+                OnFailed?.Invoke(error);
             });
 
         }
