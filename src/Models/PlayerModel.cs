@@ -405,10 +405,12 @@ namespace WOK.Models
 
 		private IEnumerator OutputRoutine(string url)
 		{
-			var loader = new WWW(url);
-			yield return loader;
+			using (var loader = new WWW(url))
+			{
+				yield return loader;
 
-			CropAvatar(loader.texture);
+				CropAvatar(loader.texture);
+			}
 		}
 
 		private void CropAvatar(Texture2D image)
@@ -475,6 +477,19 @@ namespace WOK.Models
 					this.APIModel.SocialLogin (requestData, (APIModel.SocialLoginResponse response) =>
 					{
 						this.User = response.ResponseData.User;
+
+						if(!string.IsNullOrEmpty(this.User.ProfilePicture))
+						{
+							this.StartCoroutine(ExtenssionMethods.GetRemoteTexture(this.User.ProfilePicture,(Texture2D image)=>
+							{
+								Sprite profileSprite = Sprite.Create(image,new Rect(0f,0f,image.width,image.height),Vector2.zero);
+								this.User.ProfileImage = profileSprite;
+							}));
+						}
+						else
+						{
+							this.User.ProfileImage = defaultPlayer;
+						}
 
 						PlayerPrefs.SetInt(Constant.LoginType,2);
 						PlayerPrefs.SetString (Constant.Email, User.Email);

@@ -86,7 +86,8 @@ namespace WOK.Models
             {
                 Debug.Log("Response: " + response.Message);
 
-                this.BricksModel.UpdateBricksData(() => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); }, null);
+                // The ping is sent whether or not the lists then refresh.
+                this.BricksModel.UpdateBricksData(() => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); }, (error) => { OnSuccess?.Invoke(response.ResponseData.sendPingInfo); });
                 OnSendPingDataSuccessfully?.Invoke(response.Message, response.ResponseData.sendPingInfo);
             }, delegate(string error)
             {
@@ -245,9 +246,11 @@ namespace WOK.Models
 
         private IEnumerator OutputRoutine(string url)
         {
-            var loader = new WWW(url);
-            yield return loader;
-            this.CropAvatar(loader.texture);
+            using (var loader = new WWW(url))
+            {
+                yield return loader;
+                this.CropAvatar(loader.texture);
+            }
         }
 
         private void CropAvatar(Texture2D image)

@@ -170,9 +170,12 @@ namespace WOK.Tests
         {
             string account = GoogleSignIn.Account = NewEmail("google.");
             using var world = new World();
+            var log = new System.Text.StringBuilder();
+            Debug.Sink = (_, line) => log.AppendLine(line);
             world.ToLogin();
             world.Tap(world.Get<LoginView>().GoogleLoginButtonTapped);
             Assert.True(world.Until(() => world.Shows<PurchaseView>()));
+            Assert.DoesNotContain(world.Get<APIModel>().AccessToken, log.ToString());
 
             var user = ServerUser(account);
             Assert.True(user.Social.ContainsKey(1));
@@ -202,6 +205,9 @@ namespace WOK.Tests
 
                 using var again = world.Restart();
                 Assert.True(again.Until(() => again.Shows<MainView>()));
+                again.Menu(MenuType.MYPROFILE);
+                Assert.True(again.Until(() => again.Shows<MyProfileView>()));
+                Assert.NotNull(again.Get<MyProfileView>().GetComponentsInChildren<Image>(true).First(i => i.name == "userProfilePic").sprite);
             }
             finally { Application.platform = platform; }
         }

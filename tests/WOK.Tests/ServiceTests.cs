@@ -39,6 +39,15 @@ namespace WOK.Tests
             Assert.True(world.Until(() => list.IsVisible && Cells(list).Length == 1));
             world.Tap(Cells(list)[0].EditButtonTapped);
             Assert.True(world.Until(() => add.IsVisible));
+            world.Offline(() =>
+            {
+                world.Type<AddReminderView>("titleInputField", "Gran's birthday");
+                world.Tap(add.BackButtonTapped);
+                Assert.True(world.Until(() => list.IsVisible));
+                world.Tap(Cells(list)[0].EditButtonTapped);
+                Assert.True(world.Until(() => add.IsVisible));
+            });
+            Assert.Equal("Mum's birthday", Find<TMP_InputField>(add, "titleInputField").text);
             world.Type<AddReminderView>("titleInputField", "Dad's birthday");
             world.Tap(add.SetReminderButtonTapped);
             Assert.True(world.Until(() => reminder.Label == "Dad's birthday" && world.Shows<ReminderAddedPopupView>()));
@@ -74,6 +83,13 @@ namespace WOK.Tests
             world.Tap(cells()[1].DeleteNotificationButtonTapped);
             Assert.True(world.Until(() => mine.Count() == 2 && cells().Length == 2));
             Assert.DoesNotContain(mine, n => n.Desc == second);
+            world.Offline(() =>
+            {
+                world.Tap(view.ReadAllButtonTapped);
+                Assert.True(world.Until(() => !world.Shows<LoadingView>()));
+                world.Tap(cells()[0].DeleteNotificationButtonTapped);
+                Assert.True(world.Until(() => !world.Shows<LoadingView>()));
+            });
             world.Tap(view.ReadAllButtonTapped);
             Assert.True(world.Until(() => mine.All(n => n.Read)));
             world.Tap(view.ClearAllButtonTapped);
@@ -94,6 +110,12 @@ namespace WOK.Tests
             Assert.True(world.Until(() => world.Shows<ManagePushNotificationsView>()) && toggle.IsOn);
             world.Tap(() => toggle.GetComponent<Button>().OnPointerClick(null));
             Assert.True(world.Until(() => World.Store.FindUser(email).NotificationEnabled == 0 && !world.Get<LoadingView>().IsVisible));
+            world.Run(); // the profile is fetched again
+            world.Offline(() =>
+            {
+                world.Tap(() => toggle.GetComponent<Button>().OnPointerClick(null));
+                Assert.True(world.Until(() => !world.Get<LoadingView>().IsVisible));
+            });
             world.Tap(world.Get<ManagePushNotificationsView>().BackButtonTapped);
             Assert.True(world.Until(() => setting.IsVisible));
             world.Tap(setting.PushNotificationsButtonTapped);
