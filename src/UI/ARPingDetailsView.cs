@@ -210,6 +210,9 @@ namespace WOK.UI
                 }, error =>
                 {
                     LoadingView.Instance.Hide();
+                    // The brick keeps its visibility, so the toggle shows it again without sending
+                    // another update. Alerts are held back in AR.
+                    isApprovedToggle.SetIsOnWithoutNotify(brickData.IsPrivate);
                 });
             });
         }

@@ -241,6 +241,12 @@ namespace WOK.Tests
             world.Tap(details.OnSetBrickVisibilityStatus);
             Assert.True(world.Until(() => ping.IsPrivate));
             world.Run(1);
+            var toggle = details.transform.Find("isApprovedToggle").GetComponent<UnityEngine.UI.Toggle>();
+            ping.RecipientId = "someone"; // no longer hers: the server refuses, and the toggle shows the ping still private
+            world.Tap(() => toggle.isOn = false);
+            world.Tap(details.OnSetBrickVisibilityStatus);
+            Assert.True(world.Until(() => toggle.isOn) && ping.IsPrivate);
+            ping.RecipientId = user.Id;
 
             var back = Object.FindFirstObjectByType<ARSceneView>();
             world.Tap(back.BackButtonTapped);
