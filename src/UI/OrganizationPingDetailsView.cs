@@ -307,6 +307,7 @@ namespace WOK.UI
             (error) =>
             {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Update Ping", error, new[] { "OK" }, null);
             });
         }
 
@@ -327,6 +328,7 @@ namespace WOK.UI
             },
             (error) => {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
         }
 
@@ -340,6 +342,7 @@ namespace WOK.UI
             },
             (error) => {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
         }
 
@@ -353,6 +356,7 @@ namespace WOK.UI
             },
             (error) => {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
         }
 

@@ -302,6 +302,7 @@ namespace WOK.UI
                 (error) =>
                 {
                     LoadingView.Instance.Hide();
+                    ModalView.Instance.ShowAlert("Update Ping", error, new[] { "OK" }, null);
                 });
         }
 
@@ -324,6 +325,7 @@ namespace WOK.UI
             },error =>
             {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
         }
 
@@ -336,6 +338,7 @@ namespace WOK.UI
             },error =>
             {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
         }
 
@@ -348,6 +351,7 @@ namespace WOK.UI
             },error =>
             {
                 LoadingView.Instance.Hide();
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
             
         }
