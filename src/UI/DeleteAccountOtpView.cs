@@ -77,8 +77,6 @@ namespace WOK.UI
       // as a digit.
       otpInputs.ForEach(x => x.onEndEdit.AddListener(a => SetOTPNumber(x)));
       otpInputs.ForEach(x => x.onValueChanged.AddListener(a => ValidateOTPInputs()));
-      // This listener is never removed in ViewWillDissappear, so each appearance adds another
-      // copy; the handler only rewrites the boxes, so repeats give the same result.
       hiddenOtpInputFiled.onValueChanged.AddListener(OnHiddenOtpChanged);
 
       OTPTimer.Init();
@@ -92,6 +90,7 @@ namespace WOK.UI
       OTPTimer.OnTimerUpdate -= UpdateTimerText;
       otpInputs.ForEach(x => x.onEndEdit.RemoveAllListeners());
       otpInputs.ForEach(x => x.onValueChanged.RemoveAllListeners());
+      hiddenOtpInputFiled.onValueChanged.RemoveAllListeners();
 
       Reset();
     }
@@ -156,7 +155,7 @@ namespace WOK.UI
     }
     /// <summary>
     /// Clears the entered code and disables resend until the timer runs out again; the timer
-    /// restarts only if the resend succeeds.
+    /// restarts only if the resend succeeds, and a failed resend can be tried again at once.
     /// </summary>
     public void ResendButtonTapped()
     {
@@ -175,6 +174,8 @@ namespace WOK.UI
           OnFailed: (error) =>
            {
              LogErrorMessage(error);
+             resendButton.interactable = true;
+             resendButtonText.alpha = 1;
            });
     }
     /// <summary>

@@ -129,7 +129,7 @@ namespace WOK.UI
 
         /// <summary>
         /// Inputs are cleared and resend locked before the request; the timer restarts only when
-        /// the resend succeeds.
+        /// the resend succeeds, and a failed resend unlocks it again.
         /// </summary>
         public void ResendButtonTapped()
         {
@@ -143,6 +143,8 @@ namespace WOK.UI
             }, error =>
             {
                 LogErrorMessage(error);
+                resendButton.interactable = true;
+                resendButtonText.alpha = 1;
             });
         }
 
