@@ -54,6 +54,8 @@ namespace WOK.UI
             {
                 LoadingView.Instance.Hide();
                 Debug.Log($"*{error}");
+                // The server kept the old setting; Init shows it again without another request.
+                this.notificationToggle.Init(!isActive);
             });
         }
 
