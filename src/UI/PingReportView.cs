@@ -48,13 +48,13 @@ namespace WOK.UI
             BricksModel.OnCompleted += OnCompleted;
             base.OnMenuChanged += OnMenuChanged;
             
-            // The error callback is empty, so on failure the code text keeps whatever it showed
-            // last.
+            // On failure the code text is cleared, so no earlier ping's code stays on the screen.
             BricksController.GetSelectedBrickData(brick =>
             {
                 BrickIdText.text = "#" + brick.Code;
             }, error =>
             {
+                BrickIdText.text = string.Empty;
             });
             
             
