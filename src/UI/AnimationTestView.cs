@@ -81,6 +81,7 @@ namespace WOK.UI {
                 sequence.Kill ();
             }
             GiftAnimationsController.DestroyAnimation ();
+            OnAnimationFinished?.Invoke ();
         }
         private void Clean () {
             buttonPrototype.gameObject.SetActive (false);

@@ -36,7 +36,8 @@ namespace WOK.UI
             SetVisible(true);
             ViewAppeared();
             // Auto-close after 5 seconds; the method is found by name, so renaming
-            // CloseButtonTapped breaks it.
+            // CloseButtonTapped breaks it. An earlier notification's timer is cancelled first.
+            CancelInvoke();
             Invoke("CloseButtonTapped", 5);
         }
 
