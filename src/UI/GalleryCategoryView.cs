@@ -72,7 +72,7 @@ namespace WOK.UI
         PopulateImages(subCategories, images);
       }, () =>
       {
-
+        PopulateImages(new System.Collections.Generic.List<SubCategory>(), new System.Collections.Generic.List<Images>());
       });
     }
 

@@ -80,6 +80,7 @@ namespace WOK.UI
             (error) =>
             {
                 Debug.Log(error);
+                ModalView.Instance.ShowAlert("Error", error, new[] { "OK" });
             });
         }
 

@@ -190,7 +190,7 @@ namespace WOK.UI
                     {
                         segueToPingDetailsView.Perform();
                     },
-                    (error) => { }
+                    (error) => { ModalView.Instance.ShowAlert("Error", error, new[] { "OK" }); }
                 );
             }
             else
@@ -208,7 +208,7 @@ namespace WOK.UI
                             {
                                 segueToOrganizationPingDetailsView.Perform();
                             },
-                            (error) => { }
+                            (error) => { ModalView.Instance.ShowAlert("Error", error, new[] { "OK" }); }
                         );
                     }
                 );

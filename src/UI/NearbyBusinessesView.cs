@@ -46,6 +46,7 @@ namespace WOK.UI
                         (error) =>
                         {
                             Debug.Log(error);
+                            ModalView.Instance.ShowAlert("Error", error, new string[] { "OK" });
                         }
                     );
                 }
