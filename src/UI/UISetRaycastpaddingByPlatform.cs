@@ -5,8 +5,8 @@ using UnityEngine.UI;
 namespace WOK.UI
 {
     /// <summary>
-    /// Applies the Standalone padding to the image's raycast area on Awake; the Mobile values are
-    /// not read here.
+    /// Applies the Mobile padding on Android and iOS, else the Standalone padding, to the image's
+    /// raycast area on Awake.
     /// </summary>
     [RequireComponent(typeof(Image))]
     public class UISetRaycastPaddingByPlatform : MonoBehaviour
@@ -22,7 +22,7 @@ namespace WOK.UI
 
 		private void SetRaycastPadding()
 		{
-			GetComponent<Graphic>().raycastPadding = Standalone.RaycastPadding;
+			GetComponent<Graphic>().raycastPadding = Constant.CurrentPlatform == 2 ? Standalone.RaycastPadding : Mobile.RaycastPadding;
 		}
     }
 
