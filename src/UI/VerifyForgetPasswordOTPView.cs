@@ -97,8 +97,8 @@ namespace WOK.UI
         }
 
         /// <summary>
-        /// The timer is restarted only when the resend succeeds; after an error, resend stays
-        /// locked until the screen is reopened.
+        /// The timer is restarted only when the resend succeeds; after an error, resend can be
+        /// tried again at once.
         /// </summary>
         public void ResendButtonTapped()
         {
@@ -112,6 +112,8 @@ namespace WOK.UI
             }, error =>
             {
                 LogErrorMessage(error);
+                resendButton.interactable = true;
+                resendButtonText.alpha = 1;
             });
         }
 

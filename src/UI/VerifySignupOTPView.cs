@@ -112,6 +112,8 @@ namespace WOK.UI
             {
                 LoadingView.Instance.Hide();
                 LogErrorMessage(error);
+                resendButton.interactable = true;
+                resendButtonText.alpha = 1;
             });
         }
 
