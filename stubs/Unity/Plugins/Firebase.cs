@@ -109,7 +109,7 @@ namespace Firebase.Auth
                 {
                     done.SetException(new FirebaseException(17004, "The supplied auth credential is malformed or has expired. (" + ex.Message + ")"));
                 }
-                Player.Track(Task.Delay(30)); // the app's ContinueWith continuations run on the thread pool: frames wait a moment for them
+                Player.Track(Task.Delay(30)); // continuations chained on the thread pool (ContinueWithOnMainThread posts from there): frames wait a moment for them
             });
             return done.Task;
         }

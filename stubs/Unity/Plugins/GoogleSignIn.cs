@@ -63,8 +63,8 @@ namespace Google
 
         public void SignOut() { if (File.Exists(StoreFile)) File.Delete(StoreFile); }
 
-        // Completes on the main thread at the next frame, as the plug-in answers after its native call. The app's
-        // ContinueWith continuations then run on the thread pool: the frames wait a moment for them (Player.Track).
+        // Completes on the main thread at the next frame, as the plug-in answers after its native call. Continuations
+        // chained on the thread pool (ContinueWithOnMainThread posts from there): the frames wait a moment for them (Player.Track).
         static Task<GoogleSignInUser> Later(Func<GoogleSignInUser> result)
         {
             var done = new TaskCompletionSource<GoogleSignInUser>();
