@@ -23,8 +23,7 @@ namespace WOK.Data
         /// </summary>
         public void SetIconImage(Texture2D image)
         {
-            var sprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
-            IconImage = sprite;
+            IconImage = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
         }
         
         /// <summary>
@@ -32,8 +31,7 @@ namespace WOK.Data
         /// </summary>
         public void SetDefaultImage(Texture2D image)
         {
-            var sprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
-            DefaultImage = sprite;
+            DefaultImage = Sprite.Create(image, new Rect(0, 0, image.width, image.height), Vector2.zero);
         }
     }
 }
