@@ -11,9 +11,9 @@ namespace WOK.Data
         [JsonProperty("profile_url")]
         public string Logo;
         /// <summary>
-        /// Distance holds the "role" value, and Logo holds "profile_url".
+        /// Role holds the "role" value, and Logo holds "profile_url".
         /// </summary>
         [JsonProperty("role")]
-        public string Distance;
+        public string Role;
     }
 }
