@@ -169,9 +169,9 @@ namespace WOK.UI
             // Only z changes, by -sin(n·π)·260. For example, n = 0.5 gives sin(π/2)·260 = 260, so
             // z drops by 260, and n = 0 or 1 gives 0. Outside 0..1 the sine is negative and z
             // rises.
-            var y = Mathf.Sin(normalizedPosition * Mathf.PI * 1) * 65f * 4;
-            var pos = Vector3.right * y;
-            transform.localPosition += new Vector3(0, 0, -pos.x);
+            var offsetX = Mathf.Sin(normalizedPosition * Mathf.PI * 1) * 65f * 4;
+            var offsetPosition = Vector3.right * offsetX;
+            transform.localPosition += new Vector3(0, 0, -offsetPosition.x);
         }   
     }
 }

@@ -174,9 +174,9 @@ namespace WOK.UI
 
             // Only z moves, by -sin(n·π)·260. At n = 0.5 it drops by 260, at the ends by 0, and
             // outside 0..1 it rises.
-            var y = Mathf.Sin(normalizedPosition * Mathf.PI * 1) * 65f * 4;
-            var pos = Vector3.right * y;
-            transform.localPosition += new Vector3(0, 0, -pos.x);
+            var offsetX = Mathf.Sin(normalizedPosition * Mathf.PI * 1) * 65f * 4;
+            var offsetPosition = Vector3.right * offsetX;
+            transform.localPosition += new Vector3(0, 0, -offsetPosition.x);
         }   
     }
 }
