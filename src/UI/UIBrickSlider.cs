@@ -106,7 +106,6 @@ namespace WOK.UI
 
         private void OnHorizontalScrollChanged(float value)
         {
-            float scrollbarValue = value;
             // Values up to 0.01 map to brick 1, so the label never reads 0 at the start; e.g. 0.5
             // of 100 bricks gives 50.
             int sliderValue = value <= 0.01 ? 1 : Mathf.RoundToInt(bricksCount * value);
@@ -116,7 +115,7 @@ namespace WOK.UI
             int end = Mathf.Min((sliderValue) + windowCount * 10, bricksCount);
             UpdateRangeValueText(start, end);
 
-            ScrollValueChange(sliderValue,scrollbarValue);
+            ScrollValueChange(sliderValue,value);
             
             // Fires each time the scrollbar reaches the end, including through ScrollValueChange
             // re-entering this handler.
