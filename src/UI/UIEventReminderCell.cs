@@ -25,8 +25,7 @@ namespace WOK.UI
 
             titleText.text = itemData.Label;
             // NotifyTime is cast to int before conversion, so values beyond the int range wrap.
-            string descriptionString = "Scheduled: "+Utilities.ConvertIntoDateTime((int)itemData.NotifyTime)+"("+itemData.TimeZone+")\n"+ "Note: "+ itemData.Note;
-            descriptionText.text = descriptionString;
+            descriptionText.text = "Scheduled: "+Utilities.ConvertIntoDateTime((int)itemData.NotifyTime)+"("+itemData.TimeZone+")\n"+ "Note: "+ itemData.Note;
 
         }
         
