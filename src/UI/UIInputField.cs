@@ -36,8 +36,8 @@ namespace WOK.UI
         {
             inputField.text = text;
             // Listeners add up on each Init; Reset is what removes them.
-            inputField.onEndEdit.AddListener((a) => OnEndEdit());
-            inputField.onValueChanged.AddListener((a) => OnValueChanged());
+            inputField.onEndEdit.AddListener(_ => OnEndEdit());
+            inputField.onValueChanged.AddListener(_ => OnValueChanged());
             
             SetState(state);
 
@@ -81,9 +81,9 @@ namespace WOK.UI
         public void EditInputFieldButtonTapped()
         {
             // Flips editability: read-only becomes Normal, otherwise Disabled.
-            State action = inputField.readOnly ? State.Normal : State.Disabled;
+            State newState = inputField.readOnly ? State.Normal : State.Disabled;
 
-            SetState(action);
+            SetState(newState);
             // Reads readOnly after SetState changed it, so the colour matches the new mode.
             SetColor(inputField.readOnly);
         }
