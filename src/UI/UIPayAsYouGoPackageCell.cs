@@ -117,8 +117,7 @@ namespace WOK.UI
             messageText.text = itemData.Description;
             
             // Price is shown in pounds with two decimals, e.g. 4.5 becomes "£4.50".
-            string amountValue = string.Format("£{0:F2}", itemData.Price);
-			pingAmountText.text = amountValue;
+			pingAmountText.text = string.Format("£{0:F2}", itemData.Price);
             
             // Singular only for exactly one, so 0 reads "0 Pings" and 1 reads "1 Ping".
             string brickLabel = itemData.BrickQty == 1 ? "Ping" : "Pings";
@@ -126,8 +125,7 @@ namespace WOK.UI
             
             // The text is filled even at zero percent, e.g. "Save 0%"; line 124 then hides the
             // badge.
-            string amountBg = string.Format("Save {0}%", itemData.DiscountPercentage);
-			discounText.text = amountBg;
+			discounText.text = string.Format("Save {0}%", itemData.DiscountPercentage);
 
             pingText.text = itemData.Promotional;
 
