@@ -178,14 +178,14 @@ namespace WOK.UI
 		/// Does nothing when TopBackground is unassigned, leaving sprites and colours as set in the
 		/// prefab.
 		/// </summary>
-		private void ApplyTheme(string packageType)
+		private void ApplyTheme(string packColor)
 		{
 		    if (TopBackground == null)
 		    {
 		        return;
 		    }
 
-            switch (packageType)
+            switch (packColor)
 		    {
                 case "theme_top_pick":
                     ApplyThemeTopPick();
