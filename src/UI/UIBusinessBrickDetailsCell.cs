@@ -118,7 +118,7 @@ namespace WOK.UI
                 receiverNames = $"{receiverNames}{itemData.BulkRecipients[i].FirstName} {itemData.BulkRecipients[i].LastName},";
             }
 
-            sendToNameText.text = $"{receiverNames}";
+            sendToNameText.text = receiverNames;
             ocassionText.text = itemData.Occasion;
             messageText.text = $"<b><size=20>Message :</size></b> {itemData.Message}";
             likeCountText.text = itemData.TotalLikes.ToString();
