@@ -15,8 +15,7 @@ public static class ExtenssionMethods
     {
         if (!string.IsNullOrEmpty(path))
         {
-            string url = (path);
-            using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(url))
+            using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(path))
             {
                 yield return www.SendWebRequest();
                 if (www.result == UnityWebRequest.Result.Success)
