@@ -29,12 +29,12 @@ public class CustomWindow : MonoBehaviour
         // has focus.
         IntPtr wnd = GetActiveWindow();
 
-        int v = GetWindowLong(wnd, GWL_STYLE);
-        v &= ~(WS_MINIMIZEBOX);
-        v &= ~(WS_MAXIMIZEBOX);
+        int style = GetWindowLong(wnd, GWL_STYLE);
+        style &= ~(WS_MINIMIZEBOX);
+        style &= ~(WS_MAXIMIZEBOX);
         // The caption and system menu bits are forced on so the close button stays.
-        v |= WS_SYSMENU | WS_CAPTION;
+        style |= WS_SYSMENU | WS_CAPTION;
         // The 32-bit Get/SetWindowLong pair is used; style flags fit in 32 bits.
-        SetWindowLong(wnd, GWL_STYLE, v);
+        SetWindowLong(wnd, GWL_STYLE, style);
     }
 }
