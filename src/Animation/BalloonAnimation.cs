@@ -153,10 +153,10 @@ namespace WOK.Animation
                     {
                         // The integer Range excludes its max, so each balloon takes 3, 4 or 5
                         // seconds per turn.
-                        var randomEndValue = UnityEngine.Random.Range(3, 6);
+                        var randomDuration = UnityEngine.Random.Range(3, 6);
                         balloon.transform.localEulerAngles = new Vector3(0, UnityEngine.Random.Range(0, 90), 0);
                         var tween = balloon.transform
-                            .DORotate(new Vector3(0, -360.0f, 0), randomEndValue, RotateMode.FastBeyond360)
+                            .DORotate(new Vector3(0, -360.0f, 0), randomDuration, RotateMode.FastBeyond360)
                             .SetLoops(-1, LoopType.Incremental).SetEase(Ease.Linear);
                         balloonObjectTween.Add(tween);
                     }
