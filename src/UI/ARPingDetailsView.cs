@@ -131,7 +131,7 @@ namespace WOK.UI
                 {
                     LoadingView.Instance.Show();
                     
-                    BricksController.SendBrickReaction(2, () =>
+                    BricksController.SendBrickReaction((int)PingReaction.HEART, () =>
                     {
                         LoadingView.Instance.Hide();
                     },(string error) =>
@@ -158,7 +158,7 @@ namespace WOK.UI
                 {
                     LoadingView.Instance.Show();
                     
-                    BricksController.SendBrickReaction(1, () =>
+                    BricksController.SendBrickReaction((int)PingReaction.LIKE, () =>
                     {
                         LoadingView.Instance.Hide();
                     },(string error) =>
@@ -183,7 +183,7 @@ namespace WOK.UI
                 {
                     LoadingView.Instance.Show();
                     
-                    BricksController.SendBrickReaction(3, () =>
+                    BricksController.SendBrickReaction((int)PingReaction.CHEER, () =>
                     {
                         LoadingView.Instance.Hide();
                     },(string error) =>

@@ -109,7 +109,7 @@ namespace WOK.UI
 
                     LoadingView.Instance.Show();
                     // Reaction code 2 is sent from the love button, 1 from like and 3 from cheer.
-                    OrganizationBricksController.SendBrickReaction(2, () =>
+                    OrganizationBricksController.SendBrickReaction((int)PingReaction.HEART, () =>
                     {
                         // The loading view is hidden on both success and error so it never stays
                         // on screen.
@@ -135,7 +135,7 @@ namespace WOK.UI
                 {
 
                     LoadingView.Instance.Show();
-                    OrganizationBricksController.SendBrickReaction(1, () =>
+                    OrganizationBricksController.SendBrickReaction((int)PingReaction.LIKE, () =>
                     {
                         LoadingView.Instance.Hide();
                     }, (error) =>
@@ -160,7 +160,7 @@ namespace WOK.UI
                 {
 
                     LoadingView.Instance.Show();
-                    OrganizationBricksController.SendBrickReaction(3, () =>
+                    OrganizationBricksController.SendBrickReaction((int)PingReaction.CHEER, () =>
                     {
                         LoadingView.Instance.Hide();
                     }, (error) =>

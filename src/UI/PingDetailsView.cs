@@ -319,7 +319,7 @@ namespace WOK.UI
         public void OnLoveButtonClick()
         {
             LoadingView.Instance.Show();
-            BricksController.SendBrickReaction(2,() =>
+            BricksController.SendBrickReaction((int)PingReaction.HEART,() =>
             {
                 LoadingView.Instance.Hide();
             },error =>
@@ -332,7 +332,7 @@ namespace WOK.UI
         public void OnLikeButtonClick()
         {
             LoadingView.Instance.Show();
-            BricksController.SendBrickReaction(1,() =>
+            BricksController.SendBrickReaction((int)PingReaction.LIKE,() =>
             {
                 LoadingView.Instance.Hide();
             },error =>
@@ -345,7 +345,7 @@ namespace WOK.UI
         public void OnCheerButtonClick()
         {
             LoadingView.Instance.Show();
-            BricksController.SendBrickReaction(3,() =>
+            BricksController.SendBrickReaction((int)PingReaction.CHEER,() =>
             {
                 LoadingView.Instance.Hide();
             },error =>
