@@ -86,17 +86,17 @@ namespace WOK.UI
             // Login type 0 permits editing email, phone, password and photo; any other type shows
             // only read-only name and email.
             int loginType = PlayerPrefs.GetInt(Constant.LoginType);
-            passwordInputField.gameObject.SetActive(loginType == 0);
-            emailEditButton.gameObject.SetActive(loginType == 0);
-            phoneNumberEditButton.gameObject.SetActive(loginType == 0);
-            profilePicEditPic.gameObject.SetActive(loginType == 0);
-            fullNameEditButton.gameObject.SetActive(loginType == 0);
-            profilePicButton.interactable = loginType == 0;
-            fullNameEditButton.interactable = loginType == 0;
-            emailEditButton.interactable = loginType == 0;
-            phoneNumberEditButton.interactable = loginType == 0;
-            phoneNumberInputField.gameObject.SetActive(loginType == 0);
-            saveButton.gameObject.SetActive(loginType == 0);
+            passwordInputField.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
+            emailEditButton.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
+            phoneNumberEditButton.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
+            profilePicEditPic.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
+            fullNameEditButton.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
+            profilePicButton.interactable = loginType == (int)LoginType.Type.Email;
+            fullNameEditButton.interactable = loginType == (int)LoginType.Type.Email;
+            emailEditButton.interactable = loginType == (int)LoginType.Type.Email;
+            phoneNumberEditButton.interactable = loginType == (int)LoginType.Type.Email;
+            phoneNumberInputField.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
+            saveButton.gameObject.SetActive(loginType == (int)LoginType.Type.Email);
             passwordTooltip.SetActive(false);
             screenHeightController.Init();
             currentMenu = StateName;
@@ -291,7 +291,7 @@ namespace WOK.UI
                         countryDefaultValue = countryCodesDropdown.value;
                         SetCountryCode();
                     }
-                    else if (loginType == 0)
+                    else if (loginType == (int)LoginType.Type.Email)
                     {
                         phoneNumberInputField.Init(userData.PhoneNumber, UIInputField.State.Disabled);
                     }
@@ -314,9 +314,9 @@ namespace WOK.UI
             int loginType = PlayerPrefs.GetInt(Constant.LoginType);
             // For login types other than 0 the phone, country and password checks are true, which
             // always makes Save interactable.
-            bool isPhoneNumberValidated = loginType == 0 ? (!phoneNumberInputField.IsEmptied && phoneNumberInputField.IsValidated) : true;
-            bool isCountryCodeSelected = loginType == 0 ? (countryDefaultValue != countryCodesDropdown.value) : true;
-            bool isPasswordValidated = loginType == 0 ? (!passwordInputField.IsEmptied && passwordInputField.IsValidated) : true;
+            bool isPhoneNumberValidated = loginType == (int)LoginType.Type.Email ? (!phoneNumberInputField.IsEmptied && phoneNumberInputField.IsValidated) : true;
+            bool isCountryCodeSelected = loginType == (int)LoginType.Type.Email ? (countryDefaultValue != countryCodesDropdown.value) : true;
+            bool isPasswordValidated = loginType == (int)LoginType.Type.Email ? (!passwordInputField.IsEmptied && passwordInputField.IsValidated) : true;
             // Save is enabled when any one field is valid or changed; full validation happens only
             // in IsUserDataValidated.
             bool isSaveButtonInteractable = (!fullNameInputField.IsEmptied && fullNameInputField.IsValidated) ||
@@ -335,11 +335,11 @@ namespace WOK.UI
             // below.
             fullNameInputField.OnValueChanged();
             emailInputField.OnValueChanged();
-            if (loginType == 0)
+            if (loginType == (int)LoginType.Type.Email)
             {
                 phoneNumberInputField.OnValueChanged();
             }
-            if (loginType == 0)
+            if (loginType == (int)LoginType.Type.Email)
             {
                 passwordInputField.OnValueChanged();
             }
@@ -360,14 +360,14 @@ namespace WOK.UI
                 return false;
             }
 
-            if (loginType == 0 && !phoneNumberInputField.IsValidated)
+            if (loginType == (int)LoginType.Type.Email && !phoneNumberInputField.IsValidated)
             {
                 LogErrorMessage(Constant.CHECK_INVALID_PHONENUMBER_FORMAT);
                 phoneNumberInputField.SetState(UIInputField.State.Error);
                 return false;
             }
 
-            if (loginType == 0 && !passwordInputField.IsValidated)
+            if (loginType == (int)LoginType.Type.Email && !passwordInputField.IsValidated)
             {
                 LogErrorMessage(Constant.CHECK_INVALID_PASSWORD_FORMAT);
                 passwordInputField.SetState(UIInputField.State.Error);
