@@ -319,20 +319,19 @@ namespace WOK.UI
 
         void SetOccasion()
         {
-            // The stored value is the option label, not an index, even though the variable name
-            // says otherwise.
-            var _selected_index = occasionDropdown.options[occasionDropdown.value].text;
-            SendBrickController.SetOccasion(_selected_index);
+            // The stored value is the option label, not an index.
+            var occasion = occasionDropdown.options[occasionDropdown.value].text;
+            SendBrickController.SetOccasion(occasion);
         }
 
         void SetAnimation()
         {
-            var _selected_index = animationDropdown.options[animationDropdown.value].text;
-            var _selected_id = BricksController.GetBrickAnimationTag(_selected_index);
+            var animationName = animationDropdown.options[animationDropdown.value].text;
+            var animationTag = BricksController.GetBrickAnimationTag(animationName);
             // The tag "no_animation" switches the preview button to a direct send with a
             // confirmation prompt, matching the branch in PreviewButtonTapped.
-            previewButtonText.text = _selected_id == "no_animation" ? "Send Ping" : "View Animation";
-            SendBrickController.SetAnimation(_selected_index);
+            previewButtonText.text = animationTag == "no_animation" ? "Send Ping" : "View Animation";
+            SendBrickController.SetAnimation(animationName);
         }
 
         void SetCountryCode()
@@ -433,9 +432,9 @@ namespace WOK.UI
                     // An empty receiver id means the recipient is identified by the entered
                     // contact details rather than by a player id.
                     SendBrickController.SetReceiverId(sendToMySelfToggle.isOn ? PlayerController.Id : string.Empty);
-                    var _selected_index = animationDropdown.options[animationDropdown.value].text;
-                    var _selected_id = BricksController.GetBrickAnimationTag(_selected_index);
-                    if (_selected_id == "no_animation")
+                    var animationName = animationDropdown.options[animationDropdown.value].text;
+                    var animationTag = BricksController.GetBrickAnimationTag(animationName);
+                    if (animationTag == "no_animation")
                     {
                         string[] _buttons = { "YES", "NO" };
                         ModalView.Instance.ShowAlert("Send Ping", "Would you like to send this Ping?", _buttons, (buttonName) =>
