@@ -82,10 +82,10 @@ namespace WOK.UI
       // same handler can be attached more than once.
       for (int i = 0; i < remindersList.Cells.Count; i++)
       {
-        UIEventReminderCell data = remindersList.Cells[i].GetComponent<UIEventReminderCell>();
+        UIEventReminderCell cell = remindersList.Cells[i].GetComponent<UIEventReminderCell>();
 
-        data.OnEditReminder += EditReminder;
-        data.OnDeleteReminder += DeleteReminder;
+        cell.OnEditReminder += EditReminder;
+        cell.OnDeleteReminder += DeleteReminder;
       }
     }
 
