@@ -92,8 +92,8 @@ namespace WOK.UI
     /// </summary>
     private void OnUserDataUpdated()
     {
-      var email = !emailInputField.IsEmptied;
-      nextButton.interactable = email;
+      var hasEmail = !emailInputField.IsEmptied;
+      nextButton.interactable = hasEmail;
     }
     private bool IsUserDataValidated()
     {
