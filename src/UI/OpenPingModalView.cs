@@ -63,7 +63,7 @@ namespace WOK.UI
             // Add all the buttons
             for (int i = 0; i < buttonNames.Length; i ++)
             {
-                Button button = Instantiate(buttonPrototype) as Button;
+                Button button = Instantiate(buttonPrototype);
                 button.transform.SetParent(buttonPrototype.transform.parent, false);
                 button.GetComponentInChildren<TMP_Text>().text = buttonNames[i];
                 button.gameObject.SetActive(true);
