@@ -61,9 +61,7 @@ namespace WOK.UI
             // Filter mode is on only for a positive type. Zero or negative means unfiltered.
             gridView.SetFilter(type > 0);
             
-            IList<BrickData> bricks = pings;
-            
-            gridView.UpdateContents(bricks);
+            gridView.UpdateContents(pings);
         }
         
         private void OnHorizontalScrollChanged(float value)

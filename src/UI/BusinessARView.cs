@@ -50,8 +50,7 @@ namespace WOK.UI
 
          gridView.SetFilter(type > 0);
 
-         IList<BrickData> newPings = pings;
-         gridView.UpdateContents(newPings);
+         gridView.UpdateContents(pings);
       }
 
       private void OnHorizontalScrollChanged(float value)

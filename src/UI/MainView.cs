@@ -171,8 +171,7 @@ namespace WOK.UI
             this.gridView.OnCellAnimationCompleted(OnPingAnimationCompleted);
             // Any type greater than 0 counts as an active filter.
             this.gridView.SetFilter(type > 0);
-            IList<BrickData> pingCellDatas = pings;
-            this.gridView.UpdateContents(pingCellDatas);
+            this.gridView.UpdateContents(pings);
             // The slider is given the page count and the total count so it can tell when more
             // pages remain.
             this.UIBrickSlider.UpdateSlider(pings.Count, totalPings, pageReset);

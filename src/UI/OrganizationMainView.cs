@@ -93,8 +93,7 @@ namespace WOK.UI
             SetBusinessDetails();
             gridView.OnCellClicked(OnPingTapped);
             gridView.SetFilter(type > 0);
-            IList<BrickData> data = pings;
-            gridView.UpdateContents(data);
+            gridView.UpdateContents(pings);
             
             if(pageReset)
             {

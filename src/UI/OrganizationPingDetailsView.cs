@@ -134,8 +134,7 @@ namespace WOK.UI
             gridView.OnLoveClicked(OnLoveClickedHandler);
             gridView.OnVisibilityToggleChanged(OnVisibilityToggleChangedHandler);
             
-            IList<BrickData> data = pingsDetails;
-            gridView.UpdateContents(data);
+            gridView.UpdateContents(pingsDetails);
             
             if(pageReset)
             {

@@ -141,8 +141,7 @@ namespace WOK.UI
             gridView.OnCheerClicked(OnCheerClickedHandler);
             gridView.OnLoveClicked(OnLoveClickedHandler);
             gridView.OnVisibilityToggleChanged(OnVisibilityToggleChangedHandler);
-            IList<BrickData> convertList = pingsDetails;
-            gridView.UpdateContents(convertList);
+            gridView.UpdateContents(pingsDetails);
             ManageNextAndPreviousButton(gridView.CurrentIndex);
             
             // After a page reset the view goes back to the first item, and the buttons are
