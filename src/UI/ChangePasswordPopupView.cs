@@ -184,7 +184,7 @@ namespace WOK.UI
          // Checked in order so only the first failing field gets the error state and message.
          if (!currentPasswordInputField.IsValidated)
          {
-            LogErrorMessage("Incorrect password. Please enter the correct password.");
+            LogErrorMessage(Constant.CHECK_INCORRECT_PASSWORD);
             currentPasswordInputField.SetState(UIInputField.State.Error);
             return false;
          }

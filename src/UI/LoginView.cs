@@ -134,7 +134,7 @@ namespace WOK.UI
             }
             else if (!this.passwordInputField.IsValidated)
             {
-                this.LogErrorMessage("Incorrect password. Please enter the correct password.");
+                this.LogErrorMessage(Constant.CHECK_INCORRECT_PASSWORD);
                 this.passwordInputField.SetState(UIInputField.State.Error);
                 return false;
             }

@@ -267,7 +267,7 @@ namespace WOK.UI
 
             if (!phoneNumberInputField.IsValidated)
             {
-                LogErrorMessage("Phone number should be 10–15 digits.");
+                LogErrorMessage(Constant.CHECK_INVALID_PHONE_NUMBER);
                 phoneNumberInputField.SetState(UIInputField.State.Error);
                 return false;
             }
