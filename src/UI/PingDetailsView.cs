@@ -141,8 +141,7 @@ namespace WOK.UI
             gridView.OnCheerClicked(OnCheerClickedHandler);
             gridView.OnLoveClicked(OnLoveClickedHandler);
             gridView.OnVisibilityToggleChanged(OnVisibilityToggleChangedHandler);
-            IList<BrickData> convertList = pingsDetails;
-            gridView.UpdateContents(convertList);
+            gridView.UpdateContents(pingsDetails);
             ManageNextAndPreviousButton(gridView.CurrentIndex);
             
             // After a page reset the view goes back to the first item, and the buttons are
@@ -319,7 +318,7 @@ namespace WOK.UI
         public void OnLoveButtonClick()
         {
             LoadingView.Instance.Show();
-            BricksController.SendBrickReaction(2,() =>
+            BricksController.SendBrickReaction((int)PingReaction.HEART,() =>
             {
                 LoadingView.Instance.Hide();
             },error =>
@@ -332,7 +331,7 @@ namespace WOK.UI
         public void OnLikeButtonClick()
         {
             LoadingView.Instance.Show();
-            BricksController.SendBrickReaction(1,() =>
+            BricksController.SendBrickReaction((int)PingReaction.LIKE,() =>
             {
                 LoadingView.Instance.Hide();
             },error =>
@@ -345,7 +344,7 @@ namespace WOK.UI
         public void OnCheerButtonClick()
         {
             LoadingView.Instance.Show();
-            BricksController.SendBrickReaction(3,() =>
+            BricksController.SendBrickReaction((int)PingReaction.CHEER,() =>
             {
                 LoadingView.Instance.Hide();
             },error =>
