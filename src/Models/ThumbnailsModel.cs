@@ -144,9 +144,9 @@ namespace WOK.Models
         
         public void ClearCache()
         {
-            foreach (var sound in this.Thumbnails)
+            foreach (var thumbnail in this.Thumbnails)
             {
-               Destroy(sound.Image);
+               Destroy(thumbnail.Image);
             }
             this.Thumbnails.Clear();
         }
