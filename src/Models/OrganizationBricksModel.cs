@@ -267,10 +267,10 @@ namespace WOK.Models
 
         public void GetBrickDetailsV2(bool pageReset, System.Action OnSuccess = null, System.Action<string> OnFailed = null)
         {
-            OrganizationBrickDetailsDispatcher.GetPingDetails(pageReset, APIModel, (data, a) =>
+            OrganizationBrickDetailsDispatcher.GetPingDetails(pageReset, APIModel, (data, isPageReset) =>
             {
                 OnSuccess?.Invoke();
-                OnLoadedBrickDetails?.Invoke(data, a);
+                OnLoadedBrickDetails?.Invoke(data, isPageReset);
             },
             (error) =>
             {
