@@ -274,10 +274,10 @@ namespace WOK.Models
 
         public void GetBrickDetailsV2(bool pageReset, Action OnSuccess, Action<string> OnFailed)
         {
-            BrickDetailsDispatcher.GetPingDetails(pageReset, APIModel, (data, value) =>
+            BrickDetailsDispatcher.GetPingDetails(pageReset, APIModel, (data, isPageReset) =>
             {
                 OnSuccess?.Invoke();
-                OnLoadedBrickDetails?.Invoke(data, value);
+                OnLoadedBrickDetails?.Invoke(data, isPageReset);
             }, OnFailed);
         }
 
