@@ -318,9 +318,9 @@ namespace WOK.Models
                 });
         }
 
-        public void SendBrickReaction(int id, Action OnSuccess, Action<string> OnFailed)
+        public void SendBrickReaction(int reaction, Action OnSuccess, Action<string> OnFailed)
         {
-            APIModel.SendBrickReactionRequest sendBrickReactionRequest = new APIModel.SendBrickReactionRequest { Id = selectedBrick.Id, Reaction = id };
+            APIModel.SendBrickReactionRequest sendBrickReactionRequest = new APIModel.SendBrickReactionRequest { Id = selectedBrick.Id, Reaction = reaction };
 
             APIModel.SendBrickReaction(sendBrickReactionRequest,
                 (response) =>

@@ -100,13 +100,13 @@ namespace WOK.Models
             });
         }
 
-        public void SendBrickReaction(int id, System.Action OnSuccess, System.Action<string> OnFailed)
+        public void SendBrickReaction(int reaction, System.Action OnSuccess, System.Action<string> OnFailed)
         {
             // Requires SetSelectedBrick to have found a brick first; a null selection throws here.
             APIModel.SendBrickReactionRequest request = new APIModel.SendBrickReactionRequest
             {
                 Id = selectedBrick.Id,
-                Reaction = id
+                Reaction = reaction
             };
 
             APIModel.SendBrickReaction(request, (response) =>
