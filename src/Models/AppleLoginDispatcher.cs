@@ -5,6 +5,7 @@ using AppleAuth.Extensions;
 using AppleAuth.Interfaces;
 using AppleAuth.Native;
 using UnityEngine;
+using WOK.Data;
 
 namespace WOK.Models
 {
@@ -59,7 +60,7 @@ namespace WOK.Models
         {
             if (isInitialized)
             {
-                if (PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == 2 && PlayerPrefs.HasKey(Constant.SOCIALID))
+                if (PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == (int)LoginType.Type.Apple && PlayerPrefs.HasKey(Constant.SOCIALID))
                 {
                     this.CheckCredentialStatusForUserId(
                         PlayerPrefs.GetString(Constant.SOCIALID),

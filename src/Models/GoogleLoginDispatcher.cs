@@ -5,6 +5,7 @@ using Firebase.Auth;
 using Firebase.Messaging;
 using Firebase.Extensions;
 using System.Threading.Tasks;
+using WOK.Data;
 
 namespace WOK.Models
 {
@@ -49,7 +50,7 @@ namespace WOK.Models
                 GoogleSignIn.Configuration.RequestEmail = true;
                 Task<GoogleSignInUser> signIn;
 
-                if (PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == 1)
+                if (PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == (int)LoginType.Type.Google)
                     signIn = GoogleSignIn.DefaultInstance.SignInSilently();
                 else
                     signIn = GoogleSignIn.DefaultInstance.SignIn();

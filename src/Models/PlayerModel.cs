@@ -64,7 +64,7 @@ namespace WOK.Models
 					this.User.ProfileImage = defaultPlayer;
 				}
 
-				PlayerPrefs.SetInt(Constant.LoginType,0);
+				PlayerPrefs.SetInt(Constant.LoginType,(int)LoginType.Type.Email);
 				PlayerPrefs.SetString (Constant.Email, User.Email);
 				PlayerPrefs.SetString (Constant.Password, User.Password);
 				PlayerPrefs.SetString (Constant.Name, User.Name);
@@ -259,7 +259,7 @@ namespace WOK.Models
 				{
 					Debug.Log("Response: " + response.Message);
 
-					if(PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == 1)
+					if(PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == (int)LoginType.Type.Google)
 						this.GoogleLoginDispatcher.Logout();
 
 					this.ResetUser();
@@ -302,7 +302,7 @@ namespace WOK.Models
 				{
 					Debug.Log("Response: " + response.Message);
 
-					if(PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == 1)
+					if(PlayerPrefs.HasKey(Constant.LoginType) && PlayerPrefs.GetInt(Constant.LoginType) == (int)LoginType.Type.Google)
 						this.GoogleLoginDispatcher.Logout();
 
 					this.ResetUser();
@@ -491,7 +491,7 @@ namespace WOK.Models
 							this.User.ProfileImage = defaultPlayer;
 						}
 
-						PlayerPrefs.SetInt(Constant.LoginType,2);
+						PlayerPrefs.SetInt(Constant.LoginType,(int)LoginType.Type.Apple);
 						PlayerPrefs.SetString (Constant.Email, User.Email);
 						PlayerPrefs.SetString (Constant.SOCIALID, socialId);
 						PlayerPrefs.SetString (Constant.Name, User.Name);
@@ -543,7 +543,7 @@ namespace WOK.Models
 							this.User.ProfileImage = defaultPlayer;
 						}
 
-						PlayerPrefs.SetInt(Constant.LoginType,1);
+						PlayerPrefs.SetInt(Constant.LoginType,(int)LoginType.Type.Google);
 						PlayerPrefs.SetString (Constant.Email, User.Email);
 						PlayerPrefs.SetString (Constant.SOCIALID, socialId);
 						PlayerPrefs.SetString (Constant.Name, User.Name);
