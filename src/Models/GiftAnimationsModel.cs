@@ -26,7 +26,7 @@ namespace WOK.Models
             {
                 if (handle.Result != null)
                 {
-                    animationObject = (GameObject)handle.Result;
+                    animationObject = handle.Result;
                     animationObject.transform.position = Vector3.zero;
 
                     GiftAnimations = animationObject.GetComponent<GiftAnimations>();
