@@ -85,7 +85,7 @@ namespace WOK.Models
                             }
                             else
                             {
-                                signInCompleted.SetResult(((Task<FirebaseUser>)authTask).Result);
+                                signInCompleted.SetResult(authTask.Result);
 
                                 Debug.Log("Success");
                                 user = auth.CurrentUser;
