@@ -106,8 +106,8 @@ namespace WOK.Models
 
             float inputFieldCenterY = GetInputCenterYFromScreenBottom(inputField, canvas, parent);
 
-            float keyboardTopAmount = (float)keyboardHeight;
-            float screenHeight = (float)Screen.height;
+            float keyboardTopAmount = keyboardHeight;
+            float screenHeight = Screen.height;
 
             // Calculate the center of the remaining visible area above the keyboard
             float visibleAreaCenterY = keyboardTopAmount + (screenHeight - keyboardTopAmount) / 2;
