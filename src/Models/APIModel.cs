@@ -73,14 +73,14 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + WithoutToken(text));
 
-                        ResponseData rDaata = data.ToObject<ResponseData>();
+                        ResponseData response = data.ToObject<ResponseData>();
                         // The JSON-body Post path treats a body status of 0 or 401 as failure even
                         // when HTTP succeeded. Any other status, including values such as 400 or
                         // 500, is passed to the success callback. ResponseData gets the raw text
                         // and the parsed object.
-                        if (rDaata.Status == 0 || rDaata.Status == 401)
+                        if (response.Status == 0 || response.Status == 401)
                         {
-                            OnError?.Invoke(rDaata.Message);
+                            OnError?.Invoke(response.Message);
                         }
                         else
                         {
@@ -118,12 +118,12 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + text);
 
-                        ResponseData rDaata = data.ToObject<ResponseData>();
+                        ResponseData response = data.ToObject<ResponseData>();
                         // Form posts only treat a body status of 0 as failure. A 401 in the body
                         // reaches the success callback here, unlike the JSON-body Post path.
-                        if (rDaata.Status == 0)
+                        if (response.Status == 0)
                         {
-                            OnError?.Invoke(rDaata.Message);
+                            OnError?.Invoke(response.Message);
                         }
                         else
                         {
@@ -252,10 +252,10 @@ namespace WOK.Models
                     {
                         Debug.Log("Response " + url + " " + text);
 
-                        ResponseData rDaata = result.ToObject<ResponseData>();
-                        if (rDaata.Status == 0)
+                        ResponseData response = result.ToObject<ResponseData>();
+                        if (response.Status == 0)
                         {
-                            OnError?.Invoke(rDaata.Message);
+                            OnError?.Invoke(response.Message);
                         }
                         else
                         {
