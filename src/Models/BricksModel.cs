@@ -274,10 +274,10 @@ namespace WOK.Models
 
         public void GetBrickDetailsV2(bool pageReset, Action OnSuccess, Action<string> OnFailed)
         {
-            BrickDetailsDispatcher.GetPingDetails(pageReset, APIModel, (data, value) =>
+            BrickDetailsDispatcher.GetPingDetails(pageReset, APIModel, (data, isPageReset) =>
             {
                 OnSuccess?.Invoke();
-                OnLoadedBrickDetails?.Invoke(data, value);
+                OnLoadedBrickDetails?.Invoke(data, isPageReset);
             }, OnFailed);
         }
 
@@ -318,9 +318,9 @@ namespace WOK.Models
                 });
         }
 
-        public void SendBrickReaction(int id, Action OnSuccess, Action<string> OnFailed)
+        public void SendBrickReaction(int reaction, Action OnSuccess, Action<string> OnFailed)
         {
-            APIModel.SendBrickReactionRequest sendBrickReactionRequest = new APIModel.SendBrickReactionRequest { Id = selectedBrick.Id, Reaction = id };
+            APIModel.SendBrickReactionRequest sendBrickReactionRequest = new APIModel.SendBrickReactionRequest { Id = selectedBrick.Id, Reaction = reaction };
 
             APIModel.SendBrickReaction(sendBrickReactionRequest,
                 (response) =>
