@@ -144,13 +144,13 @@ namespace WOK.Controllers
         /// <summary>
         /// Sends a reaction to a brick asynchronously.
         /// </summary>
-        /// <param name="id">The type of reaction.</param>
+        /// <param name="reaction">The type of reaction.</param>
         /// <param name="OnSuccess">Callback action to be invoked on successful reaction sending.</param>
         /// <param name="OnFailed">Callback action to be invoked with error message on failure.</param>
-        public void SendBrickReaction(int id, Action OnSuccess, Action<string> OnFailed)
+        public void SendBrickReaction(int reaction, Action OnSuccess, Action<string> OnFailed)
         {
             // id is the reaction type, not a brick id.
-            BricksModel.SendBrickReaction(id, OnSuccess, OnFailed);
+            BricksModel.SendBrickReaction(reaction, OnSuccess, OnFailed);
         }
 
         /// <summary>

@@ -113,11 +113,11 @@ namespace WOK.Controllers
         }
 
         /// <summary>
-        /// Takes an int id, unlike the string ids used elsewhere in this class.
+        /// Takes the reaction as an int, unlike the string ids used elsewhere in this class.
         /// </summary>
-        public void SendBrickReaction(int id, Action OnSuccess, Action<string> OnFailed)
+        public void SendBrickReaction(int reaction, Action OnSuccess, Action<string> OnFailed)
         {
-            OrganizationBricksModel.SendBrickReaction(id, OnSuccess, OnFailed);
+            OrganizationBricksModel.SendBrickReaction(reaction, OnSuccess, OnFailed);
         }
 
         public void GetSelectedBrickData(Action<BrickData> OnSuccess, Action<string> OnFailed)
