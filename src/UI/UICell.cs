@@ -66,13 +66,16 @@ namespace WOK.UI {
 
         /// <summary>
         /// The image is hidden first so a reused cell doesn't show the previous item's sprite until
-        /// the new thumbnail arrives. A reveal still running for the previous item is completed
-        /// first, so it ends (and reports) for that item and no longer scales the cell.
+        /// the new thumbnail arrives. A reveal still running for the previous item is brought to
+        /// its end without its callbacks: it no longer scales the cell and its canvas goes at once,
+        /// but it reports nothing, since the wall's refresh would clear the new content's filter.
         /// </summary>
         public override void UpdateContent (BrickData itemData) {
             pingWallImage.gameObject.SetActive (false);
-            if (this.itemData != itemData && giftboxSequence.IsActive ())
-                giftboxSequence.Complete (true);
+            if (this.itemData != itemData && giftboxSequence.IsActive ()) {
+                giftboxSequence.Complete ();
+                DestroyImmediate (canvasObject);
+            }
             this.itemData = itemData;
             HighlightContent ();
             LoadImage ();

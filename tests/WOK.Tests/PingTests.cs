@@ -175,11 +175,6 @@ namespace WOK.Tests
             Assert.True(world.Until(() => gift.OnWall && !world.Shows<AnimationView>()));
             Assert.True(gift.IsPrivate);
             Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code)));
-            world.Tap(Field<UIFilterPanel>(world.Get<MainView>(), "filterPanel").ButtonCancelTapped); // while the opened ping's cell reveals it
-            Assert.True(world.Until(() => Filter(world) == null && !world.Shows<LoadingView>()));
-            world.Run(1); // the reveal ended with the reload: no cell stays scaled, and the wall takes input again
-            Assert.All(Field<UIGrid>(world.Get<MainView>(), "gridView").GetComponentsInChildren<UICell>(), c => Assert.Equal(Vector3.one, c.transform.localScale));
-            Assert.True(Field<GraphicRaycaster>(world.Get<MainView>(), "wallRaycaster").enabled);
         }
 
         [Theory]
@@ -379,6 +374,27 @@ namespace WOK.Tests
             world.Tap(find.SearchByPingCodeButtonTapped);
             Assert.True(world.Until(() => Alert(world) == "Find Ping: No Ping found with the code NOSUCH99."));
             Assert.True(world.Shows<FindBrickView>());
+        }
+
+        [Fact]
+        public void ASearchWhileAnOpenedPingsRevealRunsKeepsItsFilter()
+        {
+            using var world = new World();
+            var gift = OpenReceived(world, "");
+            world.Answer("Ping to Wall");
+            Assert.True(world.Until(() => Wall(world).Any(b => b.Code == gift.Code && !b.BrickAnimation))); // its reveal (6.45 s) has begun
+            world.Menu(MenuType.FINDPING);
+            Assert.True(world.Until(() => world.Shows<FindBrickView>()));
+            world.Type<FindBrickView>("brickIdInputField", gift.Code);
+            world.Tap(world.Get<FindBrickView>().SearchByPingCodeButtonTapped);
+            Assert.True(world.Until(() => world.Shows<MainView>() && !world.Shows<LoadingView>()));
+            world.Run(7); // past the time the cut reveal would have ended
+            Assert.Equal("ID: #" + gift.Code, Filter(world));
+            int type = 0;
+            world.Tap(() => world.Get<WOK.Controllers.BricksController>().CheckAnyFilterApply(t => type = t));
+            Assert.NotEqual(0, type);
+            Assert.All(Field<UIGrid>(world.Get<MainView>(), "gridView").GetComponentsInChildren<UICell>(), c => Assert.Equal(Vector3.one, c.transform.localScale));
+            Assert.True(Field<GraphicRaycaster>(world.Get<MainView>(), "wallRaycaster").enabled);
         }
 
         [Fact]

@@ -241,7 +241,6 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false) => t?.Kill(complete);
         public static bool IsActive(this Tween t) => t != null && t.active;
         public static void Complete(this Tween t) => t?.Complete(false);
-        public static void Complete(this Tween t, bool withCallbacks) => t?.Complete(withCallbacks);
     }
 
     /// <summary>Settings, chained before the tween starts.</summary>
